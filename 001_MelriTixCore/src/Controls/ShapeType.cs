@@ -1,0 +1,12 @@
+namespace MelriTix.Core.Controls
+{
+    /// <summary>
+    /// Outline drawn for a menu item; used by IMenuBaseOptions.ShapeType.
+    /// </summary>
+    public enum ShapeType
+    {
+        Box,
+        Circle,
+        CircleIndicator
+    }
+}

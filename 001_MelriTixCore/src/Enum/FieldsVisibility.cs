@@ -1,0 +1,11 @@
+namespace MelriTix.Core.Enum
+{
+    /// <summary>
+    /// Values start at 1, so a default zero value matches neither member.
+    /// </summary>
+    public enum FieldsVisibility
+    { 
+        HasValueOnly = 1,
+        ShowEmpty = 2
+    }
+}

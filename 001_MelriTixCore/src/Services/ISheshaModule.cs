@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.Reactive;
+using System.Threading.Tasks;
+using MelriTix.Core.Enum;
+using MelriTix.Core.Options;
+using MelriTix.Core.Models;
+using Unity;
+
+namespace MelriTix.Core.Services
+{
+    /// <summary>
+    /// This interface handle the logic of the different modules in the app from the framework.
+    /// </summary>
+    public interface ISheshaModule
+	{
+		Task AppInitialized();
+		Task AfterLogingOut();
+		Task Synchronise();
+		Task DeleteTableInfo();
+        Task InAppBackgroundTask();
+        Task<List<InboxItem>> GetInboxItems();
+		Task AfterRegisteringSynchronise();
+        Task<List<MenuItemOptions>> GetMenuItems(SidebarSectionType sidebar = SidebarSectionType.HomeMenu);
+
+        /// <summary>
+        /// Called with the Unity container so a module can add its own type registrations.
+        /// </summary>
+        void RegisterServicesTypes(IUnityContainer container); 
+    }
+}

@@ -1,0 +1,66 @@
+using MelriTix.Core.Models;
+using MelriTix.Core.Enum;
+using MelriTix.Core.Options;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace MelriTix.Modules.Services
+{
+    /// <summary>
+    /// Base for feature modules: every hook is virtual and does nothing, so a subclass overrides
+    /// only what it needs and callers can invoke all hooks on any module.
+    /// </summary>
+    public class BaseModule
+    {
+        public virtual async Task AppInitialized()
+        {
+            await Task.FromResult(true);
+        }
+
+        public virtual async Task DeleteTableInfo()
+        {
+            await Task.FromResult(true);
+        }
+
+        public virtual async Task InAppBackgroundTask()
+        {
+            await Task.FromResult(true);
+        }
+
+        public virtual async Task Synchronise()
+        {
+            await Task.FromResult(true);
+        }
+
+        public virtual async Task<List<InboxItem>> GetInboxItems()
+        {
+            // A new empty list on each call, never null, so callers can add to or merge results
+            // without null checks.
+            return await Task.FromResult(new List<InboxItem>()); 
+        }
+
+        public virtual async Task AfterLogingOut()
+        {
+            await Task.FromResult(true);
+        }
+
+
+        public virtual async Task AfterLoginInitAsync()
+        {
+            await Task.FromResult(true);
+        }
+
+        public virtual async Task AfterRegisteringSynchronise()
+        {
+            await Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// Defaults to the Main sidebar; the base returns an empty list for every section.
+        /// </summary>
+        public virtual Task<List<MenuItemOptions>> GetMenuItems(SidebarSectionType sidebar = SidebarSectionType.Main)
+        {
+            return Task.FromResult(new List<MenuItemOptions>());
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using MelriTix.Core.Extensions;
+using Prism.Commands;
+using Prism.Events;
+using Prism.Logging;
+using Prism.Mvvm;
+using Prism.Navigation;
+using Prism.Services;
+
+namespace MelriTix.Modules.Chat.Views.Cells
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class OutgoingMessageViewCell : ViewCell
+    {
+        /// <summary>
+        /// Binds the item's Content and Sent; the right-aligned bubble keeps an 80-unit gap on its
+        /// left.
+        /// </summary>
+        public OutgoingMessageViewCell()
+        {
+            InitializeComponent();
+        }
+    }
+}

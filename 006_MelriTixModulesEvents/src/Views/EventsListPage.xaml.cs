@@ -1,0 +1,25 @@
+using System;
+using System.Diagnostics;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MelriTix.Modules.Events.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Skip)]
+    public partial class EventsListPage : ContentPage
+    {
+        public EventsListPage()
+        {
+            try
+            {
+                // An exception while loading the XAML is written to debug output and swallowed, so
+                // the page can still be shown with missing content.
+                InitializeComponent();
+            }
+            catch (Exception ex)
+            {
+                Debug.WriteLine(ex.Message);
+            }
+        }
+    }
+}

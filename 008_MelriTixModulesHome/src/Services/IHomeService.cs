@@ -1,0 +1,16 @@
+using MelriTix.Core.Models;
+using MelriTix.Modules.Home.Models;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace MelriTix.Modules.Home.Services
+{
+    /// <summary>
+    /// Supplies home screen banners, with offline caching, and checks for app updates.
+    /// </summary>
+    public interface IHomeService
+    {
+        Task<List<BannerImage>> GetBannerPictures();
+        Task<AppUpdate> GetAppUpdate();
+    }
+}
