@@ -279,8 +279,7 @@ namespace PhoneStandIn
                 var page = View.Page;
                 var flyout = Flyout();
                 if (flyout != null && flyout.IsPresented) { flyout.IsPresented = false; return null; }
-                var modal = App.MainPage.Navigation.ModalStack.Contains(page) || page.Parent is NavigationPage n && App.MainPage.Navigation.ModalStack.Contains(n);
-                if (!modal && flyout != null && page.Parent is NavigationPage nav && nav.RootPage == page) return null;
+                if (flyout != null && page.Parent is NavigationPage nav && nav.RootPage == page) return null;
                 Watch(Prism.Navigation.Xaml.Navigation.GetNavigationService(page).GoBackAsync(), "back");
                 return null;
             });
@@ -293,14 +292,9 @@ namespace PhoneStandIn
         });
 
         /// <summary>Shows a failed navigation once it ends.</summary>
-        private static void Watch(Task<Prism.Navigation.INavigationResult> navigation, string what) =>
-            navigation.ContinueWith(t =>
-            {
-                var ok = t.Status == TaskStatus.RanToCompletion;
-                var error = ok ? t.Result?.Exception : t.Exception?.GetBaseException();
-                if (!ok || t.Result?.Success == false)
-                    PhoneScreen.Show("navigation", $"{what} failed{(error == null ? "" : ": " + error.Message)}");
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+        private static void Watch(Task navigation, string what) =>
+            navigation.ContinueWith(t => PhoneScreen.Show("navigation", $"{what} failed: {t.Exception?.GetBaseException().Message}"),
+                CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 
         /// <summary>Pull to refresh on the page's refreshing layout or list.</summary>
         private string Pull() => OnUi(() =>
