@@ -90,11 +90,11 @@ namespace PhoneStandIn
         /// <summary>A page comes on screen; a menu page shows its menu and detail while it is shown, and the new detail when the detail changes.</summary>
         private static void Appear(Page page)
         {
-            if (page is FlyoutPage flyout) Watch(flyout);
+            if (page is FlyoutPage flyout) Follow(flyout);
             page?.SendAppearing();
         }
 
-        private static void Watch(FlyoutPage flyout)
+        private static void Follow(FlyoutPage flyout)
         {
             var shown = false;
             flyout.Appearing += (s, e) => { shown = true; flyout.Flyout?.SendAppearing(); flyout.Detail?.SendAppearing(); };
@@ -148,48 +148,24 @@ namespace PhoneStandIn
             var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
             switch (verb)
             {
-                case "":
-                case "screen":
-                    return null;
+                case "": case "screen": return null;
                 case "tap":
                     return Tap(View.Items.FirstOrDefault(i => int.TryParse(rest, out var n) && i.Number == n)
                         ?? Match(View.Items.Where(i => i.Tap != null), rest), rest);
                 case "row":
                     return Tap(View.Items.FirstOrDefault(i => int.TryParse(rest, out var r) && i.Row == r), line);
-                case "type":
-                    return Type(rest);
-                case "pick":
-                    return Pick(rest);
-                case "back":
-                    return Back();
-                case "go":
-                    return Navigate(rest);
-                case "scan":
-                    PhoneQrScanner.See(rest);
-                    return null;
-                case "offline":
-                case "online":
-                    PhoneScreen.IsOnline = verb == "online";
-                    return null;
-                case "pull":
-                    return Pull();
-                case "answer":
-                    PhoneScreen.Answer(rest);
-                    return null;
-                case "menu":
-                    return OnUi(() =>
-                    {
-                        var flyout = Flyout();
-                        if (flyout == null) return "no menu here";
-                        flyout.IsPresented = !flyout.IsPresented;
-                        return null;
-                    });
-                case "wait":
-                    Thread.Sleep(int.TryParse(rest, out var ms) ? ms : 1000);
-                    return null;
-                case "quit":
-                    Quit();
-                    return null;
+                case "type": return Type(rest);
+                case "pick": return Pick(rest);
+                case "back": return Back();
+                case "go": return Navigate(rest);
+                case "scan": PhoneQrScanner.See(rest); return null;
+                case "offline": PhoneScreen.IsOnline = false; return null;
+                case "online": PhoneScreen.IsOnline = true; return null;
+                case "pull": return Pull();
+                case "answer": PhoneScreen.Answer(rest); return null;
+                case "menu": return Menu();
+                case "wait": Thread.Sleep(int.TryParse(rest, out var ms) ? ms : 1000); return null;
+                case "quit": Quit(); return null;
                 default:
                     return $"unknown command: {verb} (tap, type, pick, row, back, go, scan, offline, online, pull, answer, menu, wait, quit)";
             }
@@ -260,7 +236,7 @@ namespace PhoneStandIn
             return fields.FirstOrDefault(f => PhoneView.Name(f).Trim('"').Equals(field, StringComparison.OrdinalIgnoreCase))
                 ?? fields.FirstOrDefault(f => f.StyleId == field || f.AutomationId == field)
                 ?? fields.FirstOrDefault(f => PhoneView.Name(f).IndexOf(field, StringComparison.OrdinalIgnoreCase) >= 0)
-                ?? (View.Page?.FindByName<object>(field) as T);
+                ?? (View.Page == null ? null : Xamarin.Forms.Internals.NameScope.GetNameScope(View.Page)?.FindByName(field) as T);
         }
 
         private FlyoutPage Flyout()
@@ -269,6 +245,15 @@ namespace PhoneStandIn
                 if (e is FlyoutPage flyout) return flyout;
             return null;
         }
+
+        /// <summary>Opens or closes the menu of a menu page.</summary>
+        private string Menu() => OnUi(() =>
+        {
+            var flyout = Flyout();
+            if (flyout == null) return "no menu here";
+            flyout.IsPresented = !flyout.IsPresented;
+            return null;
+        });
 
         /// <summary>Android's back key: closes the scanner or the open menu, else goes back (nothing on the root under a menu).</summary>
         private string Back()
@@ -301,7 +286,6 @@ namespace PhoneStandIn
         {
             foreach (var element in new[] { (Element)View.Page }.Concat(View.Page?.Descendants() ?? Enumerable.Empty<Element>()))
             {
-                if (element is RefreshView refresh) { refresh.IsRefreshing = true; return null; }
                 if (element is ListView list && list.IsPullToRefreshEnabled) { list.BeginRefresh(); return null; }
                 if (element.GetType().GetProperty("RefreshCommand")?.GetValue(element) is System.Windows.Input.ICommand command)
                 {

@@ -46,24 +46,19 @@ namespace PhoneStandIn
 
         public void CreateDir(string filePath) => Directory.CreateDirectory(Full(filePath, false));
 
-        public string SaveFile(string filename, Stream stream, bool directPath = false)
-        {
-            var path = Full(filename, directPath);
-            using (var file = File.Create(path)) stream.CopyTo(file);
-            return path;
-        }
+        public string SaveFile(string filename, Stream stream, bool directPath = false) =>
+            Save(filename, directPath, path => { using (var file = File.Create(path)) stream.CopyTo(file); });
 
-        public string SaveFile(string filename, byte[] buffer, bool directPath = false)
-        {
-            var path = Full(filename, directPath);
-            File.WriteAllBytes(path, buffer);
-            return path;
-        }
+        public string SaveFile(string filename, byte[] buffer, bool directPath = false) =>
+            Save(filename, directPath, path => File.WriteAllBytes(path, buffer));
 
-        public string SaveFile(string filename, string buffer, bool directPath = false)
+        public string SaveFile(string filename, string buffer, bool directPath = false) =>
+            Save(filename, directPath, path => File.WriteAllText(path, buffer));
+
+        private static string Save(string filename, bool directPath, Action<string> write)
         {
             var path = Full(filename, directPath);
-            File.WriteAllText(path, buffer);
+            write(path);
             return path;
         }
 

@@ -1,6 +1,6 @@
 // The phone stand-in: the Xamarin.Forms platform services a device supplies (what the Android
 // head's Forms.Init sets up), so Forms runs headless: main thread, timers, named sizes and
-// colours, hashes, streams, app storage, screen size and the system styles.
+// colours, hashes, streams, screen size and the system styles.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,22 +51,9 @@ namespace PhoneStandIn
                 return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(input))).Replace("-", "").ToLowerInvariant();
         }
 
-        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
-        {
-            switch (size)
-            {
-                case NamedSize.Micro: return 10;
-                case NamedSize.Small: return 14;
-                case NamedSize.Medium: return 17;
-                case NamedSize.Large: return 22;
-                case NamedSize.Body: return 16;
-                case NamedSize.Header: return 96;
-                case NamedSize.Title: return 24;
-                case NamedSize.Subtitle: return 16;
-                case NamedSize.Caption: return 12;
-                default: return 14;
-            }
-        }
+        /// <summary>Android's text sizes, by NamedSize (Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption).</summary>
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) =>
+            new double[] { 14, 10, 14, 17, 22, 16, 96, 24, 16, 12 }[(int)size];
 
         public Color GetNamedColor(string name) => Color.Default;
 
@@ -80,7 +67,7 @@ namespace PhoneStandIn
             }
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => new PhoneStore();
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on the phone stand-in");
 
         public void OpenUriAction(Uri uri) => PhoneScreen.Show("browser", uri.ToString());
 
@@ -138,26 +125,6 @@ namespace PhoneStandIn
                 Device.Styles.CaptionStyleKey, Device.Styles.ListItemTextStyleKey, Device.Styles.ListItemDetailTextStyleKey })
                 resources[key] = new Style(typeof(Label));
             return resources;
-        }
-    }
-
-    /// <summary>The app's private storage (Application.Properties, image cache): a folder under the data folder.</summary>
-    internal sealed class PhoneStore : IIsolatedStorageFile
-    {
-        private static string Full(string path) => Path.Combine(PhoneStorage.DataFolder, "store", path);
-
-        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
-        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
-        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
-        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
-            OpenFileAsync(path, mode, access, FileShare.Read);
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Full(path)));
-            return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
     }
 }

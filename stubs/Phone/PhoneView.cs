@@ -112,14 +112,8 @@ namespace PhoneStandIn
                 case Button button:
                     Add($"({button.Text}){(button.IsEnabled ? "" : " disabled")}", button, button.IsEnabled ? button.SendClicked : (Action)null);
                     return;
-                case ImageButton button:
-                    Add($"(image button {SourceOf(button.Source)})", button, button.IsEnabled ? button.SendClicked : (Action)null);
-                    return;
                 case Switch toggle:
                     Add($"switch {Name(toggle)}: {(toggle.IsToggled ? "on" : "off")}", toggle, () => toggle.IsToggled = !toggle.IsToggled);
-                    return;
-                case CheckBox box:
-                    Add($"checkbox {Name(box)}: {(box.IsChecked ? "on" : "off")}", box, () => box.IsChecked = !box.IsChecked);
                     return;
             }
             var text = Describe(element);
@@ -152,10 +146,6 @@ namespace PhoneStandIn
                     return $"search {Name(search)}: {search.Text}";
                 case Picker picker:
                     return $"picker {Name(picker)}: {picker.SelectedItem} ({string.Join(" / ", picker.Items.Take(8))}{(picker.Items.Count > 8 ? " / ..." : "")})";
-                case DatePicker date:
-                    return $"date: {date.Date:yyyy-MM-dd}";
-                case TimePicker time:
-                    return $"time: {time.Time}";
                 case Image image:
                     return image.Source == null ? "" : $"image: {SourceOf(image.Source)}";
                 case ActivityIndicator busy:
@@ -203,8 +193,6 @@ namespace PhoneStandIn
             switch (cell)
             {
                 case TextCell text: return string.Join(" · ", new[] { text.Text, text.Detail }.Where(t => !string.IsNullOrWhiteSpace(t)));
-                case SwitchCell toggle: return $"{toggle.Text}: {(toggle.On ? "on" : "off")}";
-                case EntryCell entry: return $"{entry.Label}: {entry.Text}";
                 case ViewCell view: return CollectText(view.View);
                 default: return cell?.ToString() ?? "";
             }
