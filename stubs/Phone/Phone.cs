@@ -87,7 +87,10 @@ namespace PhoneStandIn
             View = Read();
         }
 
-        /// <summary>A page comes on screen; a menu page shows its menu and detail while it is shown, and the new detail when the detail changes.</summary>
+        /// <summary>
+        /// A page comes on screen. A menu page shows its detail, and its menu while that is open; a new
+        /// detail replaces the old one on screen.
+        /// </summary>
         private static void Appear(Page page)
         {
             if (page is FlyoutPage flyout) Follow(flyout);
@@ -97,10 +100,12 @@ namespace PhoneStandIn
         private static void Follow(FlyoutPage flyout)
         {
             var shown = false;
-            flyout.Appearing += (s, e) => { shown = true; flyout.Flyout?.SendAppearing(); flyout.Detail?.SendAppearing(); };
-            flyout.Disappearing += (s, e) => { shown = false; flyout.Flyout?.SendDisappearing(); flyout.Detail?.SendDisappearing(); };
-            flyout.PropertyChanging += (s, e) => { if (shown && e.PropertyName == nameof(FlyoutPage.Detail)) flyout.Detail?.SendDisappearing(); };
-            flyout.PropertyChanged += (s, e) => { if (shown && e.PropertyName == nameof(FlyoutPage.Detail)) flyout.Detail?.SendAppearing(); };
+            void Show(Page page, bool on) { if (on) page?.SendAppearing(); else page?.SendDisappearing(); }
+            flyout.Appearing += (s, e) => { shown = true; Show(flyout.Detail, true); Show(flyout.Flyout, flyout.IsPresented); };
+            flyout.Disappearing += (s, e) => { shown = false; Show(flyout.Detail, false); Show(flyout.Flyout, false); };
+            flyout.IsPresentedChanged += (s, e) => { if (shown) Show(flyout.Flyout, flyout.IsPresented); };
+            flyout.PropertyChanging += (s, e) => { if (shown && e.PropertyName == nameof(FlyoutPage.Detail)) Show(flyout.Detail, false); };
+            flyout.PropertyChanged += (s, e) => { if (shown && e.PropertyName == nameof(FlyoutPage.Detail)) Show(flyout.Detail, true); };
         }
 
         /// <summary>The page under a modal page (or the top page when <paramref name="modal"/> is null).</summary>
