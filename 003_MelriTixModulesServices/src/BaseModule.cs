@@ -1,8 +1,12 @@
 using MelriTix.Core.Models;
 using MelriTix.Core.Enum;
 using MelriTix.Core.Options;
+using MelriTix.Core.Services;
+using Prism.Ioc;
+using Prism.Modularity;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Unity;
 
 namespace MelriTix.Modules.Services
 {
@@ -10,8 +14,29 @@ namespace MelriTix.Modules.Services
     /// Base for feature modules: every hook is virtual and does nothing, so a subclass overrides
     /// only what it needs and callers can invoke all hooks on any module.
     /// </summary>
-    public class BaseModule
+    public class BaseModule : IModule, ILorverelModule
     {
+        /// <summary>
+        /// Each module built is listed in ModuleLoader.Modules, so the calls made on every module
+        /// reach it.
+        /// </summary>
+        public BaseModule()
+        {
+            ModuleLoader.AddModule(GetType());
+        }
+
+        public virtual void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+        }
+
+        public virtual void OnInitialized(IContainerProvider containerProvider)
+        {
+        }
+
+        public virtual void RegisterServicesTypes(IUnityContainer container)
+        {
+        }
+
         public virtual async Task AppInitialized()
         {
             await Task.FromResult(true);

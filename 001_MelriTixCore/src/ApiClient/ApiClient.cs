@@ -2,6 +2,7 @@ using ModernHttpClient;
 using MelriTix.Core.Enum;
 using MelriTix.Core.Helpers;
 using MelriTix.Core.Services;
+using MelriTix.Core.Settings;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,8 +21,6 @@ namespace MelriTix.Core.ApiClient
 {
     public class ApiClient
     {
-        private const string BackendUrl = "https://backend.example/";
-
         /// <summary>
         /// Stored in Preferences under the key "Token". Reads as empty when it was never set, and
         /// then no Authorization header is sent.
@@ -74,7 +73,7 @@ namespace MelriTix.Core.ApiClient
                 }
                 requestContent.Add(imageContent, "image", "image.jpg");
 
-                var requestUri = new Uri(parameters.BackendUrl + "/" + parameters.MethodName);
+                var requestUri = new Uri(ApiRequestUrl.Combine(parameters.BackendUrl, parameters.MethodName));
                 using (var message = await client.PostAsync(requestUri, requestContent))
                 {
                     if
@@ -101,13 +100,13 @@ namespace MelriTix.Core.ApiClient
 
             var fileService = DependencyService.Get<IFileManager>();
             byte[] file = fileService.LoadFileToBufer(filePath, false);
-            var apiRequest = new ApiRequestBody<string>(BackendUrl, "api/FileApi/Upload?entityId="+ Uri.EscapeDataString(entityId ?? string.Empty) +"&propertyName="+ Uri.EscapeDataString(propertyName ?? string.Empty), null);
+            var apiRequest = new ApiRequestBody<string>(LorverelSettings.BackendUrl, "api/FileApi/Upload?entityId="+ Uri.EscapeDataString(entityId ?? string.Empty) +"&propertyName="+ Uri.EscapeDataString(propertyName ?? string.Empty), null);
          
             return await Upload(apiRequest, file,Path.GetFileName(filePath));
         }
 
         /// <summary>
-        /// Posts in the same way as the two-argument overload.
+        /// Posts in the same way as the two-argument overload, with the given file name.
         /// </summary>
         public async Task<StoredFileResult> Upload(ApiRequestBody<string> parameters, byte[] image ,string v)
         {
@@ -120,9 +119,9 @@ namespace MelriTix.Core.ApiClient
                 {
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
                 }
-                requestContent.Add(imageContent, "image", "image.jpg");
+                requestContent.Add(imageContent, "image", v);
 
-                var requestUri = new Uri(parameters.BackendUrl + "/" + parameters.MethodName);
+                var requestUri = new Uri(ApiRequestUrl.Combine(parameters.BackendUrl, parameters.MethodName));
                 using (var message = await client.PostAsync(requestUri, requestContent))
                 {
                     if
@@ -188,7 +187,7 @@ namespace MelriTix.Core.ApiClient
             }
             catch (HttpRequestException e)
             {
-                error = new ApiError(-100, $"Can not deserialize to {typeof(T)} type. {e.Message}");
+                error = new ApiError(-100, $"Can not reach the server. {e.Message}");
             }
             catch (SerializationException e)
             {

@@ -17,7 +17,7 @@ namespace MelriTix.Core.Controls
 
         public static readonly BindableProperty CustomPinsProperty = BindableProperty.Create("CustomPins", typeof(IEnumerable<CalloutPin>), typeof(PelrivikCustomMap), null);
 
-        public static readonly BindableProperty UseMapCenterAsCustomPinProperty = BindableProperty.Create("UserMapCenterAsCustomPin", typeof(bool), typeof(PelrivikCustomMap), null);
+        public static readonly BindableProperty UseMapCenterAsCustomPinProperty = BindableProperty.Create("UseMapCenterAsCustomPin", typeof(bool), typeof(PelrivikCustomMap), null);
 
         /// <summary>
         /// SelectedPin, MapCenter and MapRegion are TwoWay, so changes made on the control flow

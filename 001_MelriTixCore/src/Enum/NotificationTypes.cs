@@ -10,6 +10,7 @@ namespace MelriTix.Core.Enum
         PersonalMessage = 2,
         IncidentUpdate = 3,
         FacilityUpdate = 4,
-        ContactUpdate = 5
+        ContactUpdate = 5,
+        ServiceRequest = 6
     }
 }

@@ -8,6 +8,8 @@ namespace MelriTix.Core.Models
 	{
         public string Name { get; set; }
 
+        public string Description { get; set; }
+
         public string WebViewUri { get; set; }
 
         public string ImageUri { get; set; }

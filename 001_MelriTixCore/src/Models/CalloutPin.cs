@@ -228,5 +228,33 @@ namespace MelriTix.Core.Models
                 }
             }
         }
+
+        double _longitude;
+        public double Longitude
+        {
+            get { return _longitude; }
+            set
+            {
+                if (_longitude != value)
+                {
+                    _longitude = value;
+                    OnPropertyChanged(nameof(Longitude));
+                }
+            }
+        }
+
+        double _latitude;
+        public double Latitude
+        {
+            get { return _latitude; }
+            set
+            {
+                if (_latitude != value)
+                {
+                    _latitude = value;
+                    OnPropertyChanged(nameof(Latitude));
+                }
+            }
+        }
     }
 }

@@ -47,9 +47,6 @@ namespace MelriTix.Core.Repositories
 
         private static StorageRepository<T> CreateStorage()
         {
-            // Akavache wants ApplicationName set before its caches are used. This runs on the
-            // first read of Current for each T, always with the same name.
-            BlobCache.ApplicationName = "appName";
                 return new StorageRepository<T>();
         }
 

@@ -4,14 +4,16 @@ using System.Threading.Tasks;
 using MelriTix.Core.Enum;
 using MelriTix.Core.Options;
 using MelriTix.Core.Models;
+using Prism.Modularity;
 using Unity;
 
 namespace MelriTix.Core.Services
 {
     /// <summary>
     /// This interface handle the logic of the different modules in the app from the framework.
+    /// It extends IModule, so a module that lists it maps the Prism calls to its own methods.
     /// </summary>
-    public interface ISheshaModule
+    public interface ISheshaModule : IModule
 	{
 		Task AppInitialized();
 		Task AfterLogingOut();
@@ -20,7 +22,7 @@ namespace MelriTix.Core.Services
         Task InAppBackgroundTask();
         Task<List<InboxItem>> GetInboxItems();
 		Task AfterRegisteringSynchronise();
-        Task<List<MenuItemOptions>> GetMenuItems(SidebarSectionType sidebar = SidebarSectionType.HomeMenu);
+        Task<List<MenuItemOptions>> GetMenuItems(SidebarSectionType sidebar = SidebarSectionType.Main);
 
         /// <summary>
         /// Called with the Unity container so a module can add its own type registrations.

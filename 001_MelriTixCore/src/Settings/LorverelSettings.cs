@@ -8,7 +8,7 @@ using Xamarin.Forms.Maps;
 
 namespace MelriTix.Core.Settings
 {
-    public static class LorverelSettings
+    public class LorverelSettings
     {
         static string UserInfo
         {
@@ -329,8 +329,8 @@ namespace MelriTix.Core.Settings
 
         /// <summary>
         /// Reads a stored date, treating DateTime.MinValue as "never set" because every nullable
-        /// date setter stores MinValue in place of null. The default is returned only for that
-        /// exact sentinel; any other date on the first or last calendar day still becomes null.
+        /// date setter stores MinValue in place of null. The default is returned for that sentinel
+        /// and for any other date on the first or last calendar day.
         /// </summary>
         static DateTime? GetDate(string name, DateTime? defaultValue = null)
         {
@@ -344,7 +344,7 @@ namespace MelriTix.Core.Settings
                 // counts as no date. For example, MinValue plus a few hours passes the equality
                 // check above but is still rejected here.
                 if (date.Date == DateTime.MinValue.Date || date.Date == DateTime.MaxValue.Date)
-                    return null;
+                    return defaultValue;
 
                 return date;
             }

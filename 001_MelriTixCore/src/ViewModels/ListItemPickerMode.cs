@@ -13,6 +13,16 @@ namespace MelriTix.Core.ViewModels
 		/// <summary>
 		/// Query the backing store for each char entered.
 		/// </summary>
-		QueryBackingStoreForList
+		QueryBackingStoreForList,
+
+		/// <summary>
+		/// No picking: the list is only shown.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// Several items can be picked.
+		/// </summary>
+		Multiple
 	}
 }
