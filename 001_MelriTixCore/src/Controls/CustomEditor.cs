@@ -59,5 +59,16 @@ namespace MelriTix.Core.Controls
                 OnPropertyChanged(nameof(BorderRadius));
             }
         }
+
+        /// <summary>
+        /// How the field is presented (e.g. "TextBoxOnly"); only stored, like the border values.
+        /// </summary>
+        public static readonly BindableProperty FieldDisplayModeProperty = BindableProperty.Create("FieldDisplayMode", typeof(string), typeof(CustomEditor), null);
+
+        public string FieldDisplayMode
+        {
+            get => (string)GetValue(FieldDisplayModeProperty);
+            set => SetValue(FieldDisplayModeProperty, value);
+        }
     }
 }

@@ -5,7 +5,7 @@ namespace MelriTix.Core.Controls
     /// </summary>
     public enum ShapeType
     {
-        Box,
+        Rectangle,
         Circle,
         CircleIndicator
     }

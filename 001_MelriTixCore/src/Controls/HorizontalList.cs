@@ -1,0 +1,79 @@
+using System.Collections;
+using System.Collections.Specialized;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace MelriTix.Core.Controls
+{
+    /// <summary>
+    /// Row of views built from ItemTemplate, one per item of ItemsSource, rebuilt when the source
+    /// or its contents change. The item views carry their own tap handling; SelectedItem and
+    /// SelectedCommand are held for the bound view model.
+    /// </summary>
+    public class HorizontalList : StackLayout
+    {
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IEnumerable), typeof(HorizontalList), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((HorizontalList)bindable).OnItemsSourceChanged(oldValue, newValue));
+
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create("ItemTemplate", typeof(DataTemplate), typeof(HorizontalList), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((HorizontalList)bindable).Populate());
+
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(HorizontalList), null, BindingMode.TwoWay);
+
+        public static readonly BindableProperty SelectedCommandProperty = BindableProperty.Create("SelectedCommand", typeof(ICommand), typeof(HorizontalList), null);
+
+        public HorizontalList()
+        {
+            Orientation = StackOrientation.Horizontal;
+        }
+
+        public IEnumerable ItemsSource
+        {
+            get => (IEnumerable)GetValue(ItemsSourceProperty);
+            set => SetValue(ItemsSourceProperty, value);
+        }
+
+        public DataTemplate ItemTemplate
+        {
+            get => (DataTemplate)GetValue(ItemTemplateProperty);
+            set => SetValue(ItemTemplateProperty, value);
+        }
+
+        public object SelectedItem
+        {
+            get => GetValue(SelectedItemProperty);
+            set => SetValue(SelectedItemProperty, value);
+        }
+
+        public ICommand SelectedCommand
+        {
+            get => (ICommand)GetValue(SelectedCommandProperty);
+            set => SetValue(SelectedCommandProperty, value);
+        }
+
+        void OnItemsSourceChanged(object oldValue, object newValue)
+        {
+            if (oldValue is INotifyCollectionChanged oldCollection)
+                oldCollection.CollectionChanged -= OnCollectionChanged;
+            if (newValue is INotifyCollectionChanged newCollection)
+                newCollection.CollectionChanged += OnCollectionChanged;
+            Populate();
+        }
+
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Populate();
+
+        void Populate()
+        {
+            Children.Clear();
+            if (ItemsSource == null)
+                return;
+
+            foreach (var item in ItemsSource)
+            {
+                var view = ItemTemplateViews.Create(ItemTemplate, item, this);
+                if (view != null)
+                    Children.Add(view);
+            }
+        }
+    }
+}
