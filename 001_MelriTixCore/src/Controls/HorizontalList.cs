@@ -6,11 +6,11 @@ using Xamarin.Forms;
 namespace MelriTix.Core.Controls
 {
     /// <summary>
-    /// Row of views built from ItemTemplate, one per item of ItemsSource, rebuilt when the source
-    /// or its contents change. The item views carry their own tap handling; SelectedItem and
+    /// Row of views built from ItemTemplate, one per item of ItemsSource in its own column, rebuilt
+    /// when the source or its contents change. The item views carry their own tap handling; SelectedItem and
     /// SelectedCommand are held for the bound view model.
     /// </summary>
-    public class HorizontalList : StackLayout
+    public class HorizontalList : Grid
     {
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IEnumerable), typeof(HorizontalList), null,
             propertyChanged: (bindable, oldValue, newValue) => ((HorizontalList)bindable).OnItemsSourceChanged(oldValue, newValue));
@@ -21,11 +21,6 @@ namespace MelriTix.Core.Controls
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(HorizontalList), null, BindingMode.TwoWay);
 
         public static readonly BindableProperty SelectedCommandProperty = BindableProperty.Create("SelectedCommand", typeof(ICommand), typeof(HorizontalList), null);
-
-        public HorizontalList()
-        {
-            Orientation = StackOrientation.Horizontal;
-        }
 
         public IEnumerable ItemsSource
         {
@@ -68,11 +63,12 @@ namespace MelriTix.Core.Controls
             if (ItemsSource == null)
                 return;
 
+            var column = 0;
             foreach (var item in ItemsSource)
             {
                 var view = ItemTemplateViews.Create(ItemTemplate, item, this);
                 if (view != null)
-                    Children.Add(view);
+                    Children.Add(view, column++, 0);
             }
         }
     }
