@@ -1,6 +1,3 @@
-using Shesha.Models;
-using Shesha.Services;
-using Shesha.Utilities;
 using MelriTix.Core.Helpers;
 using MelriTix.Core.ViewModels;
 using Xamarin.Forms;

@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
 using Microsoft.AppCenter.Crashes;
 using System.Net.Http;
-using Shesha.Services;
-using Shesha.Entities;
 using MelriTix.Core.Extensions;
 
 namespace MelriTix.Core.Views
