@@ -1,5 +1,4 @@
 using Akavache;
-using MelriTix.Core.AkavacheService;
 
 namespace MelriTix.Core.Models
 {

@@ -13,7 +13,7 @@ using MelriTix.Modules.UserProfile.Models;
 using MelriTix.Modules.UserProfile.Options;
 using MelriTix.Core.Settings;
 using Acr.UserDialogs;
-using MelriTix.Core.Common;
+using ApiClient = MelriTix.Core.ApiClient;
 using MelriTix.Core.Enum;
 using MelriTix.Core.Extensions;
 using UserProfileModel = MelriTix.Core.Models.UserProfile;
