@@ -11,6 +11,7 @@ using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
+using Microsoft.AspNetCore.WebUtilities;
 
 namespace RenvaNo.Backend.Endpoints
 {
@@ -127,17 +128,30 @@ namespace RenvaNo.Backend.Endpoints
             var otps = new Dictionary<string, (string Code, long UserId, DateTime Expires)>(StringComparer.OrdinalIgnoreCase);
             var resets = new List<(long UserId, DateTime Requested)>();
 
-            // Password grant: form grant_type=password, username, password.
+            // Password grant: form grant_type=password, username, password (a JSON body with the
+            // same names is read too).
             app.MapPost("/token", async (HttpContext context) =>
             {
-                if (!context.Request.HasFormContentType)
-                    return Results.Json(new { error = "invalid_request", error_description = "The request must be form encoded." }, Store.Json, statusCode: 400);
-                var form = await context.Request.ReadFormAsync();
-                if (form["grant_type"] != "password")
+                string body;
+                using (var reader = new StreamReader(context.Request.Body))
+                    body = await reader.ReadToEndAsync();
+                Dictionary<string, string> form;
+                try
+                {
+                    form = (context.Request.ContentType ?? "").Contains("json")
+                        ? JsonNode.Parse(body).AsObject().ToDictionary(p => p.Key, p => p.Value?.ToString(), StringComparer.OrdinalIgnoreCase)
+                        : QueryHelpers.ParseQuery(body).ToDictionary(p => p.Key, p => p.Value.ToString(), StringComparer.OrdinalIgnoreCase);
+                }
+                catch (Exception e) when (e is JsonException || e is InvalidOperationException)
+                {
+                    return Results.Json(new { error = "invalid_request" }, Store.Json, statusCode: 400);
+                }
+                string Field(string name) => form.TryGetValue(name, out var value) ? value : null;
+                if (Field("grant_type") != "password")
                     return Results.Json(new { error = "unsupported_grant_type" }, Store.Json, statusCode: 400);
                 User user;
-                lock (store.Lock) user = store.FindLogin(form["username"]);
-                if (user == null || user.InactiveFlag || string.IsNullOrEmpty(user.Password) || user.Password != form["password"])
+                lock (store.Lock) user = store.FindLogin(Field("username"));
+                if (user == null || user.InactiveFlag || string.IsNullOrEmpty(user.Password) || user.Password != Field("password"))
                     return Results.Json(new { error = "invalid_grant", error_description = "The user name or password is incorrect." }, Store.Json, statusCode: 400);
                 return Store.Ok(new Dictionary<string, object>
                 {
