@@ -126,7 +126,6 @@ namespace RenvaNo.Backend.Endpoints
             var backends = store.Section<List<BackendDetails>>("backends") ?? new List<BackendDetails>();
             // One-time codes issued, by the e-mail address or mobile number they were sent to.
             var otps = new Dictionary<string, (string Code, long UserId, DateTime Expires)>(StringComparer.OrdinalIgnoreCase);
-            var resets = new List<(long UserId, DateTime Requested)>();
 
             // Password grant: form grant_type=password, username, password (a JSON body with the
             // same names is read too).
@@ -296,7 +295,6 @@ namespace RenvaNo.Backend.Endpoints
                     var user = store.Users.FirstOrDefault(u => !u.InactiveFlag && string.Equals(u.Email, model?.Email?.Trim(), StringComparison.OrdinalIgnoreCase));
                     if (user == null)
                         return Store.Ok(new { IsSuccess = false, Message = "No account uses this e-mail address" });
-                    resets.Add((user.Id, Store.Now));
                     return Store.Ok(new { IsSuccess = true, Message = "A password reset link was sent to " + user.Email });
                 }
             });
