@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xamarin.Forms;
 using MelriTix.Core.Settings;
 using MelriTix.Core.Controls;
@@ -79,6 +80,7 @@ namespace MelriTix.Core.Options
         public int? OrderIndex { get; set; }
         public bool IsGroup { get; set; }
         public bool IsExpanded { get; set; }
+        public IEnumerable<MenuItemOptions> ChildItems { get; set; }
         public bool IsFeaturedDrilldown { get; set; }
         public object FeaturedDrilldownObject { get; set; }
         public bool ShowIfUnauthenticated { get; set; }

@@ -2,7 +2,6 @@ using MelriTix.Core.Controls;
 using MelriTix.Core.Options;
 using System.Collections.Generic;
 using MelriTix.Core.Services;
-using MelriTix.Core.Helpers.HelpersClasses;
 
 namespace MelriTix.Modules.Home.Options
 {

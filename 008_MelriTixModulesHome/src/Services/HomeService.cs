@@ -4,7 +4,6 @@ using MelriTix.Core.Models;
 using MelriTix.Core.Repositories;
 using MelriTix.Core.Services;
 using MelriTix.Core.Settings;
-using MelriTix.Modules.Home.Models;
 using System.Linq;
 using System.Net.Http;
 using System.Reactive.Linq;

@@ -1,5 +1,4 @@
 using MelriTix.Core.Models;
-using MelriTix.Modules.Home.Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -22,6 +22,7 @@ using System.Linq;
 using MelriTix.Core.Models;
 using FormsToolkit;
 using Xamarin.Essentials;
+using Prism.AppModel;
 
 namespace MelriTix.Modules.Home.ViewModels
 {
@@ -458,7 +459,7 @@ namespace MelriTix.Modules.Home.ViewModels
 
         private async Task<List<MenuItemOptions>> GetModuleSpecific()
         {
-            return await _container.ExecuteModulesMethods(x => x.GetMenuItems(SidebarSectionType.Home));
+            return await _container.ExecuteModulesMethods(x => x.GetMenuItems(SidebarSectionType.Main));
         }
 
 

@@ -49,15 +49,13 @@ namespace MelriTix.Modules.Home.Views
 
         private async Task CheckingForAppUpdates()
         {
-            // Read before the refresh above, so the store link comes from the settings held before
-            // this check.
-            AppUpdate appUpdate = LorverelSettings.AppUpdate;
             var viewModel = this.BindingContext as GridHomePageViewModel;
             if (!_CheckedForNewVersion)
             {
                 // Refreshes the update settings before LorverelSettings.AppUpdate is read in
                 // IsNewerVersionAvailable, so this await must come first.
                 await viewModel.CheckAppUpdates();
+                AppUpdate appUpdate = LorverelSettings.AppUpdate;
                 viewModel.IsBusy = true;
                 bool isNewerVersionAvailable = IsNewerVersionAvailable();
                 viewModel.IsBusy = false;
@@ -90,8 +88,8 @@ namespace MelriTix.Modules.Home.Views
         }
 
         /// <summary>
-        /// Compares versions as doubles after stripping non-alphanumeric characters from the
-        /// installed version only, e.g. "1.2.3" becomes "123". Returns false when either value
+        /// Compares versions as doubles after stripping non-alphanumeric characters from both
+        /// versions, e.g. "1.2.3" becomes "123". Returns false when either value
         /// fails to parse or any exception occurs, so a failed check never prompts.
         /// </summary>
         private bool IsNewerVersionAvailable()
@@ -99,7 +97,7 @@ namespace MelriTix.Modules.Home.Views
             bool isNewerVersionAvailable = false;
             try
             {
-                string latestVersionNoStr = LorverelSettings.AppUpdate?.VersionNo;
+                string latestVersionNoStr = LorverelSettings.AppUpdate?.VersionNo?.RemoveAllNonAlphaNumericCharacters();
                 var versionRetrievalService = DependencyService.Get<IVersionRetrievalService>();
                 string installedVersionNoStr = versionRetrievalService.Version;
                 installedVersionNoStr = installedVersionNoStr.RemoveAllNonAlphaNumericCharacters();

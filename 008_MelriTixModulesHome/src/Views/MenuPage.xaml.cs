@@ -18,8 +18,8 @@ namespace MelriTix.Modules.Home.Views
             // User details are read once at construction, so the header does not refresh on later
             // appearances.
             var user = Core.Settings.LorverelSettings.GetUserInfo();
-            userName.Text = user.FullName;
-            userEmail.Text = user.Email;
+            userName.Text = user?.FullName;
+            userEmail.Text = user?.Email;
         }
 
         protected override void OnAppearing()

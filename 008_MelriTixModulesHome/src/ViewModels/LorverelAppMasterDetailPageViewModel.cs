@@ -14,13 +14,13 @@ using Xamarin.Forms;
 
 namespace MelriTix.Modules.Home.ViewModels
 {
-    public class SheshaAppMasterDetailPageViewModel : PrismBaseViewModel, IDestructible, INavigatingAware
+    public class LorverelAppMasterDetailPageViewModel : PrismBaseViewModel, IDestructible, INavigatingAware
     {
         private readonly IUnityContainer _unityContainer;
         private readonly IHomeModuleConfiguration _configuration;
         private bool initialized = false;
 
-        public SheshaAppMasterDetailPageViewModel(INavigationService navigationService, IUnityContainer unityContainer) : base(navigationService)
+        public LorverelAppMasterDetailPageViewModel(INavigationService navigationService, IUnityContainer unityContainer) : base(navigationService)
         {
             _unityContainer = unityContainer;
             _configuration = _unityContainer.Resolve<IHomeModuleConfiguration>();
@@ -169,9 +169,7 @@ namespace MelriTix.Modules.Home.ViewModels
                         if (item.Title.ToLower().Equals("logout"))
                         {
                             // Sign-out is posted as a second main-thread action, so clearing the
-                            // token and the absolute navigation run after the current action's
-                            // checks below; the item still falls through to the featured,
-                            // external-app or plain navigation branches.
+                            // token and the absolute navigation run after the current action ends.
                             Device.BeginInvokeOnMainThread(async () =>
                             {
                                 SheshaSettings.Token = string.Empty;
@@ -179,6 +177,7 @@ namespace MelriTix.Modules.Home.ViewModels
                                 // the whole navigation stack with the target page.
                                 await _navigationService.NavigateAsync($"/{item.DrillDownPage}");
                             });
+                            return;
                         }
 
                         if (item.IsFeaturedDrilldown)
