@@ -458,7 +458,7 @@ namespace MelriTix.Modules.Home.ViewModels
 
         private async Task<List<MenuItemOptions>> GetModuleSpecific()
         {
-            return await _container.ExecuteModulesMethods(x => x.GetMenuItems(SidebarSectionType.Home));
+            return await _container.ExecuteModulesMethods(x => x.GetMenuItems(SidebarSectionType.Main));
         }
 
 
