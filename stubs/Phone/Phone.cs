@@ -156,7 +156,7 @@ namespace PhoneStandIn
                 case "": case "screen": return null;
                 case "tap":
                     return Tap(View.Items.FirstOrDefault(i => int.TryParse(rest, out var n) && i.Number == n)
-                        ?? Match(View.Items.Where(i => i.Tap != null), rest), rest);
+                        ?? Match(View.Items.Where(i => i.Tap != null), rest) ?? Match(View.Items, rest), rest);
                 case "row":
                     return Tap(View.Items.FirstOrDefault(i => int.TryParse(rest, out var r) && i.Row == r), line);
                 case "type": return Type(rest);
