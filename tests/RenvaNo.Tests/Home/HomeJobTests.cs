@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
+using Akavache;
 using MelriTix.Core.Repositories;
 using MelriTix.Core.Settings;
 using MelriTix.Modules.Home.Views;
