@@ -40,7 +40,7 @@ namespace PhoneStandIn
         /// Starts the app with the given data folder (RENVANO_DATA) and host map (RENVANO_HOSTS,
         /// `name=127.0.0.1:port,...`); null keeps the setting. Returns once the first screen is shown.
         /// </summary>
-        public static Phone Start(Func<Application> createApp, string dataFolder = null, string hosts = null)
+        public static Phone StartWith(Func<Application> createApp, string dataFolder = null, string hosts = null)
         {
             _one.Wait();
             try
@@ -128,10 +128,11 @@ namespace PhoneStandIn
         /// <summary>Runs one command, lets the app settle, and returns the screen with what was shown meanwhile.</summary>
         public string Do(string command)
         {
+            if (_quit) return "the phone is off\n";
             string note;
             try { note = Run(command.Trim()); }
             catch (Exception e) { note = $"could not {command}: {e.GetBaseException().Message}"; }
-            if (_quit) return note ?? "bye";
+            if (_quit) return note ?? "bye\n";
             var busy = !Settle();
             View = Read();
             var screen = new StringBuilder(View.ToString());

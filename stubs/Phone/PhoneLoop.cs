@@ -41,7 +41,8 @@ namespace PhoneStandIn
             Exception error = null;
             using (var done = new ManualResetEventSlim())
             {
-                Post(_ => { try { d(state); } catch (Exception e) { error = e; } finally { done.Set(); } }, null);
+                if (!Enqueue(_ => { try { d(state); } catch (Exception e) { error = e; } finally { done.Set(); } }, null, false))
+                    throw new InvalidOperationException("the phone is off");
                 done.Wait();
             }
             if (error != null) throw new AggregateException(error);
@@ -78,11 +79,11 @@ namespace PhoneStandIn
         /// <summary>Stops the loop after the work already queued.</summary>
         public void Stop() => _queue.CompleteAdding();
 
-        private void Enqueue(SendOrPostCallback d, object state, bool quiet)
+        private bool Enqueue(SendOrPostCallback d, object state, bool quiet)
         {
             if (!quiet) { Interlocked.Increment(ref _busy); Touch(); }
-            try { _queue.Add((d, state, quiet)); }
-            catch (InvalidOperationException) { if (!quiet) Interlocked.Decrement(ref _busy); } // stopped
+            try { _queue.Add((d, state, quiet)); return true; }
+            catch (InvalidOperationException) { if (!quiet) Interlocked.Decrement(ref _busy); return false; } // stopped
         }
 
         private void Touch() => Interlocked.Exchange(ref _lastActivity, Stopwatch.GetTimestamp());

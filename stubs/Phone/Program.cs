@@ -23,9 +23,9 @@ namespace PhoneStandIn
 {
     public sealed partial class Phone
     {
-        /// <summary>Starts the real RenvaNo app (see the other overload).</summary>
+        /// <summary>Starts the real RenvaNo app (see StartWith).</summary>
         public static Phone Start(string dataFolder = null, string hosts = null) =>
-            Start(() => new RenvaNo.App(), dataFolder, hosts);
+            StartWith(() => new RenvaNo.App(), dataFolder, hosts);
     }
 
     public static class Program
