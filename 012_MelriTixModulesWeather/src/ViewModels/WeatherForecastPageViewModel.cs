@@ -239,6 +239,7 @@ namespace MelriTix.Modules.Weather.ViewModels
 
         private void RequestWeatherData()
         {
+            OnNavigatingTo(null);
         }
 
         private void OnRefreshCommand()
@@ -291,6 +292,7 @@ namespace MelriTix.Modules.Weather.ViewModels
                         {
                             TwelveHourForecast = new ObservableRangeCollection<HourlyForecastModel>();
                             TwelveHourForecast.ReplaceRange(twelveHourweatherInfo);
+                            LastUpdated = WeatherSheshaSettings.LastUpdated;
                             ShowLoader = false;
                             loader.Dispose();
                         }
@@ -321,6 +323,7 @@ namespace MelriTix.Modules.Weather.ViewModels
 
                             DailyForecasts = new ObservableRangeCollection<DailyForecast>();
                             DailyForecasts.ReplaceRange(weatherInfo.DailyForecasts);
+                            LastUpdated = WeatherSheshaSettings.LastUpdated;
                             ShowLoader = false;
                             loader.Dispose();
                         }

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Xamarin.Forms;
 
-namespace WeatherModule.Converters
+namespace MelriTix.Modules.Weather.Converters
 {
     /// <summary>
     /// Maps a numeric weather condition id to a bundled icon file name for binding; several ids
