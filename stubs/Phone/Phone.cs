@@ -42,7 +42,8 @@ namespace PhoneStandIn
         /// </summary>
         public static Phone StartWith(Func<Application> createApp, string dataFolder = null, string hosts = null)
         {
-            _one.Wait();
+            if (!_one.Wait(TimeSpan.FromMinutes(2)))
+                throw new TimeoutException("another phone is still on: Quit it first (using var phone = Phone.Start(...))");
             try
             {
                 if (dataFolder != null) Environment.SetEnvironmentVariable("RENVANO_DATA", dataFolder);
