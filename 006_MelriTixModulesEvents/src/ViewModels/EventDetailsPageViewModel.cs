@@ -13,6 +13,8 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using CalloutPin = MelriTix.Core.Models.CalloutPin;
+using Map = Xamarin.Essentials.Map;
 namespace MelriTix.Modules.Events.ViewModels
 {
     // ReSharper disable once ClassNeverInstantiated.Global
@@ -267,7 +269,7 @@ namespace MelriTix.Modules.Events.ViewModels
 
         private bool enableAttendingButton;
 
-        private bool EnableAttendingButton
+        public bool EnableAttendingButton
         {
             get => enableAttendingButton;
             set
@@ -508,14 +510,14 @@ namespace MelriTix.Modules.Events.ViewModels
         /// <summary>
         /// Maps the response's status text to button state and column widths. The chosen answer's
         /// button is disabled and its column collapsed to zero width, so only the opposite choice
-        /// stays visible. For example, "Attending" gives first column 0 and second column 1*. The
-        /// response must not be null.
+        /// stays visible. For example, "Attending" gives first column 0 and second column 1*. A
+        /// null response counts as no answer.
         /// </summary>
         private void ButtonManipulation(RsvpResponse response)
         {
             // Blank text, "awaitingresponse" and any unknown text all show both buttons at equal
             // 1* widths.
-            if (string.IsNullOrWhiteSpace(response.AttendanceStatusText))
+            if (string.IsNullOrWhiteSpace(response?.AttendanceStatusText))
             {
                 EnableAttendingButton = true;
                 EnableNotAttendingButton = true;
@@ -602,7 +604,7 @@ namespace MelriTix.Modules.Events.ViewModels
                     MapPosition = new
                         Position(Event.Latitude.Value, Event.Longitude.Value);
                     // The pin copies its coordinates from MapCenter, so it matches the map centre.
-                    EventPin = new CalloutPin { Latitude = MapCenter.Latitude, Longitude = MapCenter.Longitude, Title = "Event Location" };
+                    EventPin = new CalloutPin { Position = MapCenter, Latitude = MapCenter.Latitude, Longitude = MapCenter.Longitude, Title = "Event Location" };
                     // A fresh collection on each navigation keeps only the current event's pin.
                     Pins = new MvvmHelpers.ObservableRangeCollection<CalloutPin>();
                     Pins.Add(EventPin);

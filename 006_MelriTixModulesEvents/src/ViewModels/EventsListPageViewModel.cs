@@ -44,10 +44,11 @@ namespace MelriTix.Modules.Events.ViewModels
         }
 
 
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             // Filtering works on the list already loaded, so once filtered to one category the
             // other categories are gone until ListItems is reloaded.
+            await Init();
             if (ListItems?.Count() > 0)
             {
                 if (parameters.ContainsKey("conference"))
@@ -81,9 +82,6 @@ namespace MelriTix.Modules.Events.ViewModels
                 // leaves it false.
                 HasNoEvents = ListItems == null;
             }
-
-            // The base call runs after filtering, so it sees the filtered ListItems.
-            base.OnNavigatingTo(parameters);
         }
 
         public IObservable<IEnumerable<Event>> GetFullList()

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-using MelriTix.Extensions;
+using MelriTix.Core.Extensions;
 using MelriTix.Modules.Events.Services;
 using MelriTix.Modules.Events.Models;
 using MelriTix.Core.ViewModels;
@@ -152,7 +152,7 @@ namespace MelriTix.Modules.Events.ViewModels
         }        
 
         private bool _enableAttendingButton;
-        bool EnableAttendingButton
+        public bool EnableAttendingButton
         {
             get => _enableAttendingButton;
             set

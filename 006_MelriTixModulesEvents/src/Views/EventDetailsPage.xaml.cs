@@ -87,7 +87,7 @@ namespace MelriTix.Modules.Events.Views
 
             map.PropertyChanged += (sender, e) =>
             {
-                var m = (Map)sender;
+                var m = (Xamarin.Forms.Maps.Map)sender;
 
                 if (m.VisibleRegion != null)
                 {
