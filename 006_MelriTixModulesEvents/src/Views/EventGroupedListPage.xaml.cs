@@ -16,8 +16,9 @@ namespace MelriTix.Modules.Events.Views
 
         void OnEventSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            // Clearing the selection lets the same row be tapped again.
-            eventListView.SelectedItem = null;
+            // Clearing the selection lets the same row be tapped again; it waits for the tap
+            // command, which reads the selected event.
+            Device.BeginInvokeOnMainThread(() => eventListView.SelectedItem = null);
         }
 
         protected override void OnAppearing()
