@@ -18,10 +18,16 @@ namespace RenvaNo.Tests.Events
             ((Event)page.BindingContext.GetType().GetProperty("Event").GetValue(page.BindingContext)).Name;
 
         [Fact]
-        public void Event_details_show_the_event_its_map_and_answer_and_store_a_new_answer()
+        public void Event_details_show_the_featured_or_tapped_event_its_map_and_answer_and_store_a_new_answer()
         {
             using (var session = new EventsSession())
             {
+                var featured = session.Do("tap Event Details");
+                Assert.Contains("== Mirirex Business Sales Conference ==", featured);
+                Assert.Contains("Thandi Nkosi", featured);
+                Assert.DoesNotContain("(Attend)", featured);
+                session.Do("back");
+
                 session.Do("go EventCategoriesPage");
                 session.Do("tap All Events");
                 var screen = session.Do("row 2");
