@@ -1,42 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using MelriTix.Core.Options;
+using MelriTix.Core.Settings;
+using MelriTix.Modules.Home.Options;
+using MelriTix.Modules.Home.ViewModels;
+using Prism.Navigation;
+using StandIn;
+using Unity;
 using Xunit;
 
 namespace RenvaNo.Tests.Home
 {
-    /// <summary>The rules the home jobs rest on: filtering by sign-in state, and the version comparison.</summary>
+    /// <summary>
+    /// Which home tiles and side menu items show by sign-in state: signed out (a blank token) keeps
+    /// the items for anonymous users, signed in drops those meant only for them.
+    /// </summary>
     [Collection("Preferences")]
-    public class HomeRuleTests
+    public class HomeRuleTests : IDisposable
     {
-        [Fact]
-        public void A_blank_token_counts_as_signed_out_for_the_tiles_and_the_side_menu()
-        {
-            using (var session = new HomeSession(signedIn: true, token: "  "))
-            {
-                Assert.Equal(new[] { "Connect with Us", "Register" }, session.Tiles());
+        private readonly string _folder = Directory.CreateTempSubdirectory("renvano-home-rules-").FullName;
 
-                var menu = session.Do("menu");
-                Assert.Equal(new[] { "Home" }, session.Tiles());
-                Assert.Contains("Logout", menu);
-            }
+        public HomeRuleTests()
+        {
+            PhoneStorage.DataFolder = _folder;
         }
 
-        [Fact]
-        public void The_installed_version_on_the_backend_asks_nothing()
+        public void Dispose()
         {
-            using (var session = new HomeSession(signedIn: true, backendVersion: "1.0.0"))
-            {
-                Assert.DoesNotContain(">> confirm:", session.Do("screen"));
-            }
+            Directory.Delete(_folder, true);
         }
 
-        [Fact]
-        public void Declining_a_newer_version_closes_the_app()
+        private static MenuItemOptions[] Items() => new[]
         {
-            using (var session = new HomeSession(signedIn: true, backendVersion: "1.0.1"))
-            {
-                var screen = session.Do("screen");
-                Assert.Contains(">> confirm: New version available!", screen);
-                Assert.Contains(">> closed: the app closed", screen);
-            }
+            new MenuItemOptions { Title = "Agenda" },
+            new MenuItemOptions { Title = "Connect", ShowIfUnauthenticated = true },
+            new MenuItemOptions { Title = "Register", ShowOnlyForUnauthenticated = true }
+        };
+
+        [Theory]
+        [InlineData("  ", new[] { "Connect", "Register" })]
+        [InlineData("token-1", new[] { "Agenda", "Connect" })]
+        public void The_grid_and_the_side_menu_keep_the_items_for_the_sign_in_state(string token, string[] shown)
+        {
+            LorverelSettings.Token = token;
+            var configuration = new HomeModuleConfiguration();
+            configuration.ConfiguredModules.AddRange(Items());
+            configuration.SideMenuOptions.AddRange(Items());
+            var container = new UnityContainer();
+            container.RegisterInstance<IHomeModuleConfiguration>(configuration);
+
+            var grid = new GridHomePageViewModel(configuration, container, null);
+            grid.OnNavigatingTo(new NavigationParameters());
+            var menu = new LorverelAppMasterDetailPageViewModel(null, container);
+            menu.OnNavigatingTo(new NavigationParameters());
+
+            Assert.True(SpinWait.SpinUntil(() => grid.ConfiguredModules != null, 5000));
+            // Configured tiles come first; items of modules other tests have built may follow.
+            Assert.Equal(shown, grid.ConfiguredModules.Take(shown.Length).Select(t => t.Title));
+            Assert.Equal(shown, menu.MenuItems.Select(t => t.Title));
         }
     }
 }

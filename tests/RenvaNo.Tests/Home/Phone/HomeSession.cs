@@ -14,8 +14,8 @@ namespace RenvaNo.Tests.Home
 {
     /// <summary>
     /// The backend stand-in on a free port and the phone stand-in running the app, either signed out
-    /// or signed in as Anna Botha (token from the backend's /token unless one is given, kept in the
-    /// phone's preferences as login keeps it). The backend's app update can be given another version.
+    /// or signed in as Anna Botha (token from the backend's /token, kept in the phone's preferences
+    /// as login keeps it). The backend's app update can be given another version.
     /// </summary>
     public sealed class HomeSession : IDisposable
     {
@@ -25,7 +25,7 @@ namespace RenvaNo.Tests.Home
 
         public Phone Phone { get; }
 
-        public HomeSession(bool signedIn, string backendVersion = null, int? notificationBadge = null, string token = null)
+        public HomeSession(bool signedIn, string backendVersion = null, int? notificationBadge = null)
         {
             _folder = Directory.CreateTempSubdirectory("renvano-home-").FullName;
             _backend = BackendServer.Start("http://127.0.0.1:0", backendVersion == null ? null : DataWithVersion(backendVersion));
@@ -34,7 +34,7 @@ namespace RenvaNo.Tests.Home
             var preferences = new Dictionary<string, object>();
             if (signedIn)
             {
-                preferences["Token"] = token ?? Token(address);
+                preferences["Token"] = Token(address);
                 preferences["BackendUrl"] = $"http://{BackendHost}/";
                 preferences["LocalUserInfo"] = JsonConvert.SerializeObject(new Employee
                 {
