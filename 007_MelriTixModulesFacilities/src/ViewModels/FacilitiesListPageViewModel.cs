@@ -9,7 +9,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using MelriTix.Modules.Facilities.Options;
 using MelriTix.Modules.Facilities.Services;
-using MelriTix.Modules.Facilities.Helpers;
 using MelriTix.Modules.Facilities.Models;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;

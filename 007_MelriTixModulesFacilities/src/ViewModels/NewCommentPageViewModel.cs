@@ -148,7 +148,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
             {
                  PostedByUserType = 0 ,
                  PostedByAlias = person?.FullName,
-                 PostedByUserId = person!=null ? person.Id : 0,
+                 PostedByUserId = SheshaSettings.UserId,
                  IsPrivate = false
             };
         }

@@ -210,7 +210,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
                 Comment.Rating = rating;
                 Comment.PostedDate = DateTime.Now;
                 // A missing user is sent with id 0.
-                Comment.PostedByUserId = person !=null ? person.Id : 0;
+                Comment.PostedByUserId = SheshaSettings.UserId;
 
                 var newComment = await _dataService.SaveCommentAsync(Comment);
 

@@ -63,7 +63,7 @@ namespace MelriTix.Modules.Facilities.Views
                 }
 
                 if (BindingContext is FacilityDetailsPageViewModel viewModel
-                    && !ToolbarItems.Any())
+                    && ToolbarItems.Count <= 1)
                 {
                     if (Device.RuntimePlatform == Device.iOS)
                     {
@@ -153,7 +153,7 @@ namespace MelriTix.Modules.Facilities.Views
             // change.
             _map.PropertyChanged += (sender, e) =>
             {
-                var map = (Map)sender;
+                var map = (Xamarin.Forms.Maps.Map)sender;
                 if (map.VisibleRegion != null && vm.MapPosition != null)
                 {
                     // Latitude and Longitude are nullable and read with .Value, so a facility

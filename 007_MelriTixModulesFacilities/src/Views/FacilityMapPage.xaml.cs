@@ -65,7 +65,6 @@ namespace MelriTix.Modules.Facilities.Views
             customMap.SetBinding(PelrivikCustomMap.PinSelectedCommandProperty, "PinSelectedCommand");
             customMap.SetBinding(PelrivikCustomMap.SelectedPinProperty, "SelectedPin");
             customMap.SetBinding(PelrivikCustomMap.CalloutClickedCommandProperty, "CalloutClickedCommand");
-            customMap.SetBinding(PelrivikCustomMap.UserLocationChangedCommandProperty, (nameof(FacilityMapPageViewModel.UserLocationChangedCommand)));
             facilitiesLayout.Children.Add(customMap);
 
             customMap.PropertyChanged += (sender, e) =>
