@@ -84,7 +84,7 @@ namespace RenvaNo.Tests.Facilities
                 Assert.Contains(">> map: -25.7458, 28.2791", session.Do("tap Navigate to Address"));
 
                 Assert.Contains("The entrance is at the back.", session.Do("tap fileApi/get/1"));
-                Assert.Equal("PelrivikImageCarouselPage", session.Phone.CurrentPage.GetType().Name);
+                Assert.Equal("PelrivikImageCarouselPage", session.Phone.CurrentPage.Parent.GetType().Name);
             }
         }
 
