@@ -7,6 +7,7 @@ using MelriTix.Modules.Contacts.Options;
 using MelriTix.Modules.Contacts.Services;
 using MelriTix.Modules.Contacts.Views;
 using MelriTix.Modules.Services;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Unity;
 using Unity.Lifetime;
@@ -59,12 +60,11 @@ namespace MelriTix.Modules.Contacts
         #endregion
 
         /// <summary>
-        /// The list fetch is started but not awaited, so this task completes before the data has
-        /// arrived.
+        /// Fetches the contact list into the cache; the task ends once the fetched list has arrived.
         /// </summary>
         public override async Task Synchronise()
         {
-            DataClient.GetFullList();
+            await DataClient.GetFullList();
         }
 
         public void RegisterServicesTypes(IUnityContainer container)

@@ -237,7 +237,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
             if (parameters.ContainsKey("isFromUser"))
             {
                 IsFromUser = true;
-                UserLocation = "Pretoria";
+                UserLocation = Contact.Location;
             }
         }
     }

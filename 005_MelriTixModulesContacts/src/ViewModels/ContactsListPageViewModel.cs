@@ -127,9 +127,9 @@ namespace MelriTix.Modules.Contacts.ViewModels
             // An empty result keeps the items already shown instead of clearing them.
             if (attendees.Count() > 0)
             {
-                // Refreshed items are not stored in the full list, so the next search filters the
-                // earlier data.
-                ListItems = new ObservableRangeCollection<Contact>(attendees.Where(x => x.ContactFlags == null));
+                // Refreshed items replace the full list too, so the next search filters them.
+                _fullListItems = attendees.Where(x => x.ContactFlags == null).ToList();
+                ListItems = new ObservableRangeCollection<Contact>(_fullListItems);
             }
 
             IsRefreshing = false;

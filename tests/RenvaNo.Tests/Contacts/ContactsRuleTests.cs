@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using MelriTix.Core.Models;
+using MelriTix.Core.Options;
+using MelriTix.Core.ViewModels;
+using MelriTix.Modules.Contacts.Models;
+using MelriTix.Modules.Contacts.Options;
+using MelriTix.Modules.Contacts.Services;
+using MelriTix.Modules.Contacts.ViewModels;
+using Prism.Navigation;
+using Unity;
+using Xunit;
+
+namespace RenvaNo.Tests.Contacts
+{
+    /// <summary>The rules the contact lists rest on: which flag each list keeps, the name search, and the colleague connect code.</summary>
+    public class ContactsRuleTests
+    {
+        private static Contact Person(string first, string last, int? flags) =>
+            new Contact { Id = Guid.NewGuid(), Firstname = first, Lastname = last, ContactFlags = flags };
+
+        private static readonly List<Contact> Contacts = new List<Contact>
+        {
+            Person("Lindiwe", "Dlamini", null),
+            Person("Pieter", "van Wyk", null),
+            Person("Acme", "Logistics", 1),
+            Person("Thabo", "Sithole", 2),
+            Person("Grace", "Mensah", 2),
+            Person("Digital sales", "break-away", 4)
+        };
+
+        private static IContactModuleConfiguration Configuration() => new ContactModuleConfiguration
+        {
+            ADUsersList = new ADUsersListOptions(),
+            ContactList = new ListPageOptions { Title = "Speakers" },
+            UserList = new ListPageOptions { Title = "Attendees" }
+        };
+
+        private static IUnityContainer Container(IContactsService service)
+        {
+            var container = new UnityContainer();
+            container.RegisterInstance(Configuration());
+            container.RegisterInstance(service);
+            return container;
+        }
+
+        private static List<string> Names(IEnumerable<Contact> contacts) => contacts.Select(c => c.FullName).ToList();
+
+        [Fact]
+        public void Each_list_keeps_the_contacts_of_its_flag()
+        {
+            var service = new ListedContacts(Contacts);
+            var container = Container(service);
+
+            var speakers = new ContactsListPageViewModel(Configuration(), service, null);
+            speakers.OnNavigatingTo(new NavigationParameters());
+            Assert.Equal(new[] { "Lindiwe Dlamini", "Pieter van Wyk" }, Names(speakers.ListItems));
+
+            var sponsors = new SponsorsListPageViewModel(Configuration(), service, null, container);
+            sponsors.OnNavigatingTo(new NavigationParameters());
+            Assert.Equal(("Sponsors", true), (sponsors.Title, sponsors.IsSessions));
+            Assert.Equal(new[] { "Acme Logistics" }, Names(sponsors.Sponsors));
+
+            var sessions = new SponsorsListPageViewModel(Configuration(), service, null, container);
+            sessions.OnNavigatingTo(new NavigationParameters { { "session", true } });
+            Assert.Equal(("Break-away Sessions", false), (sessions.Title, sessions.IsSessions));
+            Assert.Equal(new[] { "Digital sales break-away" }, Names(sessions.Sponsors));
+
+            var nominees = new NomineesListPageViewModel(Configuration(), service, null);
+            nominees.OnNavigatingTo(new NavigationParameters());
+            Assert.Equal(new[] { "Grace Mensah", "Thabo Sithole" }, Names(nominees.ListItems));
+        }
+
+        [Fact]
+        public void Search_matches_part_of_the_name_in_any_case_and_an_empty_search_shows_all()
+        {
+            var service = new ListedContacts(Contacts);
+            var speakers = new ContactsListPageViewModel(Configuration(), service, null);
+            speakers.OnNavigatingTo(new NavigationParameters());
+
+            speakers.SearchQueryText = "VAN w";
+            Assert.Equal(new[] { "Pieter van Wyk" }, Names(speakers.ListItems));
+            speakers.SearchQueryText = "";
+            Assert.Equal(2, speakers.ListItems.Count);
+
+            service.Users = new List<UserModel>
+            {
+                new UserModel { Id = 2, Firstname = "Ben", Lastname = "Mokoena" },
+                new UserModel { Id = 1, Firstname = "Anna", Lastname = "Botha" },
+                new UserModel { Id = 9, Firstname = " ", Lastname = "" }
+            };
+            var attendees = new UsersListPageViewModel(Configuration(), null, Container(service));
+            attendees.OnNavigatingTo(new NavigationParameters());
+            Assert.Equal(new[] { "Anna Botha", "Ben Mokoena" }, attendees.ListItems.Select(u => u.FullName));
+
+            attendees.SearchQueryText = "moK";
+            Assert.Equal(new[] { "Ben Mokoena" }, attendees.ListItems.Select(u => u.FullName));
+            attendees.SearchQueryText = null;
+            Assert.Equal(2, attendees.ListItems.Count);
+        }
+
+        [Theory]
+        [InlineData("exampleco.eventapp:Contacts?action=Connect&UserId=3", ">> alert: You have successfully connected to Carla Naidoo")]
+        [InlineData("exampleco.eventapp:Contacts?action=Connect&UserId=99", ">> alert: An error occured trying to connect, please check your connectivity and try again")]
+        [InlineData("exampleco.eventapp:Contacts?action=Connect&UserId=three", ">> alert: An error occured trying to connect, please try again")]
+        [InlineData("offline", ">> alert: Please connect to the internet and try again")]
+        public void A_scanned_connect_code_connects_its_user_id_and_every_failure_is_told(string code, string shown)
+        {
+            using (var session = new ContactsSession())
+            {
+                session.Do("go AttendeeConnectPage");
+                session.Do(code == "offline" ? "offline" : "scan " + code);
+                Assert.Contains(shown, session.Do("tap Scan QR Code"));
+            }
+        }
+
+        /// <summary>A contacts service over fixed lists.</summary>
+        private sealed class ListedContacts : IContactsService
+        {
+            private readonly List<Contact> _contacts;
+            public List<UserModel> Users { get; set; } = new List<UserModel>();
+
+            public ListedContacts(List<Contact> contacts) => _contacts = contacts;
+
+            public IObservable<IEnumerable<Contact>> GetFullList() => Observable.Return<IEnumerable<Contact>>(_contacts);
+            public IEnumerable<Contact> QueryList(IEnumerable<Contact> list, string query) => new ContactsService().QueryList(list, query);
+            public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> itmes) => throw new NotSupportedException();
+            public Task<List<Contact>> SearchEmployeeAsync(string term) => throw new NotSupportedException();
+            public Task<IEnumerable<Contact>> GetCurrentContactListAsync(int type = 1) => Task.FromResult<IEnumerable<Contact>>(_contacts);
+            public Task<IEnumerable<UserModel>> GetConnections() => Task.FromResult<IEnumerable<UserModel>>(Users);
+            public Task<IEnumerable<UserModel>> GetUsers() => Task.FromResult<IEnumerable<UserModel>>(Users);
+            public Task<UserModel> ConnectToCollegue(long userId) => throw new NotSupportedException();
+            public IObservable<IEnumerable<UserModel>> GetAttendees() => Observable.Return<IEnumerable<UserModel>>(Users);
+        }
+    }
+}
