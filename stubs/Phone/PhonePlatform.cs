@@ -67,7 +67,7 @@ namespace PhoneStandIn
             }
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on the phone stand-in");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new PhoneIsolatedStorage();
 
         public void OpenUriAction(Uri uri) => PhoneScreen.Show("browser", uri.ToString());
 

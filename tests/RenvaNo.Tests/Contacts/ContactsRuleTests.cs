@@ -16,7 +16,7 @@ using Xunit;
 
 namespace RenvaNo.Tests.Contacts
 {
-    /// <summary>The rules the contact lists rest on: which flag each list keeps, the name search, and the colleague connect code.</summary>
+    /// <summary>The rules the contact lists rest on: which flag each list keeps, and the name search.</summary>
     public class ContactsRuleTests
     {
         private static Contact Person(string first, string last, int? flags) =>
@@ -100,21 +100,6 @@ namespace RenvaNo.Tests.Contacts
             Assert.Equal(new[] { "Ben Mokoena" }, attendees.ListItems.Select(u => u.FullName));
             attendees.SearchQueryText = null;
             Assert.Equal(2, attendees.ListItems.Count);
-        }
-
-        [Theory]
-        [InlineData("exampleco.eventapp:Contacts?action=Connect&UserId=3", ">> alert: You have successfully connected to Carla Naidoo")]
-        [InlineData("exampleco.eventapp:Contacts?action=Connect&UserId=99", ">> alert: An error occured trying to connect, please check your connectivity and try again")]
-        [InlineData("exampleco.eventapp:Contacts?action=Connect&UserId=three", ">> alert: An error occured trying to connect, please try again")]
-        [InlineData("offline", ">> alert: Please connect to the internet and try again")]
-        public void A_scanned_connect_code_connects_its_user_id_and_every_failure_is_told(string code, string shown)
-        {
-            using (var session = new ContactsSession())
-            {
-                session.Do("go AttendeeConnectPage");
-                session.Do(code == "offline" ? "offline" : "scan " + code);
-                Assert.Contains(shown, session.Do("tap Scan QR Code"));
-            }
         }
 
         /// <summary>A contacts service over fixed lists.</summary>

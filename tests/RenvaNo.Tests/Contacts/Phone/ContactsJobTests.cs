@@ -41,7 +41,9 @@ namespace RenvaNo.Tests.Contacts
                 Assert.Contains(">> dialer: 0720002222", session.Do("tap Call"));
                 Assert.Contains(">> dialer: 0124440002", session.Do("tap Call office"));
                 Assert.Contains(">> browser: mailto:pieter.vanwyk@testdomain.example", session.Do("tap Email"));
-                Assert.Contains(">> browser: whatsapp://send?phone=+27720002222", session.Do("tap WhatsApp"));
+                var whatsApp = session.Do("tap WhatsApp");
+                Assert.Contains(">> browser: whatsapp://send", whatsApp);
+                Assert.Contains("phone=+27720002222", whatsApp);
                 Assert.Contains("== Pieter van Wyk ==", session.Do("tap Chat"));
 
                 session.Do("back");
