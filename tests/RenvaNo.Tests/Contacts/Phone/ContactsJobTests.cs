@@ -62,7 +62,8 @@ namespace RenvaNo.Tests.Contacts
                 Assert.Equal(new[] { "Acme Logistics", "Northwind Bank" }, session.RowNames());
 
                 Assert.Contains("== Gold sponsor ==", session.Do("row 1"));
-                Assert.Contains("https://twitter.example/acme", session.Do("tap Twitter"));
+                session.Do("tap Twitter");
+                Assert.Contains("https://twitter.example/acme", session.Do("wait 1000"));
                 session.Do("back");
                 Assert.Contains(">> browser: https://linkedin.example/acme", session.Do("tap LinkedIn"));
             }
