@@ -9,6 +9,7 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using MelriTix.Core.ApiClient;
 using MelriTix.Core.Data;
+using MelriTix.Core.Models;
 using MelriTix.Core.Repositories;
 using MelriTix.Core.Services;
 using MelriTix.Core.Settings;
