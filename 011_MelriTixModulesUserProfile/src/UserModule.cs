@@ -87,6 +87,7 @@ namespace MelriTix.Modules.UserProfile
             containerRegistry.RegisterForNavigation<RegisterPage>();
             containerRegistry.RegisterForNavigation<TownPicker>();
             containerRegistry.RegisterForNavigation<ForgotPasswordPage>();
+            containerRegistry.RegisterForNavigation<LoginWithCellNumberPage>();
         }
     }
 }

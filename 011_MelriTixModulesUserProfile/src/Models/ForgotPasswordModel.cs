@@ -3,7 +3,7 @@ namespace MelriTix.Modules.UserProfile.Models
     /// <summary>
     /// Request body holding only the email.
     /// </summary>
-    class ForgotPasswordModel
+    public class ForgotPasswordModel
     {
         public string Email { get; set; }
     }

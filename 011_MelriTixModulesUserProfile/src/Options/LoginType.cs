@@ -7,7 +7,8 @@ namespace MelriTix.Modules.UserProfile.Options
     {
         Simple,
         UsernamePassword,
-        Otp
+        Otp,
+        UserNameOnly
         
     }
 }

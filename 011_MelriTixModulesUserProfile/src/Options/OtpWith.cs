@@ -6,6 +6,7 @@ namespace MelriTix.Modules.UserProfile.Options
     public enum OtpWith
     {
         MobileNumber,
-        Email
+        Email,
+        Normal
     }
 }

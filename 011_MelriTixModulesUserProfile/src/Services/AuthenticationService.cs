@@ -4,6 +4,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Prism.AppModel;
 using MelriTix.Core.ApiClient;
+using ApiClient = MelriTix.Core.ApiClient;
 using Akavache;
 using Xamarin.Forms;
 using MelriTix.Core.Models;
@@ -307,6 +308,22 @@ namespace MelriTix.Modules.UserProfile.Services
                 return result;
             }, null, false);
 
+        }
+
+        /// <summary>
+        /// Posts the email of a user who forgot the password. Sent without a token.
+        /// </summary>
+        public async Task<ApiResponse<ResultModel>> ForgotPassword(ForgotPasswordModel forgotPasswordModel)
+        {
+            return await ExecuteRemote(async () =>
+            {
+                var client = new ApiClient.ApiClient();
+                var apiRequestBody = new ApiRequestBody<ForgotPasswordModel>(BackendUrl, $"api/Account/ForgotPassword", forgotPasswordModel);
+                apiRequestBody.AddHeader("Accept-Encoding", "gzip, deflate");
+                var result = await client.PostResponse<ForgotPasswordModel, ResultModel>(apiRequestBody, "");
+
+                return result;
+            }, null, false);
         }
 
 		public async Task<StoredFileResult> SaveProfilePic(byte[] imageBytes)

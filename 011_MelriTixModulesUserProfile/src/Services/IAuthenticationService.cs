@@ -30,6 +30,7 @@ namespace MelriTix.Modules.UserProfile.Services
         Task<ApiResponse<ResultModel<Employee>>> VerifyTokenAsync(string code, string mobileNumber);
         Task<ApiResponse<string>> RegisterUser(RegisterModel registerModel);
         Task<ApiResponse<ResultModel>> ChangePassword(Employee employee);
+        Task<ApiResponse<ResultModel>> ForgotPassword(ForgotPasswordModel forgotPasswordModel);
         Task<Core.Models.UserProfile> SaveUserProfileAsync(Core.Models.UserProfile userProfile);
         /// <summary>
         /// Returns an observable rather than a Task, despite the Async suffix.

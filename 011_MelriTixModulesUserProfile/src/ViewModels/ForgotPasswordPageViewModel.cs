@@ -4,9 +4,11 @@ using Prism.Navigation;
 using MelriTix.Core.Extensions;
 using MelriTix.Core.ViewModels;
 using MelriTix.Modules.UserProfile.Models;
+using MelriTix.Modules.UserProfile.Services;
 using System;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
+using Unity;
 
 namespace MelriTix.Modules.UserProfile.ViewModels
 {
@@ -55,6 +57,10 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 
                 Regex regex = new Regex(@"^([\w\.\-]+)@([\w\.\-]+)$");
                 if (!regex.IsMatch(ForgotPasswordModel.Email)) { UserDialogs.Instance.ShowError("Please enter correct email."); return; }
+
+                var result = await unityContainer.Resolve<IAuthenticationService>().ForgotPassword(ForgotPasswordModel);
+                if (result == null || result.HasError || !result.Result.IsSuccess) { UserDialogs.Instance.ShowError("We could not find an account with this email."); return; }
+                UserDialogs.Instance.Toast("Password reset instructions have been sent to your email.");
             }
             catch (Exception ex)
             {

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MelriTix.Modules.UserProfile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ForgotPasswordPage : ContentPage
+    {
+        public ForgotPasswordPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
