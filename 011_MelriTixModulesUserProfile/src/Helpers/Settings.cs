@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using MelriTix.Core.Extensions;
 using MelriTix.Core.Models;
-using MelriTix.Core.Models.Maps;
 using System;
 using Xamarin.Essentials;
 using UserProfileModel = MelriTix.Core.Models.UserProfile;

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Prism.AppModel;
 using MelriTix.Core.ApiClient;
-using ApiClient = MelriTix.Core.ApiClient;
 using Akavache;
 using Xamarin.Forms;
 using MelriTix.Core.Models;

@@ -5,7 +5,6 @@ using Acr.UserDialogs;
 using Prism.Commands;
 using Prism.Navigation;
 using MelriTix.Core.ApiClient;
-using MelriTix.Core.Common;
 using MelriTix.Core.Extensions;
 using MelriTix.Core.Models;
 using MelriTix.Core.Settings;
