@@ -1,5 +1,3 @@
-using MelriTix.Modules.UserProfile.Models;
-using MelriTix.Modules.UserProfile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -11,14 +9,6 @@ namespace MelriTix.Modules.UserProfile.Views
         public TownPicker()
         {
             InitializeComponent();
-        }
-
-        /// <summary>
-        /// Hands the tapped town to the view model's SelectedItemCommand.
-        /// </summary>
-        private void OnItemTapped(object sender, ItemTappedEventArgs e)
-        {
-            (BindingContext as TownPickerViewModel)?.SelectedItemCommand.Execute(e.Item as Town);
         }
     }
 }

@@ -285,8 +285,8 @@ namespace RenvaNo.Backend.Endpoints
                 return user == null ? Store.Error(401, "Unknown app user") : Store.Ok(store.IssueToken(user));
             });
 
-            // Forgot password (the app has the page but calls no endpoint yet): answers for a known
-            // and an unknown e-mail address.
+            // Forgot password, posted by the forgot password page: answers for a known and an
+            // unknown e-mail address.
             app.MapPost("/api/Account/ForgotPassword", async (HttpContext context) =>
             {
                 var model = await Store.ReadBody<ForgotPasswordModel>(context);
@@ -328,7 +328,9 @@ namespace RenvaNo.Backend.Endpoints
                 }
             });
 
-            api.MapGet("/api/townapi/getall", () => Store.Ok(towns));
+            // Towns are read without a token too: the profile page picks a town before its first
+            // save, and that save is what gives the app its token.
+            app.MapGet("/api/townapi/getall", () => Store.Ok(towns));
 
             api.MapPost("/api/Account/ChangePassword", async (HttpContext context) =>
             {
