@@ -176,7 +176,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
             }
             if (isAuthenticated)
             {   
-                await _navigationService.NavigateAsync("/NavigationPage/GridHomePage");
+                await _navigationService.NavigateAsync("/" + _configuration.RootPageUrl);
             }
             else
             {

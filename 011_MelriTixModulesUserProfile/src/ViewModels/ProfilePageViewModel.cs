@@ -291,7 +291,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                     {
                         UserDialogs.Instance.Alert(
                             "An error occured when activating your account, please try to login");
-
+                        return;
                     }
                 }
                 if (PhotoBytes != null)

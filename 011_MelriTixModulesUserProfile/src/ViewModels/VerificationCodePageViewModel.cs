@@ -111,6 +111,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 			if (!IsConnected)
 			{
 				UserDialogs.Instance.ShowError("Please connect to the internet in order to log in");
+				IsBusy = false;
 				return;
 			}
 
@@ -187,6 +188,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 			finally
 			{
 				UserDialogs.Instance.HideLoading();
+				IsBusy = false;
 			}
 
 			if (isAuthenticated)
