@@ -30,7 +30,7 @@ namespace RenvaNo.Tests.UserProfile
         {
             _backend = BackendServer.Start("http://127.0.0.1:0");
             BackendUrl = _backend.Urls.First().TrimEnd('/');
-            Phone = Phone.Start(() => new AppWith(loginType, otpWith), _folder, "test.conference.example=" + new Uri(BackendUrl).Authority);
+            Phone = Phone.StartWith(() => new AppWith(loginType, otpWith), _folder, "test.conference.example=" + new Uri(BackendUrl).Authority);
         }
 
         public Phone Phone { get; }
