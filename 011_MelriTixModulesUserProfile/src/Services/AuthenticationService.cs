@@ -309,6 +309,22 @@ namespace MelriTix.Modules.UserProfile.Services
 
         }
 
+        /// <summary>
+        /// Posts the email of a user who forgot the password. Sent without a token.
+        /// </summary>
+        public async Task<ApiResponse<ResultModel>> ForgotPassword(ForgotPasswordModel forgotPasswordModel)
+        {
+            return await ExecuteRemote(async () =>
+            {
+                var client = new ApiClient.ApiClient();
+                var apiRequestBody = new ApiRequestBody<ForgotPasswordModel>(BackendUrl, $"api/Account/ForgotPassword", forgotPasswordModel);
+                apiRequestBody.AddHeader("Accept-Encoding", "gzip, deflate");
+                var result = await client.PostResponse<ForgotPasswordModel, ResultModel>(apiRequestBody, "");
+
+                return result;
+            }, null, false);
+        }
+
 		public async Task<StoredFileResult> SaveProfilePic(byte[] imageBytes)
         {
             return await ExecuteRemote(async () =>
