@@ -1,6 +1,7 @@
 using Akavache;
 using MelriTix.Core.ApiClient;
 using MelriTix.Core.Data;
+using MelriTix.Core.Enum;
 using MelriTix.Core.Extensions;
 using MelriTix.Core.Helpers;
 using MelriTix.Core.Interfaces;
@@ -132,7 +133,7 @@ namespace MelriTix.Modules.Inbox.Services
 
         public async Task<List<InboxItem>> GetInboxItemsAsync()
         {
-            var inboxItems = await AkavacheHelperMethods<InboxItem, Guid>.GetObject("inboxItems");
+            var inboxItems = GetInboxItemsFromNotifications(await GetAllLocalNotificationsAsync());
             if (IsConnected)
             {
                 var response = await ExecuteRemote(async () =>
@@ -149,8 +150,7 @@ namespace MelriTix.Modules.Inbox.Services
                     var result = await _apiClient.GetResponse<List<Notification>>(apiRequest, AccessToken, HttpMethod.Get);
 
                     // The cache under "notifications" is overwritten only on a successful non-null
-                    // response; otherwise the previously cached inbox items are returned
-                    // unchanged.
+                    // response; otherwise the items of the cached notifications are returned.
                     if (result.Result != null && !result.HasError)
                     {
                         await BlobCacheProvider.LorverelBlobCache.InsertObject(inboxAchavacheKey, result.Result);
@@ -161,9 +161,8 @@ namespace MelriTix.Modules.Inbox.Services
 
                 return response;
             }
-            // With no connection this returns null rather than the cached items, so callers must
-            // handle null.
-            return null;
+            // With no connection the items of the cached notifications are returned.
+            return inboxItems;
         }
 
         private List<InboxItem> GetInboxItemsFromNotifications(List<Notification> notifications)

@@ -1,10 +1,20 @@
 using MelriTix.Core.Controls;
+using Prism.Navigation;
+using Unity;
 using Xamarin.Forms;
 
 namespace MelriTix.Modules.Inbox.Views
 {
-    public partial class PDFDetailsPage : ContentPage
+    public partial class PDFDetailsPage : ContentPage, INavigatingAware
     {
+        /// <summary>
+        /// For navigation by name, with the file's path or address as the "url" parameter.
+        /// </summary>
+        [InjectionConstructor]
+        public PDFDetailsPage()
+        {
+        }
+
         /// <summary>
         /// The content is built in code from the downloaded file path, because the XAML declares
         /// none.
@@ -12,6 +22,12 @@ namespace MelriTix.Modules.Inbox.Views
         public PDFDetailsPage(string url)
         {
             MyView(url);
+        }
+
+        public void OnNavigatingTo(INavigationParameters parameters)
+        {
+            if (parameters.ContainsKey("url"))
+                MyView(parameters.GetValue<string>("url"));
         }
 
         void MyView(string url)
