@@ -11,9 +11,11 @@ namespace RenvaNo.Backend.Endpoints
 {
     public static class InboxEndpoints
     {
+        /// <summary>An attachment has its own id (the app reads it as a Guid) and points at a stored file.</summary>
         public sealed class Attachment
         {
-            public long Id { get; set; }
+            public Guid Id { get; set; }
+            public long FileId { get; set; }
             public string FileName { get; set; }
         }
 
@@ -48,7 +50,7 @@ namespace RenvaNo.Backend.Endpoints
             n.IncidentId,
             PicUrl = Store.FileUrl(request, n.PictureId),
             n.ExternalUrl,
-            n.Attachments
+            Attachments = n.Attachments.Select(a => new { a.Id, a.FileName })
         };
 
         public static void Map(WebApplication app, Store store)
@@ -72,6 +74,14 @@ namespace RenvaNo.Backend.Endpoints
                     .Where(n => term == null || Has(n.Title) || Has(n.Message))
                     .OrderBy(n => n.HoursAgo)
                     .Select(n => Out(context.Request, store, n)));
+            });
+
+            // An attachment by its id: the stored file it points at. Public, as the other downloads.
+            app.MapGet("/StoredFile/Download/{id:guid}", (Guid id) =>
+            {
+                var attachment = notifications.SelectMany(n => n.Attachments).FirstOrDefault(a => a.Id == id);
+                var file = attachment == null ? null : store.GetFile(attachment.FileId);
+                return file == null ? Store.Error(404, "No attachment " + id) : Results.File(file.Bytes, file.ContentType, file.FileName);
             });
         }
     }
