@@ -5,7 +5,6 @@ using Acr.UserDialogs;
 using Prism.Commands;
 using Prism.Navigation;
 using MelriTix.Core.ApiClient;
-using MelriTix.Core.Common;
 using MelriTix.Core.Extensions;
 using MelriTix.Core.Models;
 using MelriTix.Core.Settings;
@@ -112,6 +111,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 			if (!IsConnected)
 			{
 				UserDialogs.Instance.ShowError("Please connect to the internet in order to log in");
+				IsBusy = false;
 				return;
 			}
 
@@ -188,6 +188,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 			finally
 			{
 				UserDialogs.Instance.HideLoading();
+				IsBusy = false;
 			}
 
 			if (isAuthenticated)
