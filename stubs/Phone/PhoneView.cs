@@ -150,7 +150,7 @@ namespace PhoneStandIn
                 case ActivityIndicator busy:
                     return busy.IsRunning ? "(busy)" : "";
                 case WebView web:
-                    return $"web: {(web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? Short(html.Html) : "")}";
+                    return $"web: {(web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? Short(html.Html) : web.GetType().GetProperty("Uri")?.GetValue(web))}";
                 case BoxView _:
                     return "";
             }
