@@ -111,6 +111,7 @@ namespace MelriTix.Modules.Libraries
             containerRegistry.RegisterForNavigation<SubMenuPage>();
             containerRegistry.RegisterForNavigation<PlaceholderPage>();
             containerRegistry.RegisterForNavigation<WebViewPage>();
+            containerRegistry.RegisterForNavigation<WebViewPage>("LibraryWebViewPage");
             containerRegistry.RegisterForNavigation<VideoPage>();
             containerRegistry.RegisterForNavigation<FolderListPage>();
             containerRegistry.RegisterForNavigation<PostListPage>();

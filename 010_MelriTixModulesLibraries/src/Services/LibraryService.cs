@@ -163,7 +163,7 @@ namespace MelriTix.Modules.Libraries.Services
 
         public async Task<List<PostItem>> GetRemotePostsAsync(string libraryId)
         {
-            var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), "api/LibraryApi/getpostitems?libraryId=3783b9e9-9fb5-4bce-84f8-71a63ac315ab");
+            var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), $"api/LibraryApi/getpostitems?libraryId={libraryId}");
             apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
             var result = await _apiClient.GetResponse<List<PostItem>>(apiRequest, LorverelSettings.Token);
             // An error response yields an empty list, so callers cannot tell a failure from no
@@ -289,8 +289,8 @@ namespace MelriTix.Modules.Libraries.Services
                 if(result != null)
                 {
                     var old = await BlobCacheProvider.LorverelBlobCache.GetOrFetchObject("Comments", () => GetAllComments());
-                    // The updated comment is appended, not replaced, so the cache can hold both
-                    // the old and new versions under the same identity.
+                    // The updated comment replaces the cached one with the same identity.
+                    old.RemoveAll(c => c.Id == result.Id);
                     old.Add(result);
                     await BlobCacheProvider.LorverelBlobCache.InsertObject("Comments", old);
                 }

@@ -43,7 +43,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                 // IsSubmitting drops repeated taps while an upload is in progress.
                 if (!IsSubmitting)
                 {
-                    UserDialogs.Instance.Loading();
+                    UserDialogs.Instance.ShowLoading();
                     IsSubmitting = true;
 
                     var navparams = new NavigationParameters();
@@ -71,7 +71,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                     // previous page.
                     await _navigationService.GoBackAsync(navparams);
 
-                    (UserDialogs.Instance.Loading()).Dispose();
+                    UserDialogs.Instance.HideLoading();
 
                     if (result == null)
                         UserDialogs.Instance.Alert("An error occured trying to save you photo, please check your connectivity and try again");
@@ -91,7 +91,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                 // IsSubmitting is reset here as well; otherwise a failed upload would block every
                 // later submit.
                 IsSubmitting = false;
-                UserDialogs.Instance.Loading().Dispose();
+                UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.Alert("An error occured trying to upload the image, please check the connectivity and try again");
             }
         }

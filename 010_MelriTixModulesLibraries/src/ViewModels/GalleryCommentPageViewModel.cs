@@ -157,7 +157,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
                 if (!IsSubmitting)
                 {
-                    UserDialogs.Instance.Loading();
+                    UserDialogs.Instance.ShowLoading();
                     IsSubmitting = true;
 
                     // The posted time is stamped at submit, not when the page opened.
@@ -172,12 +172,12 @@ namespace MelriTix.Modules.Libraries.ViewModels
                         navParams.Add("comment", comment);
                         navParams.Add("comments", Comments);
                         await _navigationService.GoBackAsync(navParams);
-                        (UserDialogs.Instance.Loading()).Dispose();
+                        UserDialogs.Instance.HideLoading();
                         UserDialogs.Instance.Toast("Successful!");
                     }
                     else
                     {
-                        (UserDialogs.Instance.Loading()).Dispose();
+                        UserDialogs.Instance.HideLoading();
                         // On a null result the page still closes, and the alert appears on the
                         // previous page.
                         await _navigationService.GoBackAsync();
@@ -191,7 +191,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
             catch (Exception ex)
             {
                 IsSubmitting = false;
-                UserDialogs.Instance.Loading().Dispose();
+                UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.Alert("An error occured, please connect to the internet and try again");
                 Crashes.TrackError(ex);
             }

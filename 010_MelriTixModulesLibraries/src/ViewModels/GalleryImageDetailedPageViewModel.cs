@@ -289,7 +289,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
             {
                 try
                 {
-                    UserDialogs.Instance.Loading();
+                    UserDialogs.Instance.ShowLoading();
                     if (LikedImage)
                     {
                         var item = Like;
@@ -324,11 +324,11 @@ namespace MelriTix.Modules.Libraries.ViewModels
                             Like = result;
                         }
                     }
-                    UserDialogs.Instance.Loading().Dispose();
+                    UserDialogs.Instance.HideLoading();
                 }
                 catch (Exception e)
                 {
-                    UserDialogs.Instance.Loading().Dispose();
+                    UserDialogs.Instance.HideLoading();
                     UserDialogs.Instance.Alert("An error occured, please connect to the internet and try again");
                     Crashes.TrackError(e);
                 }
@@ -356,7 +356,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
         #region overrides
         public override async void OnNavigatingTo(INavigationParameters parameters)
         {
-            UserDialogs.Instance.Loading("Loading info");
+            UserDialogs.Instance.ShowLoading("Loading info");
             var navigationMode = parameters.GetNavigationMode();
             if (navigationMode == NavigationMode.New)
             {
@@ -448,7 +448,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                 }
             }
 
-            UserDialogs.Instance.Loading().Dispose();
+            UserDialogs.Instance.HideLoading();
         }
 
         private async Task<string> GetLocalFile(string filePath)

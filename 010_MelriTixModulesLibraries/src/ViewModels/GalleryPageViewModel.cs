@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
 using Prism.Commands;
 using Prism.Navigation;
+using NavigationParameters = Prism.Navigation.NavigationParameters;
 using MelriTix.Core.Models;
 using MelriTix.Core.Services;
 using MelriTix.Core.Settings;

@@ -1,6 +1,7 @@
 using MoreLinq;
 using Prism.Commands;
 using Prism.Navigation;
+using NavigationParameters = Prism.Navigation.NavigationParameters;
 using MelriTix.Core.Options;
 using MelriTix.Core.ViewModels;
 using MelriTix.Modules.Libraries.Models;
@@ -16,7 +17,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
 {
 
     /// <summary>
-    /// Lists library names as folders with their counts and filters them by a search string.
+    /// Lists the folders of the library items with their counts and filters them by a search string.
     /// </summary>
     public class LibraryFoldersPageViewModel : ListItemPickerViewModel<LibraryModel>
     {
@@ -111,7 +112,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
         }
 
         /// <summary>
-        /// Only the folder name is passed on, so the list page has to find its content by name.
+        /// Only the folder name is passed on; the list page shows the items of that folder.
         /// </summary>
         private void OnSelectedFolderItemCommand(Folder folder)
         {
@@ -134,9 +135,9 @@ namespace MelriTix.Modules.Libraries.ViewModels
             {
                 if (libraries != null && libraries.Count() > 0)
                 {
-                    // One name per library, so duplicates stay in this list. For names A, A, B the
-                    // counts are "(2)" for A and "(1)" for B.
-                    List<string> menus = libraries.Select(e => e.Name).ToList();
+                    // One folder name per library item, so duplicates stay in this list. For folders
+                    // A, A, B the counts are "(2)" for A and "(1)" for B.
+                    List<string> menus = libraries.Select(e => e.Folder).ToList();
                     foreach (var library in menus)
                     {
                         // Entries are appended to the existing Folders, so a second load adds the

@@ -166,6 +166,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
                         var navparams = new NavigationParameters();
 
                         navparams.Add("library", library);
+                        navparams.Add("url", library.Url);
+                        navparams.Add("title", library.Name);
 
                         await _navigationService.NavigateAsync("LibraryWebViewPage", navparams);
                     }
@@ -241,11 +243,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                     using (var dialog = UserDialogs.Instance.Loading())
                     {
                         var navparams = new NavigationParameters();
-                        // The item's Url is overwritten with this fixed address before navigating,
-                        // so the video page never gets the item's own link.
-                        library.Url = "https://static.videezy.com/system/resources/previews/000/000/506/original/100_0101.mp4"; 
-
-                        navparams.Add("libraryUrl", library.Url);
+                        navparams.Add("url", library.Url);
                         navparams.Add("title", library.Name);
                         navparams.Add("fileName", library.ContentId.ToString());
                         await _navigationService.NavigateAsync("VideoPage", navparams);

@@ -175,7 +175,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
                             navparams.Add("url", path);
                             navparams.Add("title", Path.GetFileNameWithoutExtension(ViewModelData.FileName));
-                            navparams.Add("canExport", true);
+                            navparams.Add("canExport", 1);
                             navparams.Add("filePath", path);
                             await _navigationService.NavigateAsync("PdfViewPage", navparams);
                         }

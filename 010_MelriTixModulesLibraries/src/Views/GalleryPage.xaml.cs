@@ -162,6 +162,9 @@ namespace MelriTix.Modules.Libraries.Views
                 Title = title;
 
                 SetContent(contents, id);
+
+                // get latest contents after an upload
+                MessagingService.Current.Subscribe("updateGalleryImages", async (m) => SetContent(await _service.GetAllLibraryContentAsync(id), id));
             }
         }
 
