@@ -1,4 +1,3 @@
-using MelriTix.Core.Models.Base;
 using System;
 using MelriTix.Core.Settings;
 

@@ -1,4 +1,3 @@
-using MelriTix.Core.Models.Base;
 
 namespace MelriTix.Modules.Libraries.Models
 {

@@ -1,7 +1,6 @@
 using Akavache;
 using MoreLinq;
 using MelriTix.Core.ApiClient;
-using MelriTix.Core.Contracts;
 using MelriTix.Core.Helpers;
 using MelriTix.Core.Repositories;
 using MelriTix.Core.Services;

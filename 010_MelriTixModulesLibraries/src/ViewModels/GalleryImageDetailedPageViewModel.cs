@@ -11,7 +11,6 @@ using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
 using MelriTix.Core.Interfaces;
-using MelriTix.Core.LogManager;
 using MelriTix.Core.Models;
 using MelriTix.Core.Services;
 using MelriTix.Core.Settings;

@@ -1,7 +1,4 @@
-using MelriTix.Core.Utils;
-using MelriTix.Modules.Libraries.Dto;
 using MelriTix.Modules.Libraries.ViewModels;
-using MelriTix.Utilities;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

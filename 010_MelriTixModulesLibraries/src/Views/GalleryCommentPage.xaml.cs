@@ -1,9 +1,6 @@
 using FFImageLoading;
 using FFImageLoading.Forms;
-using ModuleExtentions.Utilities.Image;
 using MelriTix.Core.ViewModels;
-using MelriTix.Modules.Libraries.Providers;
-using MelriTix.Utilities.Sqlite;
 using FFImageLoading.Transformations;
 using Xamarin.Essentials;
 using Xamarin.Forms;

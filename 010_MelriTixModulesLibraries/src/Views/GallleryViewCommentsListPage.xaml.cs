@@ -1,9 +1,7 @@
 using MelriTix.Modules.Libraries.ViewModels;
-using MelriTix.Core.Config;
 using MelriTix.Core.Controls;
 using MelriTix.Core.Helpers;
 using MelriTix.Core.Models;
-using MelriTix.Core.Resources.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
