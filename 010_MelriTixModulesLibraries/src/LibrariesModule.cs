@@ -121,6 +121,8 @@ namespace MelriTix.Modules.Libraries
             containerRegistry.RegisterForNavigation<GalleryTabbedPage>();
             containerRegistry.RegisterForNavigation<GalleryCommentPage>();
             containerRegistry.RegisterForNavigation<GallleryViewCommentsListPage>();
+            // CoreControls holds the route "AudioPage"; this module's audio page has its own.
+            containerRegistry.RegisterForNavigation<AudioPage>("LibraryAudioPage");
             // The route name "GalleryPage" points to the tabbed page only for TabbedGalleryView;
             // Normal and any other value map it to GalleryPage.
             switch (_configuration.GalleryViewType)
