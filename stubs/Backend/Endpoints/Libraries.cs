@@ -224,14 +224,22 @@ namespace RenvaNo.Backend.Endpoints
             api.MapPost("/api/LibraryDownloadAuditApi/PostDownloadAudit", async (HttpContext context) =>
             {
                 var audit = await Store.ReadBody<LibraryDownloadAudit>(context);
-                if (audit == null || string.IsNullOrWhiteSpace(audit.FileName))
-                    return Store.Error(400, "FileName is required");
+                if (audit == null)
+                    return Store.Error(400, "An audit is required");
                 var me = Store.Me(context);
                 audit.DownloadedById = me.Id;
                 audit.DownloadDate = audit.DownloadDate ?? Store.Now;
                 var id = Guid.NewGuid();
                 lock (store.Lock) audits.Add((id, me.Id, audit));
                 return Store.Ok(id.ToString());
+            });
+
+            // The signed-in user's download audits, oldest first.
+            api.MapGet("/api/LibraryDownloadAuditApi/GetAll", (HttpContext context) =>
+            {
+                var me = Store.Me(context);
+                lock (store.Lock)
+                    return Store.Ok(audits.Where(a => a.UserId == me.Id).Select(a => a.Audit).ToList());
             });
 
             // The posts of a library, newest first, with counts and whether the user likes each.
