@@ -27,7 +27,7 @@ namespace MelriTix.Modules.Libraries.Views
               // Tabs bound to any other view model type are left untouched.
               if(((page as BindableObject).BindingContext as GalleryPageViewModel) != null)
               {
-               (((page as BindableObject).BindingContext as GalleryPageViewModel)).NavigationService = vm.NavigationService;
+               (((page as BindableObject).BindingContext as GalleryPageViewModel)).SetNavigationService(vm.NavigationService);
                 (((page as BindableObject).BindingContext as GalleryPageViewModel)).TabNumber =p?.TabNumber ;
               } 
                 }  
