@@ -142,6 +142,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
         public override async void OnNavigatingTo(INavigationParameters parameters)
         {
+            // Coming back from a page opened here keeps what is shown.
+            if (parameters.GetNavigationMode() == NavigationMode.Back) return;
             // A missing "id" or "title" leaves the value null, and the folder is still loaded with
             // a null id.
             parameters.TryGetValue("id", out string id);

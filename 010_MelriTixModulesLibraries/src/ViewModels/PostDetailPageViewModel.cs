@@ -239,6 +239,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
         public override void OnNavigatingTo(INavigationParameters parameters)
         {
+            // Coming back from a page opened here keeps what is shown.
+            if (parameters.GetNavigationMode() == NavigationMode.Back) return;
             ViewModelData = (PostItem)parameters["Post"];
             ShapeViewDetailColor = Color.Black;
 

@@ -208,6 +208,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
         public override async void OnNavigatingTo(INavigationParameters parameters)
 		{
 			base.OnNavigatingTo(parameters);
+            // Coming back from a page opened here keeps what is shown.
+            if (parameters.GetNavigationMode() == NavigationMode.Back) return;
 
 			// A missing "id" or "LibraryTitle" key gives null; the cast does not throw on null.
 			var id = (string)parameters["id"];

@@ -112,6 +112,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
         /// </summary>
         public async override void OnNavigatingTo(INavigationParameters parameters)
         {
+            // Coming back from a page opened here keeps what is shown.
+            if (parameters.GetNavigationMode() == NavigationMode.Back) return;
             // A missing "id" or "title" leaves the value null rather than throwing.
             parameters.TryGetValue("id", out string id);
             parameters.TryGetValue("title", out string title);
