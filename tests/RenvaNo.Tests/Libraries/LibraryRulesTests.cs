@@ -23,7 +23,7 @@ namespace RenvaNo.Tests.Libraries
     /// The rules the library jobs rest on: the page each content opens, which contents a folder
     /// holds, the folders of the library items, and the likes and comments of a gallery image.
     /// </summary>
-    [Collection("Libraries")]
+    [Collection("Preferences")]
     public class LibraryRulesTests
     {
         /// <summary>The service as the view models call it, over lists held here.</summary>

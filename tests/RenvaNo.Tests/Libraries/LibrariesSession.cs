@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using MelriTix.Core.Models;
+using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PhoneStandIn;
+using RenvaNo.Backend;
+using Xamarin.Forms;
+
+namespace RenvaNo.Tests.Libraries
+{
+    /// <summary>
+    /// The backend stand-in on a free port and the phone stand-in running the app signed in (token
+    /// from the backend's /token, kept in the phone's preferences as login keeps it).
+    /// </summary>
+    public sealed class LibrariesSession : IDisposable
+    {
+        public const string GalleryId = "f0000000-0000-4000-8000-000000000002";
+        private const string BackendHost = "test.conference.example";
+        private readonly WebApplication _backend;
+        private readonly Uri _address;
+        private readonly string _folder;
+
+        public Phone Phone { get; }
+        public string Token { get; }
+        public string Folder => _folder;
+
+        public LibrariesSession(long userId = 1, string user = "anna.botha@testdomain.example", string password = "Anna#2024", string first = "Anna", string last = "Botha")
+        {
+            _folder = Directory.CreateTempSubdirectory("renvano-libraries-").FullName;
+            _backend = BackendServer.Start("http://127.0.0.1:0");
+            _address = new Uri(_backend.Urls.First());
+            Token = NewToken(user, password);
+            File.WriteAllText(Path.Combine(_folder, "preferences.json"), JsonConvert.SerializeObject(new Dictionary<string, object>
+            {
+                ["Token"] = Token,
+                ["BackendUrl"] = $"http://{BackendHost}/",
+                ["LocalUserInfo"] = JsonConvert.SerializeObject(new Employee { Id = userId, UserId = userId, Firstname = first, Lastname = last }),
+                ["FirstName"] = first,
+                ["LastName"] = last,
+                ["Id"] = userId
+            }));
+            Phone = Phone.Start(_folder, $"{BackendHost}=127.0.0.1:{_address.Port}");
+        }
+
+        private string NewToken(string user, string password)
+        {
+            using (var http = new HttpClient())
+            {
+                var answer = http.PostAsync(new Uri(_address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
+                {
+                    ["grant_type"] = "password", ["username"] = user, ["password"] = password
+                })).Result;
+                return (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
+            }
+        }
+
+        /// <summary>Runs a phone command and returns the screen.</summary>
+        public string Do(string command) => Phone.Do(command);
+
+        /// <summary>The elements of this type on the page the user sees.</summary>
+        public List<T> Find<T>() where T : Element =>
+            Phone.CurrentPage.Descendants().OfType<T>().ToList();
+
+        /// <summary>Runs the action on the app's UI thread, as a touch would, and returns the screen after it.</summary>
+        public string OnScreen(Action action)
+        {
+            Device.BeginInvokeOnMainThread(action);
+            return Do("screen");
+        }
+
+        /// <summary>GETs a backend path as the signed-in user.</summary>
+        public JToken Get(string path)
+        {
+            using (var http = new HttpClient())
+            {
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
+                return JToken.Parse(http.GetStringAsync(new Uri(_address, path)).Result);
+            }
+        }
+
+        public void Dispose()
+        {
+            Phone.Quit();
+            _backend.StopAsync().Wait();
+            try { Directory.Delete(_folder, true); } catch (IOException) { }
+        }
+    }
+}

@@ -1,0 +1,245 @@
+using System.IO;
+using System.Linq;
+using MelriTix.Core.Controls;
+using MelriTix.Core.Controls.Views;
+using MelriTix.Core.Services;
+using MelriTix.Modules.Libraries.Options;
+using Unity;
+using Xamarin.Forms;
+using Xunit;
+
+namespace RenvaNo.Tests.Libraries
+{
+    /// <summary>The libraries' jobs (issues 10 and 11), each done on the phone stand-in against the backend stand-in.</summary>
+    [Collection("Preferences")]
+    public class LibraryJobTests
+    {
+        private static string Rows(string screen) =>
+            string.Join("|", screen.Split('\n').Where(l => l.TrimStart().StartsWith("row ")).Select(l => l.Split(':', 2)[1].Trim(' ', '·')));
+
+        [Fact]
+        public void The_root_contents_are_home_tiles_that_open_the_page_their_type_calls_for()
+        {
+            using (var session = new LibrariesSession())
+            {
+                var home = session.Do("screen");
+                Assert.Contains("· Conference documents", home);
+                Assert.Contains("· Gallery", home);
+                Assert.Contains("· News", home);
+                Assert.DoesNotContain("Speaker slides", home);
+
+                var folder = session.Do("tap Conference documents");
+                Assert.Contains("== Conference documents ==", folder);
+                Assert.Equal("Speaker slides|Programme|Venue website|Welcome video", Rows(folder));
+                session.Do("back");
+                Assert.Contains("== News ==", session.Do("tap News"));
+            }
+        }
+
+        [Fact]
+        public void A_folder_lists_its_children_searches_and_refreshes_and_a_tile_folder_shows_them_as_tiles()
+        {
+            using (var session = new LibrariesSession())
+            {
+                session.Do("tap Conference documents");
+                Assert.Equal("Programme", Rows(session.Do("type Search PROG")));
+                Assert.Equal("Speaker slides|Programme|Venue website|Welcome video", Rows(session.Do("type Search ")));
+                Assert.Equal("Speaker slides|Programme|Venue website|Welcome video", Rows(session.Do("pull")));
+
+                var tiles = session.Do("row 1");
+                Assert.Contains("== Speaker slides ==", tiles);
+                Assert.Contains("· Keynote slides", tiles);
+                Assert.Contains("== Keynote slides ==", session.Do("tap Keynote slides"));
+                Assert.Contains("== Speaker slides ==", session.Do("back"));
+                Assert.Contains("== Conference documents ==", session.Do("back"));
+            }
+        }
+
+        [Fact]
+        public void Library_items_open_from_their_folders_as_web_page_pdf_and_video_and_not_offline()
+        {
+            using (var session = new LibrariesSession())
+            {
+                Assert.Equal("Sales toolkit · (2)|Training · (1)", Rows(session.Do("go LibraryFoldersPage")));
+                var items = session.Do("tap Sales toolkit");
+                Assert.Contains("-- Pricing --", items);
+                Assert.Contains("-- Online --", items);
+
+                Assert.Contains("web: https://products.example/", session.Do("row 2"));
+                session.Do("back");
+                Assert.Contains("== Price list 2026.pdf ==", session.Do("row 1"));
+                var pdf = session.Find<PDFWebView>().Single().Uri;
+                Assert.True(File.Exists(pdf));
+                Assert.Contains(">> share: Export:  [" + pdf + "]", session.Do("tap Export"));
+                session.Do("back");
+                session.Do("back");
+
+                session.Do("tap Training");
+                Assert.Contains("== Objection handling ==", session.Do("row 1"));
+                Assert.StartsWith("https://media.example/renvano/objections.mp4?access_token=", session.Find<VideoPlayer>().Single().Source);
+                session.Do("back");
+                session.Do("offline");
+                var offline = session.Do("row 1");
+                Assert.Contains(">> toast: No internet", offline);
+                Assert.Contains("== Training ==", offline);
+            }
+        }
+
+        [Fact]
+        public void Pdf_web_video_and_placeholder_pages_open_by_name_with_their_parameters()
+        {
+            using (var session = new LibrariesSession())
+            {
+                Assert.Contains("== Programme ==", session.Do("go PdfViewPage?id=d0000000-0000-4000-8000-000000000001"));
+                Assert.Equal("%PDF", File.ReadAllText(session.Find<PDFWebView>().Single().Uri).Substring(0, 4));
+                session.Do("back");
+
+                Assert.Contains("web: https://venue.example/", session.Do("go WebViewPage?url=https%3A%2F%2Fvenue.example%2F&title=Venue"));
+                session.Do("back");
+
+                Assert.Contains("== Welcome ==", session.Do("go VideoPage?url=https%3A%2F%2Fmedia.example%2Fw.mp4&title=Welcome"));
+                Assert.Equal("https://media.example/w.mp4?access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
+                Assert.Contains(session.Get("api/LibraryDownloadAuditApi/GetAll"), a => (string)a["FileName"] == "Welcome" && (long)a["TargetFlags"] == 1);
+                session.Do("back");
+
+                var placeholder = session.Do("go PlaceholderPage?title=Coming soon");
+                Assert.Contains("== Coming soon ==", placeholder);
+                Assert.Contains("Sorry but we currently don't have content for you.", placeholder);
+            }
+        }
+
+        [Fact]
+        public void Both_audio_pages_open_with_the_player_fields()
+        {
+            using (var session = new LibrariesSession())
+            {
+                foreach (var route in new[] { "AudioPage", "LibraryAudioPage" })
+                {
+                    var audio = session.Do("go " + route);
+                    Assert.Contains("== Benny Mayengani ==", audio);
+                    Assert.Contains("2:36", audio);
+                    Assert.Contains("5:12", audio);
+                    Assert.Contains("(Play/Pause)", audio);
+                    session.Do("back");
+                }
+            }
+        }
+
+        [Fact]
+        public void Posts_show_their_details_take_comments_and_likes_and_open_their_attachment()
+        {
+            using (var session = new LibrariesSession())
+            {
+                session.Do("tap News");
+                Assert.Contains("row 3", session.Do("pull"));
+                var post = session.Do("row 1");
+                Assert.Contains("== Day one highlights ==", post);
+                Assert.Contains("A full Main Hall for the keynote and a muddy amazing race.", post);
+                Assert.Contains("Carla Naidoo · 1 h ago · Loved the race.", post);
+
+                session.Do("type \"Write a comment...\" Lovely day");
+                var commented = session.OnScreen(() => session.Find<Entry>().Single().SendCompleted());
+                Assert.Contains("Anna Botha · ", commented);
+                Assert.Contains("Lovely day", commented);
+                Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("CommentCount").Text);
+                session.Do("tap Like");
+                Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("likeCount").Text);
+                session.Do("back");
+
+                session.Do("row 3");
+                Assert.Contains("== programme ==", session.Do("tap pdf_indicator_icon.png"));
+                session.Do("back");
+                session.Do("back");
+                session.Do("row 2");
+                Assert.Contains("== keynote ==", session.Do("tap pdf_indicator_icon.png"));
+                Assert.EndsWith("/StoredFile/Download/20?access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
+            }
+        }
+
+        [Fact]
+        public void A_photo_added_to_the_gallery_is_uploaded_and_shows_in_its_grid()
+        {
+            using (var session = new LibrariesSession())
+            {
+                var photo = Path.Combine(session.Folder, "stage.png");
+                File.Copy(Path.Combine(System.AppContext.BaseDirectory, "files", "banner.png"), photo);
+                Assert.Equal(2, session.Do("tap Gallery").Split('\n').Count(l => l.Contains("image: ")));
+
+                session.Do("answer Choose from gallery");
+                session.Do("answer " + photo);
+                Assert.Contains("== GalleryAddImagePage ==", session.Do("tap ()"));
+                session.Do("type CommentEditor Stage set up");
+                var grid = session.Do("tap Upload Now");
+
+                Assert.Contains(">> alert: You have succesfully added the image", grid);
+                Assert.Equal(3, grid.Split('\n').Count(l => l.Contains("image: ")));
+                Assert.Contains(session.Get("api/v2/ContentLibraries/All")["data"],
+                    c => (string)c["FolderId"] == LibrariesSession.GalleryId && (string)c["Description"] == "Stage set up" && (long)c["CreatedByUserId"] == 1);
+            }
+        }
+
+        [Fact]
+        public void A_gallery_image_shows_its_poster_likes_and_comments_takes_new_ones_and_shares()
+        {
+            using (var session = new LibrariesSession())
+            {
+                session.Do("tap Gallery");
+                var image = session.Do("tap 1");
+                Assert.Contains("== Opening night ==", image);
+                Assert.Contains("Admin", image);
+                Assert.Contains("The Main Hall before the keynote.", image);
+                Assert.Contains("1 likes", image);
+                Assert.Contains("1 comments", image);
+
+                Assert.Contains("2 likes", session.Do("tap Like"));
+                Assert.Contains("1 likes", session.Do("tap Like"));
+                session.Do("back");
+                Assert.Contains("1 likes", session.Do("tap 1"));
+
+                session.Do("tap Add comment");
+                Assert.Contains(">> alert: Please enter a comment", session.Do("tap Submit"));
+                session.Do("type CommentEditor Nice one");
+                var commented = session.Do("tap Submit");
+                Assert.Contains("== Opening night ==", commented);
+                Assert.Contains("2 comments", commented);
+                Assert.Contains("Anna Botha · ", commented);
+
+                var all = session.Do("tap View all comments");
+                Assert.Contains("What a night!", all);
+                Assert.Contains("Nice one", all);
+                session.Do("back");
+                Assert.Contains(">> share: Export:  [", session.Do("tap shareIcon.png"));
+            }
+        }
+
+        [Fact]
+        public void With_the_full_image_view_a_tap_opens_the_carousel_at_that_image()
+        {
+            using (var session = new LibrariesSession())
+            {
+                ModuleLoader.Container.Resolve<ILibraryModuleConfiguration>().GalleryDetailViewType = GalleryDetailViewType.FullIMage;
+                session.Do("tap Gallery");
+                session.Do("tap 2");
+
+                var carousel = (CarouselPage)session.Phone.CurrentPage.Parent;
+                Assert.Equal(2, carousel.Children.Count);
+                Assert.Same(carousel.Children[1], carousel.CurrentPage);
+            }
+        }
+
+        [Fact]
+        public void The_tabbed_gallery_shows_my_photos_event_photos_and_every_photo()
+        {
+            using (var session = new LibrariesSession(2, "ben.mokoena@testdomain.example", "Ben#2024", "Ben", "Mokoena"))
+            {
+                ModuleLoader.Container.Resolve<ILibraryModuleConfiguration>().GalleryViewType = GalleryViewType.TabbedGalleryView;
+                session.Do($"go GalleryTabbedPage?id={LibrariesSession.GalleryId}&title=Gallery");
+
+                int Images(string tab) => session.Do("tap " + tab).Split('\n').Count(l => l.Contains("image: http"));
+                Assert.Equal(1, Images("My Photos"));
+                Assert.Equal(1, Images("Event Photos"));
+                Assert.Equal(2, Images("Feeds"));
+            }
+        }
+    }
+}
