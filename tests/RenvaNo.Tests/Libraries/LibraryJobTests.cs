@@ -14,8 +14,10 @@ namespace RenvaNo.Tests.Libraries
     [Collection("Preferences")]
     public class LibraryJobTests
     {
+        /// <summary>The list rows on the screen, each as its texts (icons left out) joined by " · ", joined by "|".</summary>
         private static string Rows(string screen) =>
-            string.Join("|", screen.Split('\n').Where(l => l.TrimStart().StartsWith("row ")).Select(l => l.Split(':', 2)[1].Trim(' ', '·')));
+            string.Join("|", screen.Split('\n').Where(l => l.TrimStart().StartsWith("row "))
+                .Select(l => string.Join(" · ", l.Split(':', 2)[1].Split('·').Select(t => t.Trim()).Where(t => t.Length > 1))));
 
         [Fact]
         public void The_root_contents_are_home_tiles_that_open_the_page_their_type_calls_for()
