@@ -67,7 +67,8 @@ namespace RenvaNo.Tests.Libraries
                 Assert.Contains("-- Pricing --", items);
                 Assert.Contains("-- Online --", items);
 
-                Assert.Contains("web: https://products.example/", session.Do("row 2"));
+                session.Do("row 2");
+                Assert.Contains("web: https://products.example/", session.Do("wait 1000"));
                 session.Do("back");
                 Assert.Contains("== Price list 2026.pdf ==", session.Do("row 1"));
                 var pdf = session.Find<PDFWebView>().Single().Uri;
@@ -96,7 +97,9 @@ namespace RenvaNo.Tests.Libraries
                 Assert.Equal("%PDF", File.ReadAllText(session.Find<PDFWebView>().Single().Uri).Substring(0, 4));
                 session.Do("back");
 
-                Assert.Contains("web: https://venue.example/", session.Do("go WebViewPage?url=https%3A%2F%2Fvenue.example%2F&title=Venue"));
+                session.Do("go WebViewPage?url=https%3A%2F%2Fvenue.example%2F&title=Venue");
+                // The page loads its address once its progress bar has run (900 ms).
+                Assert.Contains("web: https://venue.example/", session.Do("wait 1000"));
                 session.Do("back");
 
                 Assert.Contains("== Welcome ==", session.Do("go VideoPage?url=https%3A%2F%2Fmedia.example%2Fw.mp4&title=Welcome"));
