@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
@@ -62,6 +63,22 @@ namespace RenvaNo.Tests.Libraries
 
         /// <summary>Runs a phone command and returns the screen.</summary>
         public string Do(string command) => Phone.Do(command);
+
+        /// <summary>
+        /// Runs the command, then reads the screen again until it shows the text, for up to ten
+        /// seconds: the app's cache and network work can end after the phone has settled. Returns
+        /// every screen read, one after the other.
+        /// </summary>
+        public string DoUntil(string command, string text)
+        {
+            var screens = Do(command);
+            for (var i = 0; i < 20 && !screens.Contains(text); i++)
+            {
+                Thread.Sleep(500);
+                screens += Do("screen");
+            }
+            return screens;
+        }
 
         /// <summary>The elements of this type on the page the user sees.</summary>
         public List<T> Find<T>() where T : Element =>

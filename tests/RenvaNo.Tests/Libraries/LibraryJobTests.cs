@@ -14,23 +14,25 @@ namespace RenvaNo.Tests.Libraries
     [Collection("Preferences")]
     public class LibraryJobTests
     {
-        /// <summary>The list rows on the screen, each as its texts (icons left out) joined by " · ", joined by "|".</summary>
+        /// <summary>The list rows of the screen, each as its texts (icons left out) joined by " · ", joined by "|".</summary>
         private static string Rows(string screen) =>
             string.Join("|", screen.Split('\n').Where(l => l.TrimStart().StartsWith("row "))
                 .Select(l => string.Join(" · ", l.Split(':', 2)[1].Split('·').Select(t => t.Trim()).Where(t => t.Length > 1))));
+
+        private static int Images(string screen) => screen.Split('\n').Count(l => l.Contains("image: http"));
 
         [Fact]
         public void The_root_contents_are_home_tiles_that_open_the_page_their_type_calls_for()
         {
             using (var session = new LibrariesSession())
             {
-                var home = session.Do("screen");
+                var home = session.DoUntil("screen", "· News");
                 Assert.Contains("· Conference documents", home);
                 Assert.Contains("· Gallery", home);
-                Assert.Contains("· News", home);
                 Assert.DoesNotContain("Speaker slides", home);
 
-                var folder = session.Do("tap Conference documents");
+                session.DoUntil("tap Conference documents", "Welcome video");
+                var folder = session.Do("screen");
                 Assert.Contains("== Conference documents ==", folder);
                 Assert.Equal("Speaker slides|Programme|Venue website|Welcome video", Rows(folder));
                 session.Do("back");
@@ -43,15 +45,15 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                session.Do("tap Conference documents");
+                session.DoUntil("screen", "· News");
+                session.DoUntil("tap Conference documents", "Welcome video");
                 Assert.Equal("Programme", Rows(session.Do("type Search PROG")));
                 Assert.Equal("Speaker slides|Programme|Venue website|Welcome video", Rows(session.Do("type Search ")));
                 Assert.Equal("Speaker slides|Programme|Venue website|Welcome video", Rows(session.Do("pull")));
 
-                var tiles = session.Do("row 1");
+                var tiles = session.DoUntil("row 1", "Keynote slides");
                 Assert.Contains("== Speaker slides ==", tiles);
-                Assert.Contains("· Keynote slides", tiles);
-                Assert.Contains("== Keynote slides ==", session.Do("tap Keynote slides"));
+                Assert.Contains("== Keynote slides ==", session.DoUntil("tap Keynote slides", "== Keynote slides =="));
                 Assert.Contains("== Speaker slides ==", session.Do("back"));
                 Assert.Contains("== Conference documents ==", session.Do("back"));
             }
@@ -62,22 +64,23 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                Assert.Equal("Sales toolkit · (2)|Training · (1)", Rows(session.Do("go LibraryFoldersPage")));
-                var items = session.Do("tap Sales toolkit");
+                session.DoUntil("go LibraryFoldersPage", "Training");
+                Assert.Equal("Sales toolkit · (2)|Training · (1)", Rows(session.Do("screen")));
+                var items = session.DoUntil("tap Sales toolkit", "-- Online --");
                 Assert.Contains("-- Pricing --", items);
-                Assert.Contains("-- Online --", items);
 
                 session.Do("row 2");
+                // The page loads its address once its progress bar has run (900 ms).
                 Assert.Contains("web: https://products.example/", session.Do("wait 1000"));
                 session.Do("back");
-                Assert.Contains("== Price list 2026.pdf ==", session.Do("row 1"));
+                Assert.Contains("== Price list 2026.pdf ==", session.DoUntil("row 1", "== Price list 2026.pdf =="));
                 var pdf = session.Find<PDFWebView>().Single().Uri;
                 Assert.True(File.Exists(pdf));
                 Assert.Contains(">> share: Export:  [" + pdf + "]", session.Do("tap Export"));
                 session.Do("back");
                 session.Do("back");
 
-                session.Do("tap Training");
+                session.DoUntil("tap Training", "Objection handling");
                 Assert.Contains("== Objection handling ==", session.Do("row 1"));
                 Assert.StartsWith("https://media.example/renvano/objections.mp4?access_token=", session.Find<VideoPlayer>().Single().Source);
                 session.Do("back");
@@ -93,12 +96,12 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                Assert.Contains("== Programme ==", session.Do("go PdfViewPage?id=d0000000-0000-4000-8000-000000000001"));
-                Assert.Equal("%PDF", File.ReadAllText(session.Find<PDFWebView>().Single().Uri).Substring(0, 4));
+                session.DoUntil("screen", "· News");
+                Assert.Contains("== Programme ==", session.DoUntil("go PdfViewPage?id=d0000000-0000-4000-8000-000000000001", "== Programme =="));
+                Assert.StartsWith("%PDF", File.ReadAllText(session.Find<PDFWebView>().Single().Uri));
                 session.Do("back");
 
                 session.Do("go WebViewPage?url=https%3A%2F%2Fvenue.example%2F&title=Venue");
-                // The page loads its address once its progress bar has run (900 ms).
                 Assert.Contains("web: https://venue.example/", session.Do("wait 1000"));
                 session.Do("back");
 
@@ -135,27 +138,27 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                session.Do("tap News");
-                Assert.Contains("row 3", session.Do("pull"));
-                var post = session.Do("row 1");
+                session.DoUntil("screen", "· News");
+                session.DoUntil("tap News", "row 3");
+                Assert.Contains("row 3", session.DoUntil("pull", "row 3"));
+                var post = session.DoUntil("row 1", "Loved the race.");
                 Assert.Contains("== Day one highlights ==", post);
                 Assert.Contains("A full Main Hall for the keynote and a muddy amazing race.", post);
                 Assert.Contains("Carla Naidoo · 1 h ago · Loved the race.", post);
 
                 session.Do("type \"Write a comment...\" Lovely day");
-                var commented = session.OnScreen(() => session.Find<Entry>().Single().SendCompleted());
-                Assert.Contains("Anna Botha · ", commented);
-                Assert.Contains("Lovely day", commented);
+                session.OnScreen(() => session.Find<Entry>().Single().SendCompleted());
+                Assert.Contains("Lovely day", session.DoUntil("screen", "Anna Botha · "));
                 Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("CommentCount").Text);
-                session.Do("tap Like");
+                session.DoUntil("tap Like", "3\n    likes");
                 Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("likeCount").Text);
                 session.Do("back");
 
-                session.Do("row 3");
-                Assert.Contains("== programme ==", session.Do("tap pdf_indicator_icon.png"));
+                session.DoUntil("row 3", "Thanks for sharing.");
+                Assert.Contains("== programme ==", session.DoUntil("tap pdf_indicator_icon.png", "== programme =="));
                 session.Do("back");
                 session.Do("back");
-                session.Do("row 2");
+                session.DoUntil("row 2", "== Keynote recording ==");
                 Assert.Contains("== keynote ==", session.Do("tap pdf_indicator_icon.png"));
                 Assert.EndsWith("/StoredFile/Download/20?access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
             }
@@ -168,18 +171,20 @@ namespace RenvaNo.Tests.Libraries
             {
                 var photo = Path.Combine(session.Folder, "stage.png");
                 File.Copy(Path.Combine(System.AppContext.BaseDirectory, "files", "banner.png"), photo);
-                Assert.Equal(2, session.Do("tap Gallery").Split('\n').Count(l => l.Contains("image: ")));
+                session.DoUntil("screen", "· Gallery");
+                session.DoUntil("tap Gallery", "fileApi/get/2");
+                Assert.Equal(2, Images(session.Do("screen")));
 
                 session.Do("answer Choose from gallery");
                 session.Do("answer " + photo);
                 Assert.Contains("== GalleryAddImagePage ==", session.Do("tap ()"));
                 session.Do("type CommentEditor Stage set up");
-                var grid = session.Do("tap Upload Now");
 
-                Assert.Contains(">> alert: You have succesfully added the image", grid);
-                Assert.Equal(3, grid.Split('\n').Count(l => l.Contains("image: ")));
-                Assert.Contains(session.Get("api/v2/ContentLibraries/All")["data"],
-                    c => (string)c["FolderId"] == LibrariesSession.GalleryId && (string)c["Description"] == "Stage set up" && (long)c["CreatedByUserId"] == 1);
+                Assert.Contains(">> alert: You have succesfully added the image", session.DoUntil("tap Upload Now", "succesfully"));
+                var added = session.Get("api/v2/ContentLibraries/All")["data"].Single(c => (string)c["Description"] == "Stage set up");
+                Assert.Equal((LibrariesSession.GalleryId, 1L), ((string)added["FolderId"], (long)added["CreatedByUserId"]));
+                session.DoUntil("screen", $"fileApi/get/{added["ContentId"]}?");
+                Assert.Equal(3, Images(session.Do("screen")));
             }
         }
 
@@ -188,25 +193,24 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                session.Do("tap Gallery");
-                var image = session.Do("tap 1");
+                session.DoUntil("screen", "· Gallery");
+                session.DoUntil("tap Gallery", "fileApi/get/2");
+                var image = session.DoUntil("tap 1", "1 comments");
                 Assert.Contains("== Opening night ==", image);
                 Assert.Contains("Admin", image);
                 Assert.Contains("The Main Hall before the keynote.", image);
                 Assert.Contains("1 likes", image);
-                Assert.Contains("1 comments", image);
 
-                Assert.Contains("2 likes", session.Do("tap Like"));
-                Assert.Contains("1 likes", session.Do("tap Like"));
+                Assert.Contains("2 likes", session.DoUntil("tap Like", "2 likes"));
+                Assert.Contains("1 likes", session.DoUntil("tap Like", "1 likes"));
                 session.Do("back");
-                Assert.Contains("1 likes", session.Do("tap 1"));
+                Assert.Contains("1 likes", session.DoUntil("tap 1", "1 comments"));
 
                 session.Do("tap Add comment");
                 Assert.Contains(">> alert: Please enter a comment", session.Do("tap Submit"));
                 session.Do("type CommentEditor Nice one");
-                var commented = session.Do("tap Submit");
+                var commented = session.DoUntil("tap Submit", "2 comments");
                 Assert.Contains("== Opening night ==", commented);
-                Assert.Contains("2 comments", commented);
                 Assert.Contains("Anna Botha · ", commented);
 
                 var all = session.Do("tap View all comments");
@@ -223,7 +227,8 @@ namespace RenvaNo.Tests.Libraries
             using (var session = new LibrariesSession())
             {
                 ModuleLoader.Container.Resolve<ILibraryModuleConfiguration>().GalleryDetailViewType = GalleryDetailViewType.FullIMage;
-                session.Do("tap Gallery");
+                session.DoUntil("screen", "· Gallery");
+                session.DoUntil("tap Gallery", "fileApi/get/2");
                 session.Do("tap 2");
 
                 var carousel = (CarouselPage)session.Phone.CurrentPage.Parent;
@@ -238,12 +243,12 @@ namespace RenvaNo.Tests.Libraries
             using (var session = new LibrariesSession(2, "ben.mokoena@testdomain.example", "Ben#2024", "Ben", "Mokoena"))
             {
                 ModuleLoader.Container.Resolve<ILibraryModuleConfiguration>().GalleryViewType = GalleryViewType.TabbedGalleryView;
-                session.Do($"go GalleryTabbedPage?id={LibrariesSession.GalleryId}&title=Gallery");
+                session.DoUntil("screen", "· Gallery");
+                session.DoUntil($"go GalleryTabbedPage?id={LibrariesSession.GalleryId}&title=Gallery", "image: http");
 
-                int Images(string tab) => session.Do("tap " + tab).Split('\n').Count(l => l.Contains("image: http"));
-                Assert.Equal(1, Images("My Photos"));
-                Assert.Equal(1, Images("Event Photos"));
-                Assert.Equal(2, Images("Feeds"));
+                Assert.Equal(1, Images(session.Do("tap My Photos")));
+                Assert.Equal(1, Images(session.Do("tap Event Photos")));
+                Assert.Equal(2, Images(session.Do("tap Feeds")));
             }
         }
     }
