@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Reflection;
 using System.Threading;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
@@ -46,6 +47,9 @@ namespace RenvaNo.Tests.Libraries
                 ["LastName"] = last,
                 ["Id"] = userId
             }));
+            // Forms makes its animation ticker once per process, on the first phone's loop; a later
+            // phone needs its own, or animations (the web page's progress bar) never end.
+            typeof(Xamarin.Forms.Internals.Ticker).GetField("s_ticker", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Phone = Phone.Start(_folder, $"{BackendHost}=127.0.0.1:{_address.Port}");
         }
 
