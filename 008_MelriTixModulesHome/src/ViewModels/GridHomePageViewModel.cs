@@ -22,6 +22,7 @@ using System.Linq;
 using MelriTix.Core.Models;
 using FormsToolkit;
 using Xamarin.Essentials;
+using Prism.AppModel;
 
 namespace MelriTix.Modules.Home.ViewModels
 {
