@@ -175,7 +175,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
                             navparams.Add("url", path);
                             navparams.Add("title", Path.GetFileNameWithoutExtension(ViewModelData.FileName));
-                            navparams.Add("canExport", true);
+                            navparams.Add("canExport", 1);
                             navparams.Add("filePath", path);
                             await _navigationService.NavigateAsync("PdfViewPage", navparams);
                         }
@@ -239,6 +239,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
         public override void OnNavigatingTo(INavigationParameters parameters)
         {
+            // Coming back from a page opened here keeps what is shown.
+            if (parameters.GetNavigationMode() == NavigationMode.Back) return;
             ViewModelData = (PostItem)parameters["Post"];
             ShapeViewDetailColor = Color.Black;
 
