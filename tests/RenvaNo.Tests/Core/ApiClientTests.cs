@@ -13,6 +13,7 @@ namespace RenvaNo.Tests.Core
     /// How ApiClient turns the backend's answers and failures into results and ApiErrors, against a
     /// small server on 127.0.0.1.
     /// </summary>
+    [Collection("Preferences")]
     public class ApiClientTests : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();

@@ -17,6 +17,7 @@ namespace RenvaNo.Tests.Core
     /// Modules on BaseModule: Prism's calls reach them whether they hide or override its members,
     /// and the calls made on every module (menu items) reach each one built.
     /// </summary>
+    [Collection("Preferences")]
     public class ModuleTests
     {
         /// <summary>Hides the base members with its own, as ContactsModule does.</summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using MelriTix.Core.Controls;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
@@ -56,10 +57,12 @@ namespace RenvaNo.Tests.Inbox
         /// <summary>Runs a phone command and returns the screen.</summary>
         public string Do(string command) => Phone.Do(command);
 
-        /// <summary>The words of each list row on the screen.</summary>
-        public List<string> Rows() => Phone.View.Items.Where(i => i.Row > 0).Select(i => i.Text).ToList();
+        /// <summary>Each list row: its icon (from its IconView, as the screen leaves icon glyphs out), then the words on the screen.</summary>
+        public List<string> Rows() =>
+            Phone.View.Items.Where(i => i.Row > 0)
+                .Select(i => string.Join(" · ", i.Element.Descendants().OfType<IconView>().Select(v => v.Text).Append(i.Text))).ToList();
 
-        /// <summary>The home tile's line: the unread count, then the icon and title.</summary>
+        /// <summary>The home tile's line: the unread count, then the title.</summary>
         public string Tile(string title) => Phone.View.Items.Single(i => i.Text.EndsWith(title)).Text;
 
         public void Dispose()

@@ -3,6 +3,7 @@ using Xunit;
 namespace RenvaNo.Tests.Contacts
 {
     /// <summary>The colleague connect code read by the scanner: its user id is connected, and every failure is told.</summary>
+    [Collection("Preferences")]
     public class ConnectCodeTests
     {
         [Theory]

@@ -6,6 +6,7 @@ using Xunit;
 namespace RenvaNo.Tests.Contacts
 {
     /// <summary>The contacts module's jobs, each done on the phone stand-in against the backend stand-in.</summary>
+    [Collection("Preferences")]
     public class ContactsJobTests
     {
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using MelriTix.Core.Controls;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
@@ -82,9 +83,9 @@ namespace RenvaNo.Tests.Home
         /// <summary>Runs a phone command and returns the screen.</summary>
         public string Do(string command) => Phone.Do(command);
 
-        /// <summary>The titles of the tappable tiles or menu items on the screen (the text after the icon), on one line each.</summary>
+        /// <summary>The titles of the tappable tiles or menu items on the screen (those with an icon; the text after the unread count), on one line each.</summary>
         public List<string> Tiles() =>
-            Phone.View.Items.Where(i => i.Tap != null && i.Text.Contains("·"))
+            Phone.View.Items.Where(i => i.Tap != null && i.Element != null && i.Element.Descendants().OfType<FontIcon>().Any())
                 .Select(i => string.Join(" ", i.Text.Split('·').Last().Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries)))
                 .ToList();
 
