@@ -59,6 +59,19 @@ namespace RenvaNo.Tests
             }
         }
 
+        /// <summary>A copy of the backend's seed, changed, in a new folder beside a copy of the seed's files.</summary>
+        public static string Seed(Action<JObject> change)
+        {
+            var seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
+            change(seed);
+            var folder = Directory.CreateTempSubdirectory("renvano-seed-").FullName;
+            Directory.CreateDirectory(Path.Combine(folder, "files"));
+            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
+                File.Copy(file, Path.Combine(folder, "files", Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(folder, "data.json"), seed.ToString());
+            return Path.Combine(folder, "data.json");
+        }
+
         /// <summary>Runs a phone command and returns the screen.</summary>
         public string Do(string command) => Phone.Do(command);
 
