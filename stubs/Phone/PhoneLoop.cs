@@ -3,8 +3,8 @@
 // the app has been quiet (no work posted, no HTTP request in flight) for a short while.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Threading;
 
 namespace PhoneStandIn
@@ -102,8 +102,11 @@ namespace PhoneStandIn
             }
         }
 
-        /// <summary>Counts the HTTP requests in flight in this process, from System.Net.Http's diagnostics.</summary>
-        private sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        /// <summary>
+        /// Counts the HTTP requests in flight in this process, from System.Net.Http's events: from the
+        /// start of HttpClient's send until its response has been read, not only its headers.
+        /// </summary>
+        private sealed class HttpWatch : EventListener
         {
             private static int _started;
             private static int _inFlight;
@@ -112,23 +115,19 @@ namespace PhoneStandIn
             public static void Start()
             {
                 if (Interlocked.Exchange(ref _started, 1) == 0)
-                    DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+                    new HttpWatch();
             }
 
-            public void OnNext(DiagnosticListener listener)
+            protected override void OnEventSourceCreated(EventSource source)
             {
-                if (listener.Name == "HttpHandlerDiagnosticListener")
-                    listener.Subscribe(this, (name, _, __) => name.StartsWith("System.Net.Http.HttpRequestOut", StringComparison.Ordinal));
+                if (source.Name == "System.Net.Http") EnableEvents(source, EventLevel.Informational);
             }
 
-            public void OnNext(KeyValuePair<string, object> e)
+            protected override void OnEventWritten(EventWrittenEventArgs e)
             {
-                if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref _inFlight);
-                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref _inFlight);
+                if (e.EventName == "RequestStart") Interlocked.Increment(ref _inFlight);
+                else if (e.EventName == "RequestStop") Interlocked.Decrement(ref _inFlight);
             }
-
-            public void OnCompleted() { }
-            public void OnError(Exception error) { }
         }
     }
 }
