@@ -25,6 +25,7 @@ namespace RenvaNo.Tests.Core
 
         public ApiClientTests()
         {
+            StandIn.PhoneScreen.IsOnline = true;
             _url = $"http://127.0.0.1:{FreePort()}/";
             _listener.Prefixes.Add(_url);
             _listener.Start();
