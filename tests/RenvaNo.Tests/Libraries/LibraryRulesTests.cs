@@ -67,6 +67,7 @@ namespace RenvaNo.Tests.Libraries
 
         public LibraryRulesTests()
         {
+            StandIn.PhoneScreen.IsOnline = true;
             _container.RegisterInstance<ILibraryService>(_library);
             _container.RegisterInstance<ILibraryModuleConfiguration>(new LibraryModuleConfiguration
             {
