@@ -26,9 +26,9 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                var home = session.DoUntil("screen", "· News");
-                Assert.Contains("· Conference documents", home);
-                Assert.Contains("· Gallery", home);
+                var home = session.DoUntil("screen", "] News");
+                Assert.Contains("] Conference documents", home);
+                Assert.Contains("] Gallery", home);
                 Assert.DoesNotContain("Speaker slides", home);
 
                 session.DoUntil("tap Conference documents", "Welcome video");
@@ -45,7 +45,7 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                session.DoUntil("screen", "· News");
+                session.DoUntil("screen", "] News");
                 session.DoUntil("tap Conference documents", "Welcome video");
                 Assert.Equal("Programme", Rows(session.Do("type Search PROG")));
                 Assert.Equal("Speaker slides|Programme|Venue website|Welcome video", Rows(session.Do("type Search ")));
@@ -96,7 +96,7 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                session.DoUntil("screen", "· News");
+                session.DoUntil("screen", "] News");
                 Assert.Contains("== Programme ==", session.DoUntil("go PdfViewPage?id=d0000000-0000-4000-8000-000000000001", "== Programme =="));
                 Assert.StartsWith("%PDF", File.ReadAllText(session.Find<PDFWebView>().Single().Uri));
                 session.Do("back");
@@ -138,7 +138,7 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                session.DoUntil("screen", "· News");
+                session.DoUntil("screen", "] News");
                 session.DoUntil("tap News", "row 3");
                 Assert.Contains("row 3", session.DoUntil("pull", "row 3"));
                 var post = session.DoUntil("row 1", "Loved the race.");
@@ -171,7 +171,7 @@ namespace RenvaNo.Tests.Libraries
             {
                 var photo = Path.Combine(session.Folder, "stage.png");
                 File.Copy(Path.Combine(System.AppContext.BaseDirectory, "files", "banner.png"), photo);
-                session.DoUntil("screen", "· Gallery");
+                session.DoUntil("screen", "] Gallery");
                 session.DoUntil("tap Gallery", "fileApi/get/2");
                 Assert.Equal(2, Images(session.Do("screen")));
 
@@ -193,7 +193,7 @@ namespace RenvaNo.Tests.Libraries
         {
             using (var session = new LibrariesSession())
             {
-                session.DoUntil("screen", "· Gallery");
+                session.DoUntil("screen", "] Gallery");
                 session.DoUntil("tap Gallery", "fileApi/get/2");
                 var image = session.DoUntil("tap 1", "1 comments");
                 Assert.Contains("== Opening night ==", image);
@@ -227,7 +227,7 @@ namespace RenvaNo.Tests.Libraries
             using (var session = new LibrariesSession())
             {
                 ModuleLoader.Container.Resolve<ILibraryModuleConfiguration>().GalleryDetailViewType = GalleryDetailViewType.FullIMage;
-                session.DoUntil("screen", "· Gallery");
+                session.DoUntil("screen", "] Gallery");
                 session.DoUntil("tap Gallery", "fileApi/get/2");
                 session.Do("tap 2");
 
@@ -243,7 +243,7 @@ namespace RenvaNo.Tests.Libraries
             using (var session = new LibrariesSession(2, "ben.mokoena@testdomain.example", "Ben#2024", "Ben", "Mokoena"))
             {
                 ModuleLoader.Container.Resolve<ILibraryModuleConfiguration>().GalleryViewType = GalleryViewType.TabbedGalleryView;
-                session.DoUntil("screen", "· Gallery");
+                session.DoUntil("screen", "] Gallery");
                 session.DoUntil($"go GalleryTabbedPage?id={LibrariesSession.GalleryId}&title=Gallery", "image: http");
 
                 Assert.Equal(1, Images(session.Do("tap My Photos")));
