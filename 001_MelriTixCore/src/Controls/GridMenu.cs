@@ -48,10 +48,7 @@ namespace MelriTix.Core.Controls
 
         void OnItemsSourceChanged(object oldValue, object newValue)
         {
-            if (oldValue is INotifyCollectionChanged oldCollection)
-                oldCollection.CollectionChanged -= OnCollectionChanged;
-            if (newValue is INotifyCollectionChanged newCollection)
-                newCollection.CollectionChanged += OnCollectionChanged;
+            ItemTemplateViews.Follow(oldValue, newValue, OnCollectionChanged);
             Populate();
         }
 
@@ -65,16 +62,9 @@ namespace MelriTix.Core.Controls
             for (var column = 0; column < columns; column++)
                 ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
-            if (ItemsSource == null)
-                return;
-
             var index = 0;
-            foreach (var item in ItemsSource)
+            foreach (var view in ItemTemplateViews.CreateAll(ItemTemplate, ItemsSource, this, nameof(ItemTappedCommand)))
             {
-                var view = ItemTemplateViews.Create(ItemTemplate, item, this);
-                if (view == null)
-                    continue;
-                ItemTemplateViews.AddTap(view, item, this, nameof(ItemTappedCommand));
                 Children.Add(view, index % columns, index / columns);
                 index++;
             }

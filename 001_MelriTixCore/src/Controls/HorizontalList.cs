@@ -48,10 +48,7 @@ namespace MelriTix.Core.Controls
 
         void OnItemsSourceChanged(object oldValue, object newValue)
         {
-            if (oldValue is INotifyCollectionChanged oldCollection)
-                oldCollection.CollectionChanged -= OnCollectionChanged;
-            if (newValue is INotifyCollectionChanged newCollection)
-                newCollection.CollectionChanged += OnCollectionChanged;
+            ItemTemplateViews.Follow(oldValue, newValue, OnCollectionChanged);
             Populate();
         }
 
@@ -60,16 +57,9 @@ namespace MelriTix.Core.Controls
         void Populate()
         {
             Children.Clear();
-            if (ItemsSource == null)
-                return;
-
             var column = 0;
-            foreach (var item in ItemsSource)
-            {
-                var view = ItemTemplateViews.Create(ItemTemplate, item, this);
-                if (view != null)
-                    Children.Add(view, column++, 0);
-            }
+            foreach (var view in ItemTemplateViews.CreateAll(ItemTemplate, ItemsSource, this))
+                Children.Add(view, column++, 0);
         }
     }
 }

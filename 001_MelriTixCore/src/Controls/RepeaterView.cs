@@ -47,10 +47,7 @@ namespace MelriTix.Core.Controls
 
         void OnItemsSourceChanged(object oldValue, object newValue)
         {
-            if (oldValue is INotifyCollectionChanged oldCollection)
-                oldCollection.CollectionChanged -= OnCollectionChanged;
-            if (newValue is INotifyCollectionChanged newCollection)
-                newCollection.CollectionChanged += OnCollectionChanged;
+            ItemTemplateViews.Follow(oldValue, newValue, OnCollectionChanged);
             Populate();
         }
 
@@ -59,17 +56,8 @@ namespace MelriTix.Core.Controls
         void Populate()
         {
             Children.Clear();
-            if (ItemsSource == null)
-                return;
-
-            foreach (var item in ItemsSource)
-            {
-                var view = ItemTemplateViews.Create(ItemTemplate, item, this);
-                if (view == null)
-                    continue;
-                ItemTemplateViews.AddTap(view, item, this, nameof(ItemClickCommand));
+            foreach (var view in ItemTemplateViews.CreateAll(ItemTemplate, ItemsSource, this, nameof(ItemClickCommand)))
                 Children.Add(view);
-            }
         }
     }
 }
