@@ -247,6 +247,20 @@ namespace RenvaNo.Backend
         public static IResult Error(int status, string message) =>
             Results.Json(new { Message = message }, Json, statusCode: status);
 
+        /// <summary>The 401 answer to a request without a valid token.</summary>
+        public static IResult Denied() => Error(401, "Authorization has been denied for this request.");
+
+        /// <summary>The stored file as a download, or a 404 with this message when there is none.</summary>
+        public static IResult FileOr404(StoredFile file, string message) =>
+            file == null ? Error(404, message) : Results.File(file.Bytes, file.ContentType, file.FileName);
+
+        /// <summary>The "meta" block of the v2 API's answers.</summary>
+        public static object Meta(string code, string message) => new { Code = code, Message = message };
+
+        /// <summary>True when any of the texts holds the term (case ignored); null texts hold nothing.</summary>
+        public static bool Holds(string term, params string[] texts) =>
+            texts.Any(text => text != null && text.Contains(term, StringComparison.OrdinalIgnoreCase));
+
         /// <summary>The JSON body as T, whatever content type was sent; null when it does not parse.</summary>
         public static async Task<T> ReadBody<T>(HttpContext context) where T : class
         {
@@ -281,7 +295,7 @@ namespace RenvaNo.Backend
             {
                 var user = UserOf(invocation.HttpContext);
                 if (user == null)
-                    return Error(401, "Authorization has been denied for this request.");
+                    return Denied();
                 invocation.HttpContext.Items["user"] = user;
                 return await next(invocation);
             });

@@ -96,11 +96,10 @@ namespace RenvaNo.Backend.Endpoints
             {
                 var me = Store.Me(context);
                 var term = Store.Query(context, "term");
-                bool Has(string text) => text != null && text.Contains(term, StringComparison.OrdinalIgnoreCase);
                 lock (store.Lock)
                     return Store.Ok(store.Users
                         .Where(u => u.Id != me.Id && !u.InactiveFlag && !string.IsNullOrWhiteSpace(u.MobileNumber))
-                        .Where(u => term == null || Has(u.Firstname) || Has(u.Lastname) || Has(u.MobileNumber))
+                        .Where(u => term == null || Store.Holds(term, u.Firstname, u.Lastname, u.MobileNumber))
                         .Select(u =>
                         {
                             var last = messages

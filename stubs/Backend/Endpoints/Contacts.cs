@@ -75,8 +75,6 @@ namespace RenvaNo.Backend.Endpoints
             u.InactiveFlag
         };
 
-        private static object Meta(string code, string message) => new { Code = code, Message = message };
-
         public static void Map(WebApplication app, Store store)
         {
             var contacts = store.Section<List<Contact>>("contacts") ?? new List<Contact>();
@@ -90,9 +88,8 @@ namespace RenvaNo.Backend.Endpoints
             api.MapGet("/api/ContactApi/GetEmployeeList", (HttpContext context) =>
             {
                 var term = Store.Query(context, "term") ?? "";
-                bool Has(string text) => text != null && text.Contains(term, StringComparison.OrdinalIgnoreCase);
                 return Store.Ok(contacts
-                    .Where(c => !c.InactiveFlag && (Has(c.Firstname + " " + c.Lastname) || Has(c.Title) || Has(c.Department) || Has(c.Email)))
+                    .Where(c => !c.InactiveFlag && Store.Holds(term, c.Firstname + " " + c.Lastname, c.Title, c.Department, c.Email))
                     .OrderBy(c => c.ListingIndex)
                     .Select(c => Out(context.Request, c)));
             });
@@ -103,7 +100,7 @@ namespace RenvaNo.Backend.Endpoints
                 lock (store.Lock)
                     return Store.Ok(new
                     {
-                        meta = Meta("200", "OK"),
+                        meta = Store.Meta("200", "OK"),
                         data = store.Users.Where(u => !u.InactiveFlag).Select(u => UserModel(context.Request, u)).ToList()
                     });
             });
@@ -117,7 +114,7 @@ namespace RenvaNo.Backend.Endpoints
                 lock (store.Lock)
                     return Store.Ok(new
                     {
-                        meta = Meta("200", "OK"),
+                        meta = Store.Meta("200", "OK"),
                         data = me.Connections.Select(store.FindUser).Where(u => u != null && !u.InactiveFlag)
                             .Select(u => UserModel(context.Request, u)).ToList()
                     });
@@ -136,7 +133,7 @@ namespace RenvaNo.Backend.Endpoints
                         return Store.Error(400, "You cannot connect to yourself");
                     if (!me.Connections.Contains(other.Id)) me.Connections.Add(other.Id);
                     if (!other.Connections.Contains(me.Id)) other.Connections.Add(me.Id);
-                    return Store.Ok(new { meta = Meta("200", "Connected to " + other.FullName), data = UserModel(context.Request, other) });
+                    return Store.Ok(new { meta = Store.Meta("200", "Connected to " + other.FullName), data = UserModel(context.Request, other) });
                 }
             });
         }

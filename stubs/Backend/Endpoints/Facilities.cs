@@ -120,9 +120,8 @@ namespace RenvaNo.Backend.Endpoints
             api.MapGet("/api/StationApi/GetAll", (HttpContext context) =>
             {
                 var term = Store.Query(context, "term");
-                bool Has(string text) => text != null && text.Contains(term, StringComparison.OrdinalIgnoreCase);
                 return Store.Ok(stations
-                    .Where(s => term == null || Has(s.Name) || Has(s.Address) || Has(s.ContactPerson))
+                    .Where(s => term == null || Store.Holds(term, s.Name, s.Address, s.ContactPerson))
                     .Select(s => Out(context.Request, s)));
             });
 

@@ -32,9 +32,9 @@ namespace RenvaNo.Backend.Endpoints
             IResult Download(HttpContext context, long id)
             {
                 if (Store.TokenOf(context.Request) != null && store.UserOf(context) == null)
-                    return Store.Error(401, "Authorization has been denied for this request.");
+                    return Store.Denied();
                 var file = store.GetFile(id);
-                return file == null ? Store.Error(404, "No file " + id) : Results.File(file.Bytes, file.ContentType, file.FileName);
+                return Store.FileOr404(file, "No file " + id);
             }
             app.MapGet("/StoredFile/Download/{id:long}", Download);
             app.MapGet("/File/Download/{id:long}", Download);

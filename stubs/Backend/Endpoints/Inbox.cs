@@ -68,10 +68,9 @@ namespace RenvaNo.Backend.Endpoints
                 if (sinceText != null && !DateTime.TryParse(sinceText.TrimEnd('Z', 'z'), CultureInfo.InvariantCulture, DateTimeStyles.None, out since))
                     return Store.Error(400, "lastUpdatedTime is not a date: " + sinceText);
                 var term = Store.Query(context, "term");
-                bool Has(string text) => text != null && text.Contains(term, StringComparison.OrdinalIgnoreCase);
                 return Store.Ok(notifications
                     .Where(n => store.HoursAgo(n.HoursAgo) >= since)
-                    .Where(n => term == null || Has(n.Title) || Has(n.Message))
+                    .Where(n => term == null || Store.Holds(term, n.Title, n.Message))
                     .OrderBy(n => n.HoursAgo)
                     .Select(n => Out(context.Request, store, n)));
             });
@@ -81,7 +80,7 @@ namespace RenvaNo.Backend.Endpoints
             {
                 var attachment = notifications.SelectMany(n => n.Attachments).FirstOrDefault(a => a.Id == id);
                 var file = attachment == null ? null : store.GetFile(attachment.FileId);
-                return file == null ? Store.Error(404, "No attachment " + id) : Results.File(file.Bytes, file.ContentType, file.FileName);
+                return Store.FileOr404(file, "No attachment " + id);
             });
         }
     }

@@ -204,7 +204,7 @@ namespace RenvaNo.Backend.Endpoints
                 lock (store.Lock)
                     return Store.Ok(new
                     {
-                        meta = new { Code = "200", Message = "OK" },
+                        meta = Store.Meta("200", "OK"),
                         data = contents.OrderBy(c => c.Type).ThenBy(c => c.Name).Select(c => Out(context.Request, c)).ToList()
                     });
             });
@@ -213,9 +213,8 @@ namespace RenvaNo.Backend.Endpoints
             api.MapGet("/api/LibraryItemApi/GetAll", (HttpContext context) =>
             {
                 var term = Store.Query(context, "term");
-                bool Has(string text) => text != null && text.Contains(term, StringComparison.OrdinalIgnoreCase);
                 return Store.Ok(items
-                    .Where(i => !i.InactiveFlag && (term == null || Has(i.Name) || Has(i.Description) || Has(i.Folder)))
+                    .Where(i => !i.InactiveFlag && (term == null || Store.Holds(term, i.Name, i.Description, i.Folder)))
                     .OrderBy(i => i.OrderIndex)
                     .Select(i => Out(context.Request, i)));
             });

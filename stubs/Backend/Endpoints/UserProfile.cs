@@ -118,8 +118,6 @@ namespace RenvaNo.Backend.Endpoints
             if (!string.IsNullOrWhiteSpace(Text("MobileNumber"))) u.MobileNumber = Text("MobileNumber").Trim();
         }
 
-        private static object Meta(string code, string message) => new { Code = code, Message = message };
-
         public static void Map(WebApplication app, Store store)
         {
             var towns = store.Section<List<Town>>("towns") ?? new List<Town>();
@@ -183,10 +181,10 @@ namespace RenvaNo.Backend.Endpoints
                     var user = address == null ? null : store.Users.FirstOrDefault(u => !u.InactiveFlag &&
                         (string.Equals(u.Email, address, StringComparison.OrdinalIgnoreCase) || u.MobileNumber == address));
                     if (user == null)
-                        return Store.Ok(new { meta = Meta("500", "No user with this e-mail address or mobile number"), data = (object)null });
+                        return Store.Ok(new { meta = Store.Meta("500", "No user with this e-mail address or mobile number"), data = (object)null });
                     var code = RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6");
                     otps[address] = (code, user.Id, DateTime.UtcNow + OtpLifetime);
-                    return Store.Ok(new { meta = Meta("200", "A one-time code was sent to " + address), data = (object)null });
+                    return Store.Ok(new { meta = Store.Meta("200", "A one-time code was sent to " + address), data = (object)null });
                 }
             });
 
@@ -198,13 +196,13 @@ namespace RenvaNo.Backend.Endpoints
                 lock (store.Lock)
                 {
                     if (!otps.TryGetValue(address, out var issued) || issued.Expires < DateTime.UtcNow)
-                        return Store.Ok(new { meta = Meta("500", "No valid code was sent to this address; ask for a new one") });
+                        return Store.Ok(new { meta = Store.Meta("500", "No valid code was sent to this address; ask for a new one") });
                     if (issued.Code != code)
-                        return Store.Ok(new { meta = Meta("500", "The verification code is not correct") });
+                        return Store.Ok(new { meta = Store.Meta("500", "The verification code is not correct") });
                     otps.Remove(address);
                     var user = store.FindUser(issued.UserId);
                     user.Validated = true;
-                    return Store.Ok(new { meta = Meta("200", "Verified"), data = Employee(user) });
+                    return Store.Ok(new { meta = Store.Meta("200", "Verified"), data = Employee(user) });
                 }
             });
 
@@ -361,7 +359,7 @@ namespace RenvaNo.Backend.Endpoints
             IResult ProfilePic(HttpContext context)
             {
                 var file = store.GetFile(Store.Me(context).ImageId);
-                return file == null ? Store.Error(404, "No profile picture") : Results.File(file.Bytes, file.ContentType, file.FileName);
+                return Store.FileOr404(file, "No profile picture");
             }
             api.MapGet("/File/DownloadProfilePic", ProfilePic);
             api.MapGet("/api/FileApi/DownloadProfilePic", ProfilePic);
