@@ -27,6 +27,7 @@ namespace PhoneStandIn
         public static void Init(PhoneLoop loop)
         {
             Device.PlatformServices = new PhonePlatform(loop);
+            Ticker.SetDefault(null); // animations run on this phone's loop, not an earlier one's
             Device.Info = new PhoneDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlags(new List<string>());
