@@ -318,6 +318,7 @@ namespace PhoneStandIn
             {
                 _loop.Stop();
                 PhoneScreen.Shown -= OnShown;
+                PhoneScreen.IsOnline = true; // code run without a phone finds the network as it is by default
                 _one.Release();
             }
         }
