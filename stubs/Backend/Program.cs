@@ -33,6 +33,8 @@ namespace RenvaNo.Backend
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {
                 ContentRootPath = AppContext.BaseDirectory,
+                // No file watchers: tests start many backends in one process.
+                Args = new[] { "--hostBuilder:reloadConfigOnChange=false" },
                 ApplicationName = typeof(BackendServer).Assembly.GetName().Name
             });
             builder.Logging.ClearProviders();

@@ -136,8 +136,7 @@ namespace PhoneStandIn
             switch (element)
             {
                 case Label label:
-                    var text = label.FormattedText?.ToString() ?? label.Text;
-                    return string.IsNullOrWhiteSpace(text) ? "" : text.Trim();
+                    return Clean(label.FormattedText?.ToString() ?? label.Text);
                 case Entry entry:
                     return $"entry {Name(entry)}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}";
                 case Editor editor:
@@ -170,6 +169,10 @@ namespace PhoneStandIn
 
         private static string TextOf(ToolbarItem tool) =>
             !string.IsNullOrEmpty(tool.Text) ? tool.Text : SourceOf(tool.IconImageSource) ?? tool.StyleId ?? "(icon)";
+
+        /// <summary>Text on one line, without icon-font glyphs (private use characters), which show as pictures.</summary>
+        private static string Clean(string text) =>
+            System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(text ?? "", @"[\uE000-\uF8FF]", ""), @"\s+", " ").Trim();
 
         private static string Short(string text)
         {
