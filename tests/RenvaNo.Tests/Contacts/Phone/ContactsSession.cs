@@ -51,8 +51,20 @@ namespace RenvaNo.Tests.Contacts
             Phone = Phone.Start(_folder, $"{BackendHost}=127.0.0.1:{address.Port}");
         }
 
-        /// <summary>Runs a phone command and returns the screen.</summary>
-        public string Do(string command) => Phone.Do(command);
+        /// <summary>
+        /// Runs a phone command and returns the screen; a list page is read again until its rows
+        /// have come from the backend.
+        /// </summary>
+        public string Do(string command)
+        {
+            var screen = Phone.Do(command);
+            for (var i = 0; i < 20 && command.StartsWith("go ") && (command.Contains("ListPage") || command.Contains("AttendeeConnectPage")) && !screen.Contains("row 1"); i++)
+            {
+                System.Threading.Thread.Sleep(500);
+                screen = Phone.Do("screen");
+            }
+            return screen;
+        }
 
         /// <summary>The first word group (the name) of each list row on the screen.</summary>
         public List<string> RowNames() =>
