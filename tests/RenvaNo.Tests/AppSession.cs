@@ -27,7 +27,7 @@ namespace RenvaNo.Tests
 
         public Uri Backend { get; }
 
-        public AppSession(string userName = null, string password = null, long userId = 1, IDictionary<string, object> preferences = null, string dataFile = null)
+        public AppSession(string userName = null, string password = null, long userId = 1, IDictionary<string, object> preferences = null, string dataFile = null, string mobileNumber = null)
         {
             _folder = Directory.CreateTempSubdirectory("renvano-app-").FullName;
             _backend = BackendServer.Start("http://127.0.0.1:0", dataFile);
@@ -38,10 +38,11 @@ namespace RenvaNo.Tests
             {
                 stored["Token"] = Token(Backend, userName, password);
                 stored["BackendUrl"] = $"http://{BackendHost}/";
-                stored["LocalUserInfo"] = JsonConvert.SerializeObject(new Employee { Id = userId, UserId = userId, Email = userName });
+                stored["LocalUserInfo"] = JsonConvert.SerializeObject(new Employee { Id = userId, UserId = userId, Email = userName, MobileNumber = mobileNumber });
             }
             File.WriteAllText(Path.Combine(_folder, "preferences.json"), JsonConvert.SerializeObject(stored));
-            Phone = Phone.Start(_folder, $"{BackendHost}=127.0.0.1:{Backend.Port}");
+            var hosts = new[] { BackendHost, "users-api.example", "chat-messages.example", "backend-discovery.example", "backend.example" };
+            Phone = Phone.Start(_folder, string.Join(",", hosts.Select(host => $"{host}=127.0.0.1:{Backend.Port}")));
         }
 
         /// <summary>A bearer token for the user, as the backend's /token issues it.</summary>

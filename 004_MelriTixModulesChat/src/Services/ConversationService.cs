@@ -98,12 +98,11 @@ namespace MelriTix.Modules.Chat.Services
                 Surname = u.Lastname
             }).ToList();
 
-            // Every group touching a user's number is applied in turn, so the last match in group
-            // order wins, not the newest. A user with no matching message keeps a null Message and
-            // a default Sent.
+            // Every group touching a user's number is applied oldest first, so the newest match
+            // wins. A user with no matching message keeps a null Message and a default Sent.
             foreach (var convo in convos)
             {
-                foreach (var message in groupedMessages)
+                foreach (var message in groupedMessages.OrderBy(m => m.Sent))
                 {
                     // Equals is called on From and To, so a message with either one null throws
                     // here.

@@ -70,6 +70,8 @@ namespace RenvaNo.Tests.Inbox
                 var opened = session.Do("tap welcome.txt").Split('\n').Single(l => l.StartsWith(">> open: "));
                 Assert.Equal(SeedFile("welcome.txt"), File.ReadAllText(opened.Substring(">> open: ".Length)));
                 session.Do("tap programme.pdf");
+                for (var i = 0; i < 20 && !(session.Phone.CurrentPage is PDFDetailsPage); i++)
+                    session.Do("wait 500");
                 Assert.IsType<PDFDetailsPage>(session.Phone.CurrentPage);
 
                 session.Do("back");
