@@ -22,7 +22,7 @@ namespace PhoneStandIn
         private bool _quit;
 
         /// <summary>How long the app must be idle before the screen is read, and the longest wait for it.</summary>
-        public static TimeSpan Quiet { get; set; } = TimeSpan.FromMilliseconds(300);
+        public static TimeSpan Quiet { get; set; } = TimeSpan.FromMilliseconds(600);
         public static TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(20);
 
         public Application App { get; private set; }
