@@ -55,7 +55,16 @@ namespace RenvaNo.Tests.Facilities
         }
 
         /// <summary>Runs a phone command and returns the screen.</summary>
-        public string Do(string command) => Phone.Do(command);
+        public string Do(string command)
+        {
+            var screen = Phone.Do(command);
+            for (var i = 0; i < 20 && command.StartsWith("go ") && command.Contains("ListPage") && !screen.Contains("row 1"); i++)
+            {
+                System.Threading.Thread.Sleep(500);
+                screen = Phone.Do("screen");
+            }
+            return screen;
+        }
 
         /// <summary>The words of each list row on the screen.</summary>
         public List<string> Rows() => Phone.View.Items.Where(i => i.Row > 0).Select(i => i.Text).ToList();
