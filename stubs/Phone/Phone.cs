@@ -262,7 +262,7 @@ namespace PhoneStandIn
             return null;
         });
 
-        /// <summary>Android's back key: closes the scanner or the open menu, else goes back (nothing on the root under a menu).</summary>
+        /// <summary>Android's back key: closes the scanner or the open menu, else goes back as the system does (nothing on the root under a menu).</summary>
         private string Back()
         {
             if (PhoneQrScanner.Cancel()) return null;
@@ -272,7 +272,7 @@ namespace PhoneStandIn
                 var flyout = Flyout();
                 if (flyout != null && flyout.IsPresented) { flyout.IsPresented = false; return null; }
                 if (flyout != null && page.Parent is NavigationPage nav && nav.RootPage == page) return null;
-                Watch(Prism.Navigation.Xaml.Navigation.GetNavigationService(page).GoBackAsync(), "back");
+                Watch(((Prism.Navigation.PageNavigationService)Prism.Navigation.Xaml.Navigation.GetNavigationService(page)).SystemGoBackAsync(), "back");
                 return null;
             });
         }

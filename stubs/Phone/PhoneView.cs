@@ -1,5 +1,5 @@
 // The phone stand-in: what the screen shows. Reads the visible page's visual tree into lines
-// (title, toolbar, tabs, labels, fields, buttons, switches, pickers, images, list rows) and keeps,
+// (title, toolbar, tabs, labels, fields, buttons, switches, pickers, images, list rows, map pins) and keeps,
 // for each tappable thing, what a finger on it would do.
 using System;
 using System.Collections;
@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Input;
+using MelriTix.Core.Controls;
 using Xamarin.Forms;
 
 namespace PhoneStandIn
@@ -115,6 +116,9 @@ namespace PhoneStandIn
                 case Switch toggle:
                     Add($"switch {Name(toggle)}: {(toggle.IsToggled ? "on" : "off")}", toggle, () => toggle.IsToggled = !toggle.IsToggled);
                     return;
+                case PelrivikCustomMap map:
+                    WalkPins(map);
+                    return;
             }
             var text = Describe(element);
             if (text != null) { if (text != "") Add(text, element); return; }
@@ -128,6 +132,20 @@ namespace PhoneStandIn
             if (element is Grid)
                 children = children.OrderBy(c => Grid.GetRow((BindableObject)c)).ThenBy(c => Grid.GetColumn((BindableObject)c)).ToList();
             foreach (var child in children) Walk(child);
+        }
+
+        /// <summary>
+        /// A map is not drawn; each custom pin is a line. A tap does what the map renderer does when
+        /// the pin's callout is tapped: selects the pin, then runs the map's CalloutClickedCommand.
+        /// </summary>
+        private void WalkPins(PelrivikCustomMap map)
+        {
+            foreach (var pin in map.CustomPins ?? Enumerable.Empty<MelriTix.Core.Models.CalloutPin>())
+                Add($"pin: {string.Join(" · ", new[] { pin.Title, pin.Subtitle }.Where(t => !string.IsNullOrWhiteSpace(t)).Select(Clean))}", pin, map.DontShowCallout ? (Action)null : () =>
+                {
+                    map.SelectedPin = pin;
+                    if (map.CalloutClickedCommand?.CanExecute(pin) == true) map.CalloutClickedCommand.Execute(pin);
+                });
         }
 
         /// <summary>The line for a plain element that shows something, or null for containers.</summary>

@@ -49,7 +49,10 @@ namespace Prism.Navigation
 
         public Task GoBackAsync() => GoBackAsync(null);
 
-        public Task GoBackAsync(INavigationParameters parameters) => OnMainThread(() => GoBack(parameters), "back");
+        public Task GoBackAsync(INavigationParameters parameters) => OnMainThread(() => GoBack(parameters, false), "back");
+
+        /// <summary>The device's back key: the page is popped as the platform pops it, and the page revealed gets OnNavigatedTo alone.</summary>
+        public Task SystemGoBackAsync() => OnMainThread(() => GoBack(null, true), "back");
 
         /// <summary>Runs the step on the UI thread; a failure is logged, as Prism reports it in a result rather than throwing.</summary>
         private static Task OnMainThread(Action step, string what)
@@ -149,7 +152,7 @@ namespace Prism.Navigation
             return page;
         }
 
-        /// <summary>Autowires the pages a page holds, then the page, where the view model is not set yet.</summary>
+        /// <summary>Autowires the pages a page holds, then the page, where AutowireViewModel is not set.</summary>
         private static void Autowire(Page page)
         {
             var children = page is TabbedPage tabbed ? tabbed.Children.ToList()
@@ -157,8 +160,8 @@ namespace Prism.Navigation
                 : new List<Page>();
             foreach (var child in children)
                 Autowire(child);
-            if (page.BindingContext == null && ViewModelLocator.GetAutowireViewModel(page) != false)
-                ViewModelLocator.Autowire(page);
+            if (ViewModelLocator.GetAutowireViewModel(page) == null)
+                ViewModelLocator.SetAutowireViewModel(page, true);
         }
 
         /// <summary>Puts the page after the anchor (the page navigated from, or the previous page of the URI); modal pages are only collected.</summary>
@@ -213,7 +216,7 @@ namespace Prism.Navigation
             return null;
         }
 
-        private void GoBack(INavigationParameters parameters)
+        private void GoBack(INavigationParameters parameters, bool systemBack)
         {
             var visible = PageUtilities.VisiblePages();
             var from = FromPage;
@@ -242,7 +245,8 @@ namespace Prism.Navigation
             var backParameters = new NavigationParameters(parameters) { Mode = NavigationMode.Back };
             PageUtilities.OnNavigatedFrom(popped, backParameters);
             // The app's view models read what is handed back (town, comment, comments) in OnNavigatingTo.
-            PageUtilities.OnNavigatingTo(revealed, backParameters);
+            if (!systemBack)
+                PageUtilities.OnNavigatingTo(revealed, backParameters);
             PageUtilities.OnNavigatedTo(revealed, backParameters);
             PageUtilities.DestroyPage(popped);
             PageUtilities.UpdateVisibility(visible);

@@ -35,6 +35,9 @@ namespace RenvaNo.Tests.Facilities
 
                 session.Do("tap Medical");
                 Assert.StartsWith("Venue clinic", session.Rows().Single());
+                session.Do("row 1");
+                session.Do("back");
+                Assert.StartsWith("Venue clinic", session.Rows().Single());
                 session.Do("pull");
                 Assert.Equal(3, session.Rows().Count);
 
@@ -46,20 +49,17 @@ namespace RenvaNo.Tests.Facilities
         }
 
         [Fact]
-        public void The_map_has_a_pin_per_facility_and_a_tapped_callout_opens_its_details()
+        public void The_map_has_a_pin_per_facility_and_a_tapped_pin_opens_its_details()
         {
             using (var session = new FacilitiesSession())
             {
                 session.Do("go FacilitiesListPage");
-                session.Do("tap fa_map.png");
+                var screen = session.Do("tap fa_map.png");
+                Assert.Contains("[1] pin: Venue clinic · 0124440100\n[2] pin: Food court · 0124440300\n[3] pin: Parking P3 · 0124440200", screen);
                 var map = (PelrivikCustomMap)session.Phone.CurrentPage.FindByName<StackLayout>("facilitiesLayout").Children.Single();
-                Assert.Equal(new[] { "Venue clinic", "Food court", "Parking P3" }, map.CustomPins.Select(p => p.Title));
                 Assert.Equal(new Position(-25.747, 28.2775), map.CustomPins.Last().Position);
 
-                // What the map renderer does when the user taps a pin, then its callout.
-                map.SelectedPin = map.CustomPins.ElementAt(1);
-                map.CalloutClickedCommand.Execute(null);
-
+                session.Do("tap Food court");
                 Assert.Contains("== Food court ==", session.Do("screen"));
             }
         }

@@ -75,7 +75,8 @@ namespace RenvaNo.Tests.Inbox
                 Assert.IsType<PDFDetailsPage>(session.Phone.CurrentPage);
 
                 session.Do("back");
-                Assert.Contains(">> badge: 1", session.Do("back"));
+                session.Do("back");
+                Assert.Contains(">> badge: 1", session.Do("pull"));
             }
         }
 

@@ -62,10 +62,10 @@ namespace RenvaNo.Tests.Home
         {
             using (var session = new HomeSession(signedIn: true))
             {
-                // The libraries' cached list is emptied and the grid rebuilt from it on coming back.
+                // The libraries' cached list is emptied and the grid rebuilt from it when Home is opened again.
                 BlobCacheProvider.LorverelBlobCache.InsertObject("LibraryContents", new List<object>()).Wait();
-                session.Do("tap Agenda");
-                session.Do("back");
+                session.Do("menu");
+                session.Do("tap Home");
                 Assert.DoesNotContain("Conference documents", session.Tiles());
 
                 session.Do("pull");
