@@ -168,13 +168,13 @@ namespace MelriTix.Modules.Libraries.ViewModels
         }
 
         /// <summary>
-        /// Resets the search; UnFilteredFolders must have been set by a completed load, or AddRange
-        /// gets null.
+        /// Resets the search with a new list, so the change is told, and hides the placeholder;
+        /// UnFilteredFolders must have been set by a completed load, or the copy gets null.
         /// </summary>
         public void LoadAllFolders()
         {
-            Folders = new List<Folder>();
-            Folders.AddRange(UnFilteredFolders);
+            Folders = new List<Folder>(UnFilteredFolders);
+            ShowPlaceHolder = false;
         }
 
         public void SearchedResults(string searchString)

@@ -145,6 +145,20 @@ namespace MelriTix.Modules.Libraries.ViewModels
             }
         }
 
+        // Resets the search: every item of the folder, sorted by name and grouped by category
+        // as on load.
+        public void LoadAllLibraries()
+        {
+            Libraries = new ObservableCollection<IGrouping<string, LibraryItem>>(UnFilteredLibraries.OrderBy(library => library.Name).GroupBy(library => library.LibraryCategoryName));
+        }
+
+        // Matching ignores case and starts from every item of the folder, so each search stands
+        // on its own; the result is sorted and grouped as on load.
+        public void SearchedResults(string searchString)
+        {
+            Libraries = new ObservableCollection<IGrouping<string, LibraryItem>>(UnFilteredLibraries.Where(library => library.Name.ToLower().Contains(searchString.ToLower())).OrderBy(library => library.Name).GroupBy(library => library.LibraryCategoryName));
+        }
+
         private async void OnSelectedItemCommand(LibraryItem library)
         {
             // Every content type needs a connection, so the check comes before any branch.

@@ -212,9 +212,9 @@ namespace MelriTix.Modules.Libraries.ViewModels
                 if (remoteComment != null)
                     ViewModelData.CommentItems.Insert(0, comment);
 
-                // True means the call did not throw, even if the server returned null and nothing
-                // was inserted.
-                return await Task.FromResult(true);
+                // True only when the server took the comment; a null result means nothing was
+                // posted.
+                return await Task.FromResult(remoteComment != null);
             }
             catch (Exception)
             {

@@ -2,6 +2,7 @@ using System;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using MelriTix.Modules.Libraries.ViewModels;
 
 namespace MelriTix.Modules.Libraries.Views
 {
@@ -27,11 +28,15 @@ namespace MelriTix.Modules.Libraries.Views
             if (e.NewTextValue != null)
                 searchedText = e.NewTextValue;
 
+            LibraryListPageViewModel librariesVM = (this.BindingContext as LibraryListPageViewModel);
+            // Empty text restores every item of the folder rather than searching for an empty string.
             if (searchedText.Length == 0)
             {
+                librariesVM.LoadAllLibraries();
             }
             else
             {
+                librariesVM.SearchedResults(searchedText);
             }
         }
 

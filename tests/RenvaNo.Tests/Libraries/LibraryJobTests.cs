@@ -66,8 +66,16 @@ namespace RenvaNo.Tests.Libraries
             {
                 session.DoUntil("go LibraryFoldersPage", "Training");
                 Assert.Equal("Sales toolkit · (2)|Training · (1)", Rows(session.Do("screen")));
+                Assert.Contains("Sorry we didn't find anything.", session.Do("type Search zzz"));
+                var cleared = session.Do("type Search ");
+                Assert.Equal("Sales toolkit · (2)|Training · (1)", Rows(cleared));
+                Assert.DoesNotContain("Sorry", cleared);
                 var items = session.DoUntil("tap Sales toolkit", "-- Online --");
                 Assert.Contains("-- Pricing --", items);
+                var found = session.Do("type Search PRICE");
+                Assert.Equal("Price list 2026.pdf · Current list prices.", Rows(found));
+                Assert.DoesNotContain("-- Online --", found);
+                Assert.Contains("-- Online --", session.Do("type Search "));
 
                 session.Do("row 2");
                 // The page loads its address once its progress bar has run (900 ms).
@@ -150,6 +158,11 @@ namespace RenvaNo.Tests.Libraries
                 session.OnScreen(() => session.Find<Entry>().Single().SendCompleted());
                 Assert.Contains("Lovely day", session.DoUntil("screen", "Anna Botha · "));
                 Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("CommentCount").Text);
+                session.Do("offline");
+                session.Do("type \"Write a comment...\" Not sent");
+                Assert.DoesNotContain("Not sent", session.OnScreen(() => session.Find<Entry>().Single().SendCompleted()));
+                Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("CommentCount").Text);
+                session.Do("online");
                 session.DoUntil("tap Like", "3\n    likes");
                 Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("likeCount").Text);
                 session.Do("back");
