@@ -6,6 +6,7 @@ using MelriTix.Core.ViewModels;
 using MelriTix.Modules.Events.Models;
 using MelriTix.Modules.Events.Services;
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Unity;
 
@@ -35,6 +36,9 @@ namespace MelriTix.Modules.Events.ViewModels
         {
             try
             {
+                // The page is shown only after OnNavigatingTo returns; yielding first puts it on
+                // the stack, so going back below returns to the previous page.
+                await Task.Yield();
                 if (IsConnected)
                 {
                     var scanner = DependencyService.Get<IQrScanningService>();

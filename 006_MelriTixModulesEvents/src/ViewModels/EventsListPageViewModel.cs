@@ -70,6 +70,7 @@ namespace MelriTix.Modules.Events.ViewModels
                     ListItems = new ObservableRangeCollection<Event>(ListItems);
                     ListType = "All Events";
                 }
+                AllItems = ListItems;
 
                 if (ListItems?.Count() == 0)
                 {

@@ -94,6 +94,10 @@ namespace RenvaNo.Tests.Events
 
                 session.Do("tap Conferences");
                 Assert.Equal(4, session.Rows().Count);
+                session.Do("type Search gala");
+                Assert.Empty(session.Rows());
+                session.Do("type Search ");
+                Assert.Equal(4, session.Rows().Count);
                 session.Do("back");
                 session.Do("tap Team Building");
                 var teamBuilding = session.Rows();
@@ -124,7 +128,9 @@ namespace RenvaNo.Tests.Events
                 Assert.Contains(">> alert: Unrecognised QR Code", screen);
 
                 session.Do("offline");
-                Assert.Contains(">> alert: Please connect to the internet and try again", session.Do("go EventQRCodeScanPage"));
+                screen = session.Do("go EventQRCodeScanPage");
+                Assert.Contains("== Event Categories ==", screen);
+                Assert.Contains(">> alert: Please connect to the internet and try again", screen);
             }
         }
 
