@@ -298,8 +298,8 @@ namespace MelriTix.Modules.Weather.ViewModels
                         }
                         else
                         {
-                            // A null result leaves the loading dialog open.
                             WeatherPlaceholder = Options.NoWeatherResultsPlaceholder;
+                            loader.Dispose();
                         }
                     });
 
@@ -330,6 +330,7 @@ namespace MelriTix.Modules.Weather.ViewModels
                         else
                         {
                             WeatherPlaceholder = Options.NoWeatherResultsPlaceholder;
+                            loader.Dispose();
                         }
                     });
                 }

@@ -42,6 +42,7 @@ namespace RenvaNo.Tests.Weather
                 Assert.All(page.DailyForecasts, day => Assert.True(day.Date > page.Today.Date));
                 Assert.Equal(12, page.TwelveHourForecast.Count);
                 Assert.DoesNotContain("Last updated Unknown", screen);
+                Assert.DoesNotContain("We don't have any weather information yet.", screen);
             }
         }
 
@@ -76,6 +77,18 @@ namespace RenvaNo.Tests.Weather
             using (var app = new AppSession("anna.botha@testdomain.example", "Anna#2024", dataFile: dataFile))
             {
                 Assert.Contains("Sorry we couldn't load the weather report at this time", Open(app));
+            }
+        }
+
+        [Fact]
+        public void A_fetch_for_an_unknown_city_shows_the_no_results_placeholder_and_closes_the_loading_dialog()
+        {
+            var dataFile = AppSession.Seed(seed => seed["forecasts"] = new JObject());
+            using (var app = new AppSession("anna.botha@testdomain.example", "Anna#2024", dataFile: dataFile))
+            {
+                var screen = Open(app);
+                Assert.Contains("Sorry we couldn't load the weather report at this time", screen);
+                Assert.Contains(">> loading: done", screen);
             }
         }
 
