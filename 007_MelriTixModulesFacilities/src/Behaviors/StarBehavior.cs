@@ -6,7 +6,7 @@ namespace MelriTix.Modules.Facilities.Behaviors
     /// <summary>
     /// Makes a view one star of a rating: the stars that share a GroupName form one rating, in the
     /// order they were attached, and a tap on the n-th star sets Rating to n on every star of the
-    /// group.
+    /// group. Rating has no value until a star is tapped.
     /// </summary>
     public class StarBehavior : Behavior<View>
     {
@@ -18,7 +18,7 @@ namespace MelriTix.Modules.Facilities.Behaviors
                 propertyChanged: OnGroupNameChanged);
 
         public static readonly BindableProperty RatingProperty =
-            BindableProperty.Create(nameof(Rating), typeof(int), typeof(StarBehavior), 0, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(Rating), typeof(int?), typeof(StarBehavior), null, BindingMode.TwoWay);
 
         public string GroupName
         {
@@ -26,9 +26,9 @@ namespace MelriTix.Modules.Facilities.Behaviors
             set => SetValue(GroupNameProperty, value);
         }
 
-        public int Rating
+        public int? Rating
         {
-            get => (int)GetValue(RatingProperty);
+            get => (int?)GetValue(RatingProperty);
             set => SetValue(RatingProperty, value);
         }
 

@@ -42,7 +42,7 @@ namespace MelriTix.Modules.Facilities.Views
             RatingPageViewModel vm = BindingContext as RatingPageViewModel;
             // The rating is read from starFive because the bound labels, icons and button state
             // also all read the shared Rating through starFive.
-            await vm.OnSubmitCommand(starFive.Rating);
+            await vm.OnSubmitCommand(starFive.Rating.Value);
 
             NavigationParameters parameters = new NavigationParameters();
 

@@ -147,5 +147,19 @@ namespace RenvaNo.Tests.Facilities
                 Assert.Equal(3, (int)session.StoredComments(Keynote).Single(c => (long)c["PostedByUserId"] == 1)["Rating"]);
             }
         }
+
+        [Fact]
+        public void A_rating_cannot_be_submitted_before_a_star_is_chosen()
+        {
+            using (var session = new FacilitiesSession())
+            {
+                session.Do("go FacilitiesListPage");
+                session.Do("row 2");
+                session.Do("tap Rate");
+                session.Do("type Description Good coffee");
+                Assert.Contains("(Submit) disabled", session.Do("tap Submit"));
+                Assert.Empty(session.StoredComments(FoodCourt));
+            }
+        }
     }
 }
