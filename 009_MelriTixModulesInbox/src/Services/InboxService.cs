@@ -133,7 +133,7 @@ namespace MelriTix.Modules.Inbox.Services
 
         public async Task<List<InboxItem>> GetInboxItemsAsync()
         {
-            var inboxItems = GetInboxItemsFromNotifications(await GetAllLocalNotificationsAsync());
+            var inboxItems = GetInboxItemsFromNotifications((await GetAllLocalNotificationsAsync()).OrderByDescending(n => n.NotificationDate).ToList());
             if (IsConnected)
             {
                 var response = await ExecuteRemote(async () =>

@@ -52,6 +52,9 @@ namespace RenvaNo.Tests.Inbox
                 Assert.Equal(Inbox, session.Rows());
                 Assert.Contains(">> badge: 1", screen);
                 Assert.DoesNotContain("error", screen);
+                session.Do("tap Conference programme");
+                session.Do("back");
+                Assert.Equal(Inbox, session.Rows());
             }
         }
 
