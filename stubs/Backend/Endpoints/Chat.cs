@@ -67,7 +67,7 @@ namespace RenvaNo.Backend.Endpoints
                     return Store.Ok(messages.Where(m => Digits(m.From) == Digits(number) || Digits(m.To) == Digits(number)).OrderBy(m => m.Sent).Select(Out).ToList());
             });
 
-            // A message from the signed-in user's number to another user's number.
+            // A message from the signed-in user's number to any number.
             api.MapPost("/api/messages", async (HttpContext context) =>
             {
                 var message = await Store.ReadBody<Message>(context);
@@ -78,8 +78,6 @@ namespace RenvaNo.Backend.Endpoints
                     return Store.Error(403, "Messages can only be sent from your own number");
                 lock (store.Lock)
                 {
-                    if (!store.Users.Any(u => !u.InactiveFlag && Digits(u.MobileNumber) == Digits(message.To)))
-                        return Store.Error(404, "No user has the number " + message.To);
                     message.Id = Guid.NewGuid();
                     message.Sent = Store.Now;
                     message.Received = message.Sent;

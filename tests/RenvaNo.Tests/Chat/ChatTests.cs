@@ -21,6 +21,7 @@ namespace RenvaNo.Tests.Chat
                 var list = (ConversationListPageViewModel)app.Phone.CurrentPage.BindingContext;
 
                 Assert.Contains("== Messages ==", screen);
+                Assert.DoesNotContain("01 Jan 00:00", screen);
                 Assert.Equal("See you at lunch.", list.ListItems.Single(c => c.Name == "Ben").Message);
                 Assert.Equal("Can we meet at the expo stand?", list.ListItems.Single(c => c.Name == "Carla").Message);
                 Assert.Contains("== Ben Mokoena ==", app.Do($"row {list.ListItems.ToList().FindIndex(c => c.Name == "Ben") + 1}"));
@@ -53,6 +54,13 @@ namespace RenvaNo.Tests.Chat
                 app.Do("back");
                 app.Do("pull");
                 Assert.Equal("Hello Ben", list.ListItems.Single(c => c.Name == "Ben").Message);
+
+                app.Do("go ContactsListPage");
+                app.Do("row 2");
+                app.Do("tap Chat");
+                app.Do("type \"Type a message\" Hello Pieter");
+                Assert.DoesNotContain("Sending failed", app.Do("tap Send"));
+                Assert.Contains(((ConversationDetailsPageViewModel)app.Phone.CurrentPage.BindingContext).ListItems, m => m.To == "0720002222");
             }
         }
     }
