@@ -51,6 +51,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
             try
             {
                 IsBusy = true;
+                if (!IsConnected) { UserDialogs.Instance.ShowError("Please connect to the internet and try again"); return; }
                 if (String.IsNullOrEmpty(ForgotPasswordModel.Email)) { UserDialogs.Instance.Toast("Please enter your email."); return; }
 
                 ForgotPasswordModel.Email = ForgotPasswordModel.Email.Trim();

@@ -158,6 +158,8 @@ namespace RenvaNo.Tests.UserProfile
                 Assert.True(phone.Shows("could not find an account"));
                 phone.Do("type Email ben.mokoena@testdomain.example", "tap Send");
                 Assert.True(phone.Shows("toast: Password reset instructions"));
+                phone.Do("offline", "tap Send");
+                Assert.True(phone.Shows("Please connect to the internet and try again"));
             }
         }
     }
