@@ -1,12 +1,12 @@
 // The phone stand-in: the program's start. Starts the real RenvaNo app on the stand-in phone and
 // reads one command a line from standard input, printing the screen after each. Commands:
-//   tap TEXT | tap N    press the button, toolbar item, tab, tappable label or box, or list row
-//                       whose text is (else contains) TEXT, or the one numbered [N]
+//   tap TEXT | tap N    press the button, toolbar item, tab, tappable label or box, list row or
+//                       map pin whose text is (else contains) TEXT, or the one numbered [N]
 //   row N               tap the N-th list row (as ListView: select it and raise ItemTapped)
 //   type FIELD TEXT     set an entry's/editor's/search bar's text; FIELD is its placeholder
 //                       ("quoted" when it has spaces) or x:Name
 //   pick FIELD ITEM     choose the picker item containing ITEM
-//   back                the back key: closes the scanner or menu, else goes back
+//   back                the back key: closes the scanner or menu, else goes back as the system does
 //   go URI              navigate from the current page (Prism URI)
 //   scan TEXT           show TEXT to the QR camera (now open, or the next one opened)
 //   offline / online    cut or restore the network
