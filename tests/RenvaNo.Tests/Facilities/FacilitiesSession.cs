@@ -58,7 +58,8 @@ namespace RenvaNo.Tests.Facilities
         public string Do(string command)
         {
             var screen = Phone.Do(command);
-            for (var i = 0; i < 20 && command.StartsWith("go ") && command.Contains("ListPage") && !screen.Contains("row 1"); i++)
+            // The list page's rows and its toolbar (added once the facility types are loaded) come apart.
+            for (var i = 0; i < 20 && command.StartsWith("go ") && command.Contains("ListPage") && (!screen.Contains("row 1") || command.Contains("FacilitiesListPage") && !screen.Contains("toolbar: fa_map.png")); i++)
             {
                 System.Threading.Thread.Sleep(500);
                 screen = Phone.Do("screen");
