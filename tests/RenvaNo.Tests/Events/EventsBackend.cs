@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using MelriTix.Core.Options;
 using MelriTix.Core.Settings;
@@ -49,16 +48,7 @@ namespace RenvaNo.Tests.Events
             PhoneStorage.DataFolder = Path.Combine(_folder, "phone");
             PhoneStorage.Hosts = new Dictionary<string, string> { [BackendHost] = "127.0.0.1:" + address.Port };
             PhoneScreen.IsOnline = true;
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync(new Uri(address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["grant_type"] = "password",
-                    ["username"] = "ann@testdomain.example",
-                    ["password"] = "Ann#1"
-                })).Result;
-                LorverelSettings.Token = (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
-            }
+            LorverelSettings.Token = AppSession.Token(address, "ann@testdomain.example", "Ann#1");
             LorverelSettings.BackendUrl = $"http://{BackendHost}/";
         }
 

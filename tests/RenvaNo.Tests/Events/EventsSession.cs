@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using PhoneStandIn;
 using RenvaNo.Backend;
 
@@ -29,17 +27,7 @@ namespace RenvaNo.Tests.Events
         {
             _backend = BackendServer.Start("http://127.0.0.1:0");
             var address = new Uri(_backend.Urls.First());
-            string token;
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync(new Uri(address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["grant_type"] = "password",
-                    ["username"] = "ben.mokoena@testdomain.example",
-                    ["password"] = "Ben#2024"
-                })).Result;
-                token = (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
-            }
+            var token = AppSession.Token(address, "ben.mokoena@testdomain.example", "Ben#2024");
 
             _folder = Directory.CreateTempSubdirectory("renvano-events-phone-").FullName;
             File.WriteAllText(Path.Combine(_folder, "preferences.json"), JsonConvert.SerializeObject(new Dictionary<string, string>

@@ -31,16 +31,7 @@ namespace RenvaNo.Tests.Facilities
         {
             _backend = BackendServer.Start("http://127.0.0.1:0");
             _address = new Uri(_backend.Urls.First());
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync(new Uri(_address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["grant_type"] = "password",
-                    ["username"] = "anna.botha@testdomain.example",
-                    ["password"] = "Anna#2024"
-                })).Result;
-                _token = (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
-            }
+            _token = AppSession.Token(_address, "anna.botha@testdomain.example", "Anna#2024");
 
             _folder = Directory.CreateTempSubdirectory("renvano-facilities-phone-").FullName;
             File.WriteAllText(Path.Combine(_folder, "preferences.json"), JsonConvert.SerializeObject(new Dictionary<string, object>

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using MelriTix.Core.Controls;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using PhoneStandIn;
 using RenvaNo.Backend;
 
@@ -30,17 +28,7 @@ namespace RenvaNo.Tests.Inbox
         {
             _backend = BackendServer.Start("http://127.0.0.1:0");
             var address = new Uri(_backend.Urls.First());
-            string token;
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync(new Uri(address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["grant_type"] = "password",
-                    ["username"] = "anna.botha@testdomain.example",
-                    ["password"] = "Anna#2024"
-                })).Result;
-                token = (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
-            }
+            var token = AppSession.Token(address, "anna.botha@testdomain.example", "Anna#2024");
 
             Folder = Directory.CreateTempSubdirectory("renvano-inbox-phone-").FullName;
             File.WriteAllText(Path.Combine(Folder, "preferences.json"), JsonConvert.SerializeObject(new Dictionary<string, string>

@@ -37,7 +37,7 @@ namespace RenvaNo.Tests.Libraries
             _folder = Directory.CreateTempSubdirectory("renvano-libraries-").FullName;
             _backend = BackendServer.Start("http://127.0.0.1:0");
             _address = new Uri(_backend.Urls.First());
-            Token = NewToken(user, password);
+            Token = AppSession.Token(_address, user, password);
             File.WriteAllText(Path.Combine(_folder, "preferences.json"), JsonConvert.SerializeObject(new Dictionary<string, object>
             {
                 ["Token"] = Token,
@@ -51,18 +51,6 @@ namespace RenvaNo.Tests.Libraries
             // phone needs its own, or animations (the web page's progress bar) never end.
             typeof(Xamarin.Forms.Internals.Ticker).GetField("s_ticker", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Phone = Phone.Start(_folder, $"{BackendHost}=127.0.0.1:{_address.Port}");
-        }
-
-        private string NewToken(string user, string password)
-        {
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync(new Uri(_address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["grant_type"] = "password", ["username"] = user, ["password"] = password
-                })).Result;
-                return (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
-            }
         }
 
         /// <summary>Runs a phone command and returns the screen.</summary>

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using PhoneStandIn;
 using RenvaNo.Backend;
 using Xamarin.Forms;
@@ -29,17 +27,7 @@ namespace RenvaNo.Tests.Contacts
         {
             _backend = BackendServer.Start("http://127.0.0.1:0");
             var address = new Uri(_backend.Urls.First());
-            string token;
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync(new Uri(address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["grant_type"] = "password",
-                    ["username"] = userName,
-                    ["password"] = password
-                })).Result;
-                token = (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
-            }
+            var token = AppSession.Token(address, userName, password);
 
             _folder = Directory.CreateTempSubdirectory("renvano-contacts-").FullName;
             File.WriteAllText(Path.Combine(_folder, "preferences.json"), JsonConvert.SerializeObject(new Dictionary<string, string>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using MelriTix.Core.Controls;
 using MelriTix.Core.Models;
 using Microsoft.AspNetCore.Builder;
@@ -35,7 +34,7 @@ namespace RenvaNo.Tests.Home
             var preferences = new Dictionary<string, object>();
             if (signedIn)
             {
-                preferences["Token"] = Token(address);
+                preferences["Token"] = AppSession.Token(address, "anna.botha@testdomain.example", "Anna#2024");
                 preferences["BackendUrl"] = $"http://{BackendHost}/";
                 preferences["LocalUserInfo"] = JsonConvert.SerializeObject(new Employee
                 {
@@ -64,20 +63,6 @@ namespace RenvaNo.Tests.Home
             var dataFile = Path.Combine(folder, "data.json");
             File.WriteAllText(dataFile, seed.ToString());
             return dataFile;
-        }
-
-        private static string Token(Uri address)
-        {
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync(new Uri(address, "/token"), new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    ["grant_type"] = "password",
-                    ["username"] = "anna.botha@testdomain.example",
-                    ["password"] = "Anna#2024"
-                })).Result;
-                return (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["access_token"];
-            }
         }
 
         /// <summary>Runs a phone command and returns the screen.</summary>
