@@ -162,6 +162,7 @@ namespace PhoneStandIn
                 case "row":
                     return Tap(View.Items.FirstOrDefault(i => int.TryParse(rest, out var r) && i.Row == r), line);
                 case "type": return Type(rest);
+                case "enter": return Enter(rest);
                 case "pick": return Pick(rest);
                 case "back": return Back();
                 case "go": return Navigate(rest);
@@ -174,7 +175,7 @@ namespace PhoneStandIn
                 case "wait": Thread.Sleep(int.TryParse(rest, out var ms) ? ms : 1000); return null;
                 case "quit": Quit(); return null;
                 default:
-                    return $"unknown command: {verb} (tap, type, pick, row, back, go, scan, offline, online, pull, answer, menu, wait, quit)";
+                    return $"unknown command: {verb} (tap, type, enter, pick, row, back, go, scan, offline, online, pull, answer, menu, wait, quit)";
             }
         }
 
@@ -210,6 +211,16 @@ namespace PhoneStandIn
                 return null;
             });
         }
+
+        /// <summary>`enter FIELD`: the keyboard's return key on the entry FIELD (raises its Completed).</summary>
+        private string Enter(string rest) => OnUi(() =>
+        {
+            var field = SplitField(rest).field;
+            var entry = Field<Entry>(field);
+            if (entry == null) return $"no entry {field}";
+            entry.SendCompleted();
+            return null;
+        });
 
         /// <summary>`pick FIELD ITEM`: selects the picker's item that contains ITEM.</summary>
         private string Pick(string rest)

@@ -5,6 +5,7 @@
 //   row N               tap the N-th list row (as ListView: select it and raise ItemTapped)
 //   type FIELD TEXT     set an entry's/editor's/search bar's text; FIELD is its placeholder
 //                       ("quoted" when it has spaces) or x:Name
+//   enter FIELD         the keyboard's return key on the entry FIELD (named as for type)
 //   pick FIELD ITEM     choose the picker item containing ITEM
 //   back                the back key: closes the scanner or menu, else goes back as the system does
 //   go URI              navigate from the current page (Prism URI)

@@ -76,13 +76,6 @@ namespace RenvaNo.Tests.Libraries
         public List<T> Find<T>() where T : Element =>
             Phone.CurrentPage.Descendants().OfType<T>().ToList();
 
-        /// <summary>Runs the action on the app's UI thread, as a touch would, and returns the screen after it.</summary>
-        public string OnScreen(Action action)
-        {
-            Device.BeginInvokeOnMainThread(action);
-            return Do("screen");
-        }
-
         /// <summary>GETs a backend path as the signed-in user.</summary>
         public JToken Get(string path)
         {

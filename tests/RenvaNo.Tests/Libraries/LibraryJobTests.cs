@@ -155,12 +155,11 @@ namespace RenvaNo.Tests.Libraries
                 Assert.Contains("Carla Naidoo · 1 h ago · Loved the race.", post);
 
                 session.Do("type \"Write a comment...\" Lovely day");
-                session.OnScreen(() => session.Find<Entry>().Single().SendCompleted());
-                Assert.Contains("Lovely day", session.DoUntil("screen", "Anna Botha · "));
+                Assert.Contains("Lovely day", session.DoUntil("enter \"Write a comment...\"", "Anna Botha · "));
                 Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("CommentCount").Text);
                 session.Do("offline");
                 session.Do("type \"Write a comment...\" Not sent");
-                Assert.DoesNotContain("Not sent", session.OnScreen(() => session.Find<Entry>().Single().SendCompleted()));
+                Assert.DoesNotContain("Not sent", session.Do("enter \"Write a comment...\""));
                 Assert.Equal("3", session.Phone.CurrentPage.FindByName<Label>("CommentCount").Text);
                 session.Do("online");
                 session.DoUntil("tap Like", "3\n    likes");
