@@ -145,18 +145,23 @@ namespace MelriTix.Modules.Libraries.ViewModels
             }
         }
 
-        // Resets the search: every item of the folder, sorted by name and grouped by category
-        // as on load.
+        // Resets the search: every item of the folder.
         public void LoadAllLibraries()
         {
-            Libraries = new ObservableCollection<IGrouping<string, LibraryItem>>(UnFilteredLibraries.OrderBy(library => library.Name).GroupBy(library => library.LibraryCategoryName));
+            ShowGrouped(UnFilteredLibraries);
         }
 
         // Matching ignores case and starts from every item of the folder, so each search stands
-        // on its own; the result is sorted and grouped as on load.
+        // on its own.
         public void SearchedResults(string searchString)
         {
-            Libraries = new ObservableCollection<IGrouping<string, LibraryItem>>(UnFilteredLibraries.Where(library => library.Name.ToLower().Contains(searchString.ToLower())).OrderBy(library => library.Name).GroupBy(library => library.LibraryCategoryName));
+            ShowGrouped(UnFilteredLibraries.Where(library => library.Name.ToLower().Contains(searchString.ToLower())));
+        }
+
+        // Shows the items sorted by name and grouped by category, as on load.
+        private void ShowGrouped(IEnumerable<LibraryItem> items)
+        {
+            Libraries = new ObservableCollection<IGrouping<string, LibraryItem>>(items.OrderBy(library => library.Name).GroupBy(library => library.LibraryCategoryName));
         }
 
         private async void OnSelectedItemCommand(LibraryItem library)
