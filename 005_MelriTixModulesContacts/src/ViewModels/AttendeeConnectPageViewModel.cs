@@ -127,14 +127,24 @@ namespace MelriTix.Modules.Contacts.ViewModels
 
         private async void OnRefreshCommand()
         {
-            // IsRefreshing drives the pull-to-refresh indicator; it is not reset if GetConnections
-            // throws, because nothing here catches the exception.
+            // IsRefreshing drives the pull-to-refresh indicator; it is reset even if GetConnections
+            // throws, and a failed load keeps the connections shown.
             IsRefreshing = true;
-            var latestConnections = await _contactsService.GetConnections();
-            // A new collection is assigned instead of updating in place, so the list binding
-            // receives a property change.
-            ListItems = new ObservableRangeCollection<UserModel>(latestConnections);
-            IsRefreshing = false;
+            try
+            {
+                var latestConnections = await _contactsService.GetConnections();
+                // A new collection is assigned instead of updating in place, so the list binding
+                // receives a property change.
+                ListItems = new ObservableRangeCollection<UserModel>(latestConnections);
+            }
+            catch (Exception ex)
+            {
+                ex.Print();
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
         }
 
         /// <summary>

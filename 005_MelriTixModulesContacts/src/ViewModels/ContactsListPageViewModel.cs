@@ -121,18 +121,28 @@ namespace MelriTix.Modules.Contacts.ViewModels
         private async void OnPullingCurrentCommand()
         {
             IsRefreshing = true;
-            // Asks the service for the current list with the argument 1.
-            var attendees = await _service.GetCurrentContactListAsync(1);
-
-            // An empty result keeps the items already shown instead of clearing them.
-            if (attendees.Count() > 0)
+            try
             {
-                // Refreshed items replace the full list too, so the next search filters them.
-                _fullListItems = attendees.Where(x => x.ContactFlags == null).ToList();
-                ListItems = new ObservableRangeCollection<Contact>(_fullListItems);
-            }
+                // Asks the service for the current list with the argument 1.
+                var attendees = await _service.GetCurrentContactListAsync(1);
 
-            IsRefreshing = false;
+                // An empty result keeps the items already shown instead of clearing them.
+                if (attendees.Count() > 0)
+                {
+                    // Refreshed items replace the full list too, so the next search filters them.
+                    _fullListItems = attendees.Where(x => x.ContactFlags == null).ToList();
+                    ListItems = new ObservableRangeCollection<Contact>(_fullListItems);
+                }
+            }
+            catch (Exception ex)
+            {
+                // A failed refresh keeps the items already shown.
+                ex.Print();
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using MelriTix.Modules.Contacts.Services;
 using System;
 using System.Collections.Generic;
 using MelriTix.Core.Data;
+using MelriTix.Core.Extensions;
 
 namespace MelriTix.Modules.Contacts.ViewModels
 {
@@ -25,13 +26,22 @@ namespace MelriTix.Modules.Contacts.ViewModels
         }
 
         /// <summary>
-        /// An async void override: exceptions from the search are not seen by the caller, and an
-        /// older search that completes last can overwrite newer results.
+        /// An async void override, so a failed search is caught here and keeps the list shown; the
+        /// results are shown only while their text is still the search text, so an older search
+        /// that completes last does not overwrite newer results.
         /// </summary>
         public async override void HandleSearch(string x)
         {
-            var contacts = await _contactsService.SearchEmployeeAsync(x);
-            UpdateList(contacts);
+            try
+            {
+                var contacts = await _contactsService.SearchEmployeeAsync(x);
+                if (x == SearchQueryText)
+                    UpdateList(contacts);
+            }
+            catch (Exception ex)
+            {
+                ex.Print();
+            }
         }
 
         public IObservable<IEnumerable<Contact>> GetFullList()

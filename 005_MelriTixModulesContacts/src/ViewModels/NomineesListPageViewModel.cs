@@ -131,17 +131,27 @@ namespace MelriTix.Modules.Contacts.ViewModels
         private async void OnPullingCurrentCommand()
         {
             IsRefreshing = true;
-            var nominees = await _service.GetCurrentContactListAsync(1);
-
-            // An empty result keeps the current nominees instead of clearing them.
-            if (nominees.Count() > 0)
+            try
             {
-                // Refresh keeps only ContactFlags == 2 but, unlike the first load, does not sort
-                // by full name.
-                ListItems = new ObservableRangeCollection<Contact>(nominees.Where(c => c.ContactFlags == 2));
-            }
+                var nominees = await _service.GetCurrentContactListAsync(1);
 
-            IsRefreshing = false;
+                // An empty result keeps the current nominees instead of clearing them.
+                if (nominees.Count() > 0)
+                {
+                    // Refresh keeps only ContactFlags == 2 but, unlike the first load, does not
+                    // sort by full name.
+                    ListItems = new ObservableRangeCollection<Contact>(nominees.Where(c => c.ContactFlags == 2));
+                }
+            }
+            catch (Exception ex)
+            {
+                // A failed refresh keeps the current nominees.
+                ex.Print();
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
         }
 
         public override void OnNavigatingTo(INavigationParameters parameters)

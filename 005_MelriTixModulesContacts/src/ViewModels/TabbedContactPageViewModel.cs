@@ -12,6 +12,7 @@ using Unity;
 using Xamarin.Forms;
 using MelriTix.Modules.Contacts.Options;
 using Xamarin.Essentials;
+using MelriTix.Core.Extensions;
 
 namespace MelriTix.Modules.Contacts.ViewModels
 {
@@ -77,23 +78,33 @@ namespace MelriTix.Modules.Contacts.ViewModels
         }
 
         /// <summary>
-        /// async void command handler; if the service call throws, IsRefreshing stays true and the
-        /// refresh spinner never stops.
+        /// async void command handler; a failed service call is caught here, and IsRefreshing is
+        /// reset either way so the refresh spinner stops.
         /// </summary>
         private async void OnPullingCurrentCommand()
         {
             IsRefreshing = true;
-            // The argument 1 is passed as given to the service.
-            var contacts = await _service.GetCurrentContactListAsync(1);
-            // An empty result keeps the current list, so a failed or empty fetch does not clear
-            // what the user already sees.
-            if (contacts.Count() > 0)
+            try
             {
-                // The whole collection is replaced rather than refilled, so the bound list gets a
-                // single change notification for the new items.
-                ListItems = new ObservableRangeCollection<Contact>(contacts);
+                // The argument 1 is passed as given to the service.
+                var contacts = await _service.GetCurrentContactListAsync(1);
+                // An empty result keeps the current list, so a failed or empty fetch does not clear
+                // what the user already sees.
+                if (contacts.Count() > 0)
+                {
+                    // The whole collection is replaced rather than refilled, so the bound list gets
+                    // a single change notification for the new items.
+                    ListItems = new ObservableRangeCollection<Contact>(contacts);
+                }
             }
-            IsRefreshing = false;
+            catch (Exception ex)
+            {
+                ex.Print();
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
         }
 
         /// <summary>

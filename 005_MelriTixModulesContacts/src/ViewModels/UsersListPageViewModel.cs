@@ -196,20 +196,31 @@ namespace MelriTix.Modules.Contacts.ViewModels
         {
             // Drives the pull-to-refresh spinner and must be cleared once the load ends.
             IsRefreshing = true;
-            var results = await _contactsService.GetUsers();
-            // If nothing comes back, the previous list stays on screen. IsRefreshing is still
-            // reset below.
-            if (results.Count() > 0)
+            try
             {
-                // The filter calls ToLower on FullName, so entries with a null or blank name are
-                // dropped here. Without this, filtering would throw on a null name.
-                var properUsers = results.Where(r => !string.IsNullOrWhiteSpace(r.FullName)).ToList();
-                ListItems = new ObservableRangeCollection<UserModel>(properUsers.OrderBy(r => r.FullName).ToList());
-                // Both properties point to the same instance after a load, so a null query shows
-                // exactly the loaded list.
-                UnFilteredListItems = ListItems;
+                var results = await _contactsService.GetUsers();
+                // If nothing comes back, the previous list stays on screen. IsRefreshing is still
+                // reset below.
+                if (results.Count() > 0)
+                {
+                    // The filter calls ToLower on FullName, so entries with a null or blank name
+                    // are dropped here. Without this, filtering would throw on a null name.
+                    var properUsers = results.Where(r => !string.IsNullOrWhiteSpace(r.FullName)).ToList();
+                    ListItems = new ObservableRangeCollection<UserModel>(properUsers.OrderBy(r => r.FullName).ToList());
+                    // Both properties point to the same instance after a load, so a null query
+                    // shows exactly the loaded list.
+                    UnFilteredListItems = ListItems;
+                }
             }
-            IsRefreshing = false;
+            catch (Exception ex)
+            {
+                // A failed load keeps the previous list on screen too.
+                ex.Print();
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
         }
 
         async void OnItemTappedCommand(UserModel personInfo)
