@@ -74,6 +74,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
             : base(options.ContactList, navigationService)
         {
             _service = service;
+            CallContactCommand = new DelegateCommand<Contact>(OnCallContactCommand);
             PullingCurrentCommand = new DelegateCommand(OnPullingCurrentCommand);
         }
 
@@ -108,8 +109,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
         }
 
         /// <summary>
-        /// Never hooked to CallContactCommand in the constructor, so that command stays null unless
-        /// it is assigned elsewhere.
+        /// Backs CallContactCommand: dials the contact's office number.
         /// </summary>
         private void OnCallContactCommand(Contact item)
         {

@@ -128,6 +128,7 @@ namespace RenvaNo.Tests.Contacts
                 session.Do("go TabbedContactPage");
                 Assert.Equal(8, session.RowNames().Count);
                 Assert.DoesNotContain("Johan Venter", session.RowNames());
+                Assert.Contains(">> dialer: 0124440001", session.TapInRow(1, "Call"));
 
                 session.Do("back");
                 var screen = session.Do("go NomineesListPage");
