@@ -124,12 +124,11 @@ namespace MelriTix.Modules.Contacts.Services
                     {
                         await AkavacheHelperMethods<UserModel, Int64>.SaveListItems("connections", result.Result.data);
 
-                        // The fetched connections are returned without removing inactive users,
-                        // while the offline path below filters them.
-                        return result.Result.data;
+                        // Inactive users are dropped here too, as on the offline path below.
+                        return result.Result.data.Where(r => !r.InactiveFlag);
                     }
                     else
-                        return connections;                        
+                        return connections.Where(r => !r.InactiveFlag);
                 });
             }
             
