@@ -51,7 +51,10 @@ namespace RenvaNo.Tests.Home
 
                 Assert.Contains("== Agenda ==", session.Do("tap Agenda"));
                 session.Do("back");
-                Assert.Contains("== Mirirex Business Sales Conference ==", session.Do("tap Event Details"));
+                var featured = session.Do("tap Event Details");
+                Assert.Contains("== Mirirex Business Sales Conference ==", featured);
+                Assert.Contains("Thu - 20 Jun 2019", featured);
+                Assert.Contains("Starts 11:00:00", featured);
                 session.Do("back");
                 Assert.Contains(">> browser: whatsapp://send", session.Do("tap with Us"));
             }
