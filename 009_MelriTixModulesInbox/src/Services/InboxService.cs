@@ -253,14 +253,14 @@ namespace MelriTix.Modules.Inbox.Services
             return await ExecuteRemote(async () =>
             {
                 // Unlike GetInboxItemsAsync, the backend URL is not trimmed of a trailing slash
-                // here, and the response is read directly as inbox items.
+                // here; the notifications found are mapped to inbox items as that method maps them.
                 var apiRequest = new ApiParameters(BackendUrl, "api/NotificationApi/GetAll");
                 apiRequest.AddParameter("term", term);
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
 
-                var result = await _apiClient.GetResponse<List<InboxItem>>(apiRequest, AccessToken);
+                var result = await _apiClient.GetResponse<List<Notification>>(apiRequest, AccessToken);
 
-                return result.Result;
+                return result.Result == null ? null : GetInboxItemsFromNotifications(result.Result);
             }, null);
         }
     }

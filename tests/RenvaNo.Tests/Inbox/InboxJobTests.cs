@@ -8,7 +8,9 @@ using MelriTix.Core.Repositories;
 using MelriTix.Core.Services;
 using MelriTix.Core.Settings;
 using MelriTix.Modules.Inbox;
+using MelriTix.Modules.Inbox.Services;
 using MelriTix.Modules.Inbox.Views;
+using Unity;
 using Xunit;
 
 namespace RenvaNo.Tests.Inbox
@@ -55,6 +57,21 @@ namespace RenvaNo.Tests.Inbox
                 session.Do("tap Conference programme");
                 session.Do("back");
                 Assert.Equal(Inbox, session.Rows());
+            }
+        }
+
+        [Fact]
+        public void A_search_of_the_inbox_gives_the_matching_notifications_as_inbox_items()
+        {
+            using (var session = new InboxSession())
+            {
+                var found = ModuleLoader.Container.Resolve<IInboxService>().SearchInboxAsync("keynote").Result.Single();
+
+                Assert.Equal("Agenda change", found.Title);
+                Assert.Equal("The opening keynote now starts at 09:30.", found.Description);
+                Assert.Equal($"HtmlNotificationDetailPage?id={AgendaChange}&ownerId=", found.Url);
+                Assert.Equal("\uF1EA", found.Icon);
+                Assert.Equal("2 hours ago", found.Date);
             }
         }
 
