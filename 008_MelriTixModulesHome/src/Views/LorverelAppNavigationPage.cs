@@ -19,8 +19,8 @@ namespace MelriTix.Modules.Home.Views
         private void EmployeeAppNavigationPage_Pushed(object sender, NavigationEventArgs e)
         {
             Dictionary<string, string> homepageAnanlytics = new Dictionary<string, string>();
-            // The key is the title of the page now on top; Add throws if that title is null.
-            homepageAnanlytics.Add(CurrentPage.Title, "Navigated to :" + e.Page.Title);
+            // The key is the title of the page now on top, empty when it has none.
+            homepageAnanlytics.Add(CurrentPage.Title ?? string.Empty, "Navigated to :" + e.Page.Title);
             Analytics.TrackEvent("Navigated", homepageAnanlytics);
             // A full collection runs after every push and pop, which blocks the UI thread for its
             // duration.
@@ -33,7 +33,7 @@ namespace MelriTix.Modules.Home.Views
         void ReporterNavigationPage_Popped(object sender, NavigationEventArgs e)
         {
             Dictionary<string, string> homepageAnanlytics = new Dictionary<string, string>();
-            homepageAnanlytics.Add(CurrentPage.Title, "Navigated from :" + e.Page.Title);
+            homepageAnanlytics.Add(CurrentPage.Title ?? string.Empty, "Navigated from :" + e.Page.Title);
             Analytics.TrackEvent("Navigated", homepageAnanlytics);
             // Pages that hold resources release them here, once they are off the stack; pages
             // without the interface are left to the collector.

@@ -6,16 +6,19 @@ using MelriTix.Core.Options;
 using MelriTix.Core.Settings;
 using MelriTix.Modules.Home.Options;
 using MelriTix.Modules.Home.ViewModels;
+using MelriTix.Modules.Home.Views;
 using Prism.Navigation;
 using StandIn;
 using Unity;
+using Xamarin.Forms;
 using Xunit;
 
 namespace RenvaNo.Tests.Home
 {
     /// <summary>
     /// Which home tiles and side menu items show by sign-in state: signed out (a blank token) keeps
-    /// the items for anonymous users, signed in drops those meant only for them.
+    /// the items for anonymous users, signed in drops those meant only for them; and the
+    /// navigation page that reports each push and pop.
     /// </summary>
     [Collection("Preferences")]
     public class HomeRuleTests : IDisposable
@@ -60,6 +63,18 @@ namespace RenvaNo.Tests.Home
             // Configured tiles come first; items of modules other tests have built may follow.
             Assert.Equal(shown, grid.ConfiguredModules.Take(shown.Length).Select(t => t.Title));
             Assert.Equal(shown, menu.MenuItems.Select(t => t.Title));
+        }
+
+        [Fact]
+        public void The_navigation_page_pushes_and_pops_pages_that_have_no_title()
+        {
+            var navigation = new LorverelAppNavigationPage();
+
+            navigation.PushAsync(new ContentPage()).Wait();
+            navigation.PushAsync(new ContentPage { Title = "Agenda" }).Wait();
+            navigation.PopAsync().Wait();
+
+            Assert.Null(navigation.CurrentPage.Title);
         }
     }
 }
