@@ -12,12 +12,13 @@ namespace FormsToolkit
         void SendMessage(string message);
         void SendMessage<TArgs>(string message, TArgs args);
         void Unsubscribe(string message);
+        void Unsubscribe<TArgs>(string message);
     }
 
     /// <summary>
     /// Delivers each message, at once and on the sender's thread, to every callback subscribed to
     /// its name with the same argument type (none for SendMessage(string)). Subscriptions add up;
-    /// Unsubscribe drops all of a name's.
+    /// Unsubscribe drops all of a name's, Unsubscribe&lt;TArgs&gt; those with that argument type.
     /// </summary>
     public class MessagingService : IMessagingService
     {
@@ -51,6 +52,11 @@ namespace FormsToolkit
         public void Unsubscribe(string message)
         {
             lock (_lock) _subscriptions.RemoveAll(s => s.Message == message);
+        }
+
+        public void Unsubscribe<TArgs>(string message)
+        {
+            lock (_lock) _subscriptions.RemoveAll(s => s.Message == message && s.Args == typeof(TArgs));
         }
     }
 }

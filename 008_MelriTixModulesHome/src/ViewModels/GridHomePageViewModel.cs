@@ -65,15 +65,25 @@ namespace MelriTix.Modules.Home.ViewModels
 
         private async void OnRefreshCommand()
         {
-            // IsRefreshing drives the pull-to-refresh spinner, so it must be cleared at the end;
-            // an exception from sync or the menu rebuild leaves it set and, in this async void,
-            // goes unobserved.
+            // IsRefreshing drives the pull-to-refresh spinner, so it is cleared in finally; an
+            // exception from sync or the menu rebuild is printed rather than left unobserved in
+            // this async void.
             IsRefreshing = true;
-            // Modules sync before the menu is rebuilt, so tiles added or removed by the sync show
-            // up in the same refresh.
-            await _container.ExecuteModulesMethods(x => x.Synchronise());
-            await UpdatMenuItems();
-            IsRefreshing = false;
+            try
+            {
+                // Modules sync before the menu is rebuilt, so tiles added or removed by the sync
+                // show up in the same refresh.
+                await _container.ExecuteModulesMethods(x => x.Synchronise());
+                await UpdatMenuItems();
+            }
+            catch (Exception e)
+            {
+                e.Print();
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
         }
 
         public async Task CheckAppUpdates()
@@ -465,9 +475,9 @@ namespace MelriTix.Modules.Home.ViewModels
 
         public override async void OnNavigatingTo(INavigationParameters parameters)
         {
-            // Another part of the app can send "reloadHomeLibrary" to rebuild the tiles. Every
-            // navigation to this page subscribes again, so the handler may run more than once per
-            // message.
+            // Another part of the app can send "reloadHomeLibrary" to rebuild the tiles. The
+            // earlier subscription is dropped first, so one message rebuilds the tiles once.
+            MessagingService.Current.Unsubscribe("reloadHomeLibrary");
             MessagingService.Current.Subscribe("reloadHomeLibrary", async (x) =>
             {
                 await UpdatMenuItems();
@@ -510,8 +520,9 @@ namespace MelriTix.Modules.Home.ViewModels
             // An empty configured banner title falls back to a greeting with the display name,
             // e.g. "Welcome Sam".
             BannerTitle = string.IsNullOrEmpty(_options.BannerTitle) ? "Welcome " + LorverelSettings.DisplayName : _options.BannerTitle;
-            // Re-subscribed on every rebuild; the handler recomputes the title with the same rule
-            // when the employee details change.
+            // Subscribed anew on every rebuild, the earlier subscription dropped first; the handler
+            // recomputes the title with the same rule when the employee details change.
+            MessagingService.Current.Unsubscribe<Employee>("updateBannerTitle");
             MessagingService.Current.Subscribe<Employee>("updateBannerTitle", (r, employee) =>
             {
                 BannerTitle = string.IsNullOrEmpty(_options.BannerTitle) ? "Welcome " + LorverelSettings.DisplayName : _options.BannerTitle;

@@ -1,3 +1,4 @@
+using MelriTix.Core.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -7,7 +8,7 @@ namespace MelriTix.Modules.Inbox.Views
 	public partial class InboxPage : ContentPage
 	{
 		/// <summary>
-		/// Any exception from building the XAML is swallowed, leaving the page without its content.
+		/// Any exception from building the XAML is printed, and the page is left without its content.
 		/// </summary>
 		public InboxPage ()
 		{
@@ -16,10 +17,9 @@ namespace MelriTix.Modules.Inbox.Views
                 
 				InitializeComponent ();
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
-
-               
+                e.Print();
             }
 			
 		}
