@@ -276,6 +276,14 @@ namespace MelriTix.Modules.Weather.ViewModels
                     var loader = UserDialogs.Instance.Loading("Loading weather info", null, null, true);
                     ShowLoader = false;
                     var cache = BlobCache.LocalMachine;
+                    // A fetch that throws (no network, a body that does not parse) ends its
+                    // subscription here, outside the catch below: it is shown as no results.
+                    Action<Exception> onFetchError = ex =>
+                    {
+                        WeatherPlaceholder = Options.NoWeatherResultsPlaceholder;
+                        loader.Dispose();
+                        Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                    };
 
                     // GetAndFetchLatest can call the subscriber twice, once with the cached value
                     // and once with the fetched one, so each branch rebuilds its collection.
@@ -301,7 +309,7 @@ namespace MelriTix.Modules.Weather.ViewModels
                             WeatherPlaceholder = Options.NoWeatherResultsPlaceholder;
                             loader.Dispose();
                         }
-                    });
+                    }, onFetchError);
 
 
                     cache.GetAndFetchLatest("Get5DaysAccuWeatherInfo", () => _dataService.Get5DayAccuWeatherInfo(Options.Url, Options.Apikey, Options.CityCode), offset =>
@@ -332,7 +340,7 @@ namespace MelriTix.Modules.Weather.ViewModels
                             WeatherPlaceholder = Options.NoWeatherResultsPlaceholder;
                             loader.Dispose();
                         }
-                    });
+                    }, onFetchError);
                 }
                 catch(Exception ex)
                 {

@@ -1,5 +1,6 @@
 using System;
 using MvvmHelpers;
+using MelriTix.Core.Extensions;
 using MelriTix.Modules.Weather.Models;
 using MelriTix.Modules.Weather.Options;
 using MelriTix.Modules.Weather.Services;
@@ -12,7 +13,7 @@ namespace MelriTix.Modules.Weather.Views
     public partial class WeatherForecastPage : ContentPage
     {
         /// <summary>
-        /// Exceptions thrown while loading the XAML are caught and dropped, so the page may still
+        /// Exceptions thrown while loading the XAML are caught and printed, so the page may still
         /// open with parts missing.
         /// </summary>
         public WeatherForecastPage()
@@ -23,6 +24,7 @@ namespace MelriTix.Modules.Weather.Views
             }
             catch(Exception ex)
             {
+                ex.Print();
             }
         }
     }

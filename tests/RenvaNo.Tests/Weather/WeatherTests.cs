@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using MelriTix.Modules.Weather.Converters;
 using MelriTix.Modules.Weather.ViewModels;
 using Newtonsoft.Json.Linq;
@@ -16,10 +17,10 @@ namespace RenvaNo.Tests.Weather
     [Collection("Preferences")]
     public class WeatherTests
     {
-        private static string Open(AppSession app)
+        private static string Open(AppSession app, Uri weatherService = null)
         {
             var proxy = HttpClient.DefaultProxy;
-            HttpClient.DefaultProxy = new WebProxy(app.Backend);
+            HttpClient.DefaultProxy = new WebProxy(weatherService ?? app.Backend);
             try { return app.Do("go WeatherForecastPage"); }
             finally { HttpClient.DefaultProxy = proxy; }
         }
@@ -81,7 +82,7 @@ namespace RenvaNo.Tests.Weather
         }
 
         [Fact]
-        public void A_fetch_for_an_unknown_city_shows_the_no_results_placeholder_and_closes_the_loading_dialog()
+        public void A_fetch_for_an_unknown_city_or_from_an_unreachable_service_shows_the_no_results_placeholder_and_closes_the_loading_dialog()
         {
             var dataFile = AppSession.Seed(seed => seed["forecasts"] = new JObject());
             using (var app = new AppSession("anna.botha@testdomain.example", "Anna#2024", dataFile: dataFile))
@@ -89,6 +90,19 @@ namespace RenvaNo.Tests.Weather
                 var screen = Open(app);
                 Assert.Contains("Sorry we couldn't load the weather report at this time", screen);
                 Assert.Contains(">> loading: done", screen);
+            }
+
+            // A port that nothing listens on: each fetch fails to connect.
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            var unreachable = new Uri($"http://127.0.0.1:{((IPEndPoint)closed.LocalEndpoint).Port}");
+            closed.Stop();
+            using (var app = new AppSession("anna.botha@testdomain.example", "Anna#2024"))
+            {
+                var screen = Open(app, unreachable);
+                Assert.Contains("Sorry we couldn't load the weather report at this time", screen);
+                Assert.Contains(">> loading: done", screen);
+                Assert.Empty(app.Phone.Errors);
             }
         }
 
