@@ -154,11 +154,9 @@ namespace MelriTix.Modules.Facilities.Views
             _map.PropertyChanged += (sender, e) =>
             {
                 var map = (Xamarin.Forms.Maps.Map)sender;
-                if (map.VisibleRegion != null && vm.MapPosition != null)
+                // A facility without coordinates has no position to keep the map near.
+                if (map.VisibleRegion != null && vm.MapPosition != null && vm.Facility.Latitude.HasValue && vm.Facility.Longitude.HasValue)
                 {
-                    // Latitude and Longitude are nullable and read with .Value, so a facility
-                    // without coordinates throws here inside the event handler, outside
-                    // OnAppearing's catch.
                     var myLocation = new Location(vm.Facility.Latitude.Value, vm.Facility.Longitude.Value);
                     var travelledDistance = myLocation.CalculateDistance(map.VisibleRegion.Center.Latitude, map.VisibleRegion.Center.Longitude, DistanceUnits.Kilometers);
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using MelriTix.Core.Controls;
 using StandIn;
 using Xamarin.Forms;
@@ -85,6 +86,26 @@ namespace RenvaNo.Tests.Facilities
 
                 Assert.Contains("The entrance is at the back.", session.Do("tap fileApi/get/1"));
                 Assert.Equal("PelrivikImageCarouselPage", session.Phone.CurrentPage.Parent.GetType().Name);
+            }
+        }
+
+        [Fact]
+        public void Details_of_a_facility_without_coordinates_show_and_keep_working_when_its_map_moves()
+        {
+            var dataFile = AppSession.Seed(seed =>
+            {
+                var foodCourt = (JObject)seed["stations"].Single(s => (string)s["Id"] == FoodCourt);
+                foodCourt.Remove("Latitude");
+                foodCourt.Remove("Longitude");
+            });
+            using (var session = new FacilitiesSession(dataFile))
+            {
+                session.Do("go FacilitiesListPage");
+                Assert.Contains("Food court", session.Do("row " + (session.Rows().FindIndex(r => r.StartsWith("Food court")) + 1)));
+                var map = (PelrivikCustomMap)session.Phone.CurrentPage.FindByName<StackLayout>("FacilityMap").Children.Single();
+                map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(-25.7458, 28.2791), Distance.FromKilometers(1)));
+                Assert.Contains(">> dialer: 0124440300", session.Do("tap 0124440300"));
+                Assert.Empty(session.Phone.Errors);
             }
         }
 

@@ -27,9 +27,9 @@ namespace RenvaNo.Tests.Facilities
 
         public Phone Phone { get; }
 
-        public FacilitiesSession()
+        public FacilitiesSession(string dataFile = null)
         {
-            _backend = BackendServer.Start("http://127.0.0.1:0");
+            _backend = BackendServer.Start("http://127.0.0.1:0", dataFile);
             _address = new Uri(_backend.Urls.First());
             _token = AppSession.Token(_address, "anna.botha@testdomain.example", "Anna#2024");
 
