@@ -177,15 +177,16 @@ namespace MelriTix.Modules.Facilities.Services
         {
             return await ExecuteRemote(async () =>
             {
-                // The loading dialog is shown for the whole fetch. If GetResponse throws, the
-                // Dispose call below is never reached.
-                UserDialogs.Instance.Loading("Loading data...");
-                var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), "api/CommentApi/GetAll");
-                apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
-                ApiResponse<List<Comment>> getListTask = await _apiClient.GetResponse<List<Comment>>(apiRequest, AccessToken, HttpMethod.Get);
-                UserDialogs.Instance.Loading().Dispose();
-                // A null result becomes an empty list, so callers and the cache never hold null.
-                return getListTask.Result ?? new List<Comment>();
+                // The loading dialog is shown for the whole fetch and closed when it ends, also
+                // when GetResponse throws.
+                using (UserDialogs.Instance.Loading("Loading data..."))
+                {
+                    var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), "api/CommentApi/GetAll");
+                    apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
+                    ApiResponse<List<Comment>> getListTask = await _apiClient.GetResponse<List<Comment>>(apiRequest, AccessToken, HttpMethod.Get);
+                    // A null result becomes an empty list, so callers and the cache never hold null.
+                    return getListTask.Result ?? new List<Comment>();
+                }
             });
         }
 
@@ -200,6 +201,9 @@ namespace MelriTix.Modules.Facilities.Services
             // success, the list is never refreshed here.
             var array = await BlobCacheProvider.SheshaBlobCache
                 .GetOrFetchObject("facilityType", FacilityReferenceListAsync);
+            // The empty list of a failed fetch is not kept, so the next call asks the server again.
+            if (array.Count == 0)
+                await BlobCacheProvider.SheshaBlobCache.InvalidateObject<List<ReferenceList>>("facilityType");
             return array;
         }
 
@@ -214,8 +218,8 @@ namespace MelriTix.Modules.Facilities.Services
                 var apiRequest = new ApiParameters(BackendUrl, "ReferenceList/dropdown?nameSpace=smartservice&name=FacilityType");
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
                 var result = await _apiClient.GetResponse<List<ReferenceList>>(apiRequest, AccessToken);
-                // On an error an empty list is returned. GetOrFetchObject then caches that empty
-                // list under "facilityType".
+                // On an error an empty list is returned; FacilityReferenceList drops it from the
+                // cache again.
                 if (result.HasError) { return new List<ReferenceList>(); }
                 return result.Result;
             });

@@ -390,9 +390,14 @@ namespace MelriTix.Modules.Facilities.ViewModels
             Device.BeginInvokeOnMainThread(() =>
             {
                 // Subscribing is what starts the request here; each value the observable emits
-                // replaces the whole comment and image list.
+                // replaces the whole comment and image list. A failed request is reported, and the
+                // next appearance loads the comments again.
                 var observable = _dataService.GetCommentsAsync(Facility.Id.ToString());
-                observable.Subscribe(x => RefreshComments(x));
+                observable.Subscribe(x => RefreshComments(x), ex =>
+                {
+                    Crashes.TrackError(ex);
+                    IsInit = false;
+                });
             });
         }
 
@@ -456,11 +461,10 @@ namespace MelriTix.Modules.Facilities.ViewModels
 
             if ((comment.ImageId != 0) || imageByteArray != null)
             {
-                // A comment that has only inline image data and ImageId 0 still builds its URLs
-                // from ImageId 0.
+                // A comment that has only inline image data and ImageId 0 shows those bytes.
                 Images.Add(new GalleryImage()
                 {
-                    Source = comment.ImageId.ToImageUrl(),
+                    Source = comment.ImageId != 0 ? comment.ImageId.ToImageUrl() : ImageSource.FromStream(() => new System.IO.MemoryStream(imageByteArray)),
                     Description = comment.Text,
                     ImageUrlLarge = comment.ImageId.ToImageUrl(512)
                 });
@@ -587,8 +591,8 @@ namespace MelriTix.Modules.Facilities.ViewModels
         }
         #region equip - Lifecycle
         /// <summary>
-        /// Comments load only on the first appearance; later appearances rely on AddCommentControls
-        /// to add new entries without another server request.
+        /// Comments load on the first appearance, and again after a failed load; later appearances
+        /// rely on AddCommentControls to add new entries without another server request.
         /// </summary>
         public void OnAppearing()
         {

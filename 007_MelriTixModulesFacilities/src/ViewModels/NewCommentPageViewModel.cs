@@ -166,7 +166,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
             }
 
             // Shown as cancellable, so the user can close it while the save is still running.
-            UserDialogs.Instance.Loading("Loading...", null, null, true);
+            var loading = UserDialogs.Instance.Loading("Loading...", null, null, true);
 
             // Uses device local time, not UTC.
             Comment.PostedDate = DateTime.Now;
@@ -179,12 +179,12 @@ namespace MelriTix.Modules.Facilities.ViewModels
                 // The saved comment is returned to the previous page under "comment" so it can
                 // show it. The loading dialog is closed only after navigation.
                 await _navigationService.GoBackAsync(navParams);
-                UserDialogs.Instance.Loading(null, null, null, true).Dispose();
+                loading.Dispose();
                 UserDialogs.Instance.Toast("Successful!");
             }
             else
             {
-                UserDialogs.Instance.Loading(null, null, null, true).Dispose();
+                loading.Dispose();
                 // On a null result the page still goes back; the entered comment is lost and only
                 // an alert is shown.
                 await _navigationService.GoBackAsync();

@@ -11,6 +11,8 @@ namespace MelriTix.Modules.Facilities.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FacilitiesListPage : ContentPage
     {
+        private bool _toolbarItemsRequested;
+
         public FacilitiesListPage()
         {
             try
@@ -41,9 +43,10 @@ namespace MelriTix.Modules.Facilities.Views
         {
 
             // The page keeps its toolbar items across appearances, so this guard stops a second
-            // OnAppearing from adding a duplicate set; once items exist the reference list is not
-            // reloaded either.
-            if (ToolbarItems.Any()) return;
+            // OnAppearing, also one while the reference list is still loading, from adding a
+            // duplicate set; once items exist the reference list is not reloaded either.
+            if (ToolbarItems.Any() || _toolbarItemsRequested) return;
+            _toolbarItemsRequested = true;
             FacilitiesListPageViewModel vm = BindingContext as FacilitiesListPageViewModel;
             // FacilityTypes must be loaded before the Android loop below, which builds one
             // secondary menu entry per type.

@@ -50,6 +50,19 @@ namespace RenvaNo.Tests.Facilities
         }
 
         [Fact]
+        public void Facility_types_missed_while_offline_show_on_the_next_visit()
+        {
+            using (var session = new FacilitiesSession())
+            {
+                session.Do("offline");
+                Assert.DoesNotContain("toolbar: Medical", session.Do("go FacilitiesListPage"));
+                session.Do("online");
+                session.Do("back");
+                Assert.Contains("toolbar: Medical", session.Do("go FacilitiesListPage"));
+            }
+        }
+
+        [Fact]
         public void The_map_has_a_pin_per_facility_and_a_tapped_pin_opens_its_details()
         {
             using (var session = new FacilitiesSession())
