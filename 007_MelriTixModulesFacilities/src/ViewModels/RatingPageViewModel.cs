@@ -226,9 +226,8 @@ namespace MelriTix.Modules.Facilities.ViewModels
                 else
                 {
                     UserDialogs.Instance.Toast("Failed to send comment");
-                    // Set on failure as well, so the view leaves the rating state whatever the
-                    // result.
-                    HasSuccessfullySubmitedRating = true;
+                    // The view still goes back, but passes no unsaved comment along.
+                    HasSuccessfullySubmitedRating = false;
                     UserDialogs.Instance.HideLoading();
                 }
                 
@@ -236,7 +235,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
             catch (Exception)
             {
                 UserDialogs.Instance.Toast("Failed to send comment");
-                HasSuccessfullySubmitedRating = true;
+                HasSuccessfullySubmitedRating = false;
                 UserDialogs.Instance.HideLoading();
             }
         }

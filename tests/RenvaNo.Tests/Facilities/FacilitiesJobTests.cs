@@ -183,7 +183,7 @@ namespace RenvaNo.Tests.Facilities
         }
 
         [Fact]
-        public void A_rating_cannot_be_submitted_before_a_star_is_chosen()
+        public void A_rating_is_not_taken_before_a_star_is_chosen_nor_when_its_save_fails()
         {
             using (var session = new FacilitiesSession())
             {
@@ -193,6 +193,13 @@ namespace RenvaNo.Tests.Facilities
                 session.Do("type Description Good coffee");
                 Assert.Contains("(Submit) disabled", session.Do("tap Submit"));
                 Assert.Empty(session.StoredComments(FoodCourt));
+
+                session.Do("tap 4");
+                session.StopBackend();
+                var screen = session.Do("tap Submit");
+                Assert.Contains(">> toast: Failed to send comment", screen);
+                Assert.DoesNotContain("Good coffee", screen);
+                Assert.Contains("Tap a star to rate", session.Do("tap Rate"));
             }
         }
     }

@@ -72,6 +72,9 @@ namespace RenvaNo.Tests.Facilities
             }
         }
 
+        /// <summary>Takes the backend down, as a server that stops answering.</summary>
+        public void StopBackend() => _backend.StopAsync().Wait();
+
         public void Dispose()
         {
             Phone.Quit();
