@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using MelriTix.Core.Controls;
 using StandIn;
 using Xamarin.Forms;
@@ -49,6 +50,19 @@ namespace RenvaNo.Tests.Facilities
         }
 
         [Fact]
+        public void Facility_types_missed_while_offline_show_on_the_next_visit()
+        {
+            using (var session = new FacilitiesSession())
+            {
+                session.Do("offline");
+                Assert.DoesNotContain("toolbar: Medical", session.Do("go FacilitiesListPage"));
+                session.Do("online");
+                session.Do("back");
+                Assert.Contains("toolbar: Medical", session.Do("go FacilitiesListPage"));
+            }
+        }
+
+        [Fact]
         public void The_map_has_a_pin_per_facility_and_a_tapped_pin_opens_its_details()
         {
             using (var session = new FacilitiesSession())
@@ -85,6 +99,26 @@ namespace RenvaNo.Tests.Facilities
 
                 Assert.Contains("The entrance is at the back.", session.Do("tap fileApi/get/1"));
                 Assert.Equal("PelrivikImageCarouselPage", session.Phone.CurrentPage.Parent.GetType().Name);
+            }
+        }
+
+        [Fact]
+        public void Details_of_a_facility_without_coordinates_show_and_keep_working_when_its_map_moves()
+        {
+            var dataFile = AppSession.Seed(seed =>
+            {
+                var foodCourt = (JObject)seed["stations"].Single(s => (string)s["Id"] == FoodCourt);
+                foodCourt.Remove("Latitude");
+                foodCourt.Remove("Longitude");
+            });
+            using (var session = new FacilitiesSession(dataFile))
+            {
+                session.Do("go FacilitiesListPage");
+                Assert.Contains("Food court", session.Do("row " + (session.Rows().FindIndex(r => r.StartsWith("Food court")) + 1)));
+                var map = (PelrivikCustomMap)session.Phone.CurrentPage.FindByName<StackLayout>("FacilityMap").Children.Single();
+                map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(-25.7458, 28.2791), Distance.FromKilometers(1)));
+                Assert.Contains(">> dialer: 0124440300", session.Do("tap 0124440300"));
+                Assert.Empty(session.Phone.Errors);
             }
         }
 
@@ -149,7 +183,7 @@ namespace RenvaNo.Tests.Facilities
         }
 
         [Fact]
-        public void A_rating_cannot_be_submitted_before_a_star_is_chosen()
+        public void A_rating_is_not_taken_before_a_star_is_chosen_nor_when_its_save_fails()
         {
             using (var session = new FacilitiesSession())
             {
@@ -159,6 +193,13 @@ namespace RenvaNo.Tests.Facilities
                 session.Do("type Description Good coffee");
                 Assert.Contains("(Submit) disabled", session.Do("tap Submit"));
                 Assert.Empty(session.StoredComments(FoodCourt));
+
+                session.Do("tap 4");
+                session.StopBackend();
+                var screen = session.Do("tap Submit");
+                Assert.Contains(">> toast: Failed to send comment", screen);
+                Assert.DoesNotContain("Good coffee", screen);
+                Assert.Contains("Tap a star to rate", session.Do("tap Rate"));
             }
         }
     }
