@@ -57,14 +57,12 @@ namespace MelriTix.Modules.Events.ViewModels
         private async void OnItemTapped()
         {
             // This shows the loading overlay while the details page is navigated to.
-            UserDialogs.Instance.Loading(null, null, null, true, default(MaskType?));
+            var loading = UserDialogs.Instance.Loading(null, null, null, true, default(MaskType?));
             var navparams = new NavigationParameters();
             // The details page reads the tapped event from the "item" key.
             navparams.Add("item",SelectedEvent);
             await _navigationService.NavigateAsync("EventDetailsPage", navparams);
-            // This makes a second Loading call and disposes it; it does not dispose the first
-            // overlay's handle.
-            UserDialogs.Instance.Loading(null, null, null, true, default(MaskType?)).Dispose();
+            loading.Dispose();
         }
 
         private async void OnTeamBuildingCommand()
@@ -91,9 +89,8 @@ namespace MelriTix.Modules.Events.ViewModels
             // navigated to.
             _eventsService.GetFullList().Subscribe((IEnumerable<Event> events) =>
             {
-                // A null result falls into the else branch, where the ObservableCollection
-                // constructor and Count() both throw on null.
-                if (events != null && events.Count() == 0)
+                // A null result counts as no events.
+                if (events == null || events.Count() == 0)
                 {
                     this.HasNoEvents = true;
                 }
@@ -108,7 +105,7 @@ namespace MelriTix.Modules.Events.ViewModels
                     // events and 1 other event, the total is 5, not 6.
                     AllEventsCount = TeamBuildingCount + ConferenceCount;
                 }
-            });            
+            }, ex => HasNoEvents = true);            
         }
     }
 }

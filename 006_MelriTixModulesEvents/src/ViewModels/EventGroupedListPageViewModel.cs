@@ -121,10 +121,10 @@ namespace MelriTix.Modules.Events.ViewModels
                 {
                     // A stable re-sort by date over the time-sorted list gives date then time
                     // order, e.g. (Mar 2 09:00, Mar 1 14:00, Mar 1 10:00) becomes (Mar 1 10:00,
-                    // Mar 1 14:00, Mar 2 09:00). EventDate.Value throws if any remaining event has
-                    // no date.
-                    Events = events.OrderBy(evnt => evnt.EventDate.Value);
+                    // Mar 1 14:00, Mar 2 09:00). Events with no date come first.
+                    Events = events.OrderBy(evnt => evnt.EventDate);
                     AllEvents = Events;
+                    HasNoEvents = false;
                 }
                 else
                 {
@@ -133,17 +133,17 @@ namespace MelriTix.Modules.Events.ViewModels
                 // IsRefreshing is cleared before and after the update, so the spinner stops even
                 // on the empty branch.
                 IsRefreshing = false;
-            });
+            }, ex => IsRefreshing = false);
         }
 
         private async void OnItemTapped()
         {
             // The loading dialog stays up until navigation completes and is then closed.
-            UserDialogs.Instance.Loading();
+            var loading = UserDialogs.Instance.Loading();
             var navparams = new NavigationParameters();
             navparams.Add("item", SelectedEvent);
             await _navigationService.NavigateAsync("SpeakerDetailsPage", navparams);
-            UserDialogs.Instance.Loading().Dispose();
+            loading.Dispose();
         }
 
 
@@ -155,21 +155,21 @@ namespace MelriTix.Modules.Events.ViewModels
             //Set Title based on supplied Parameter if available
             Title = parameters.ContainsKey("title") ? parameters["title"].ToString() : Title;
             
-            // No error handler is supplied, so a failing GetFullList raises an OnError with no
-            // subscriber here.
+            // A failing GetFullList, with no list to show, shows the empty state.
             _eventsService.GetFullList().Subscribe(x =>
             {
                 var events = x.ToList().OrderBy(e => e.EventDate).ToList().OrderBy(i => i.StartTime).Where(e => e.InactiveFlag != true).ToList();
                 if (events?.Count() > 0)
                 {
-                    Events = events.OrderBy(evnt => evnt.EventDate.Value);
+                    Events = events.OrderBy(evnt => evnt.EventDate);
                     AllEvents = Events;
+                    HasNoEvents = false;
                 }
                 else
                 {
                     HasNoEvents = true;
                 }
-            });
+            }, ex => HasNoEvents = true);
 
         }
 

@@ -83,6 +83,21 @@ namespace RenvaNo.Tests.Events
         }
 
         [Fact]
+        public void Without_a_list_to_show_the_agenda_and_categories_say_no_events_and_a_pull_stops_refreshing()
+        {
+            using (var session = new EventsSession())
+            {
+                session.Do("offline");
+                Assert.Contains("No events found", session.Do("go EventGroupedListPage"));
+                session.Do("pull");
+                Assert.False(session.Phone.CurrentPage.FindByName<ListView>("eventListView").IsRefreshing);
+
+                Assert.Contains("No events found", session.Do("go EventCategoriesPage"));
+                Assert.Empty(session.Phone.Errors);
+            }
+        }
+
+        [Fact]
         public void Event_categories_count_each_category_and_open_its_events()
         {
             using (var session = new EventsSession())
