@@ -10,6 +10,7 @@ using MelriTix.Modules.Events.Models;
 using MelriTix.Modules.Events.Options;
 using MelriTix.Modules.Events.Services;
 using System.Linq;
+using System.Reactive.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -418,9 +419,13 @@ namespace MelriTix.Modules.Events.ViewModels
                         UserDialogs.Instance.Toast("Successful");
                         ButtonManipulation(RsvpResponse);
                     }
+                    else
+                    {
+                        UserDialogs.Instance.Alert("Sorry an error occured");
+                    }
 
-                    // Here the indicator closes after the toast. A failed save shows no message
-                    // and leaves the buttons unchanged.
+                    // Here the indicator closes after the toast. A failed save leaves the buttons
+                    // unchanged.
                     UserDialogs.Instance.HideLoading();
                 }
                 else
@@ -596,6 +601,16 @@ namespace MelriTix.Modules.Events.ViewModels
                 // When "item" is present, an "eventId" entry is read too, and it must be a string.
                 var eventId = (string)parameters["eventId"];
                 Event = (Event)parameters["item"];
+
+                // Check if event is null, this means the page is being accessed from deep link
+                var featured = (string)parameters["featured"];
+                if (Event == null && featured != null)
+                {
+                    // The match compares the event Id's string form with the "eventId"
+                    // parameter. The page waits for the latest list before it shows the event.
+                    Event = (await _dataService.GetFullList()).FirstOrDefault(e => e.Id.ToString() == eventId);
+                }
+
                 // Only Longitude is checked, so Latitude must have a value whenever Longitude
                 // does, or .Value throws.
                 if (Event.Longitude != null)
@@ -623,18 +638,6 @@ namespace MelriTix.Modules.Events.ViewModels
                 ButtonManipulation(RsvpResponse);
 
                 #endregion
-
-                // Check if event is null, this means the page is being accessed from deep link
-                var featured = (string)parameters["featured"];
-                if (Event == null && featured != null)
-                {
-                    _dataService.GetFullList().Subscribe((list) =>
-                    {
-                        // The match compares the event Id's string form with the "eventId"
-                        // parameter. Event is set only when the list arrives.
-                        Event = list.FirstOrDefault(e => e.Id.ToString() == eventId);
-                    });
-                }
 
                 // Events without an image id use the configured placeholder URL instead.
                 if (!string.IsNullOrWhiteSpace(Event.EventImageId))
@@ -664,12 +667,12 @@ namespace MelriTix.Modules.Events.ViewModels
                         // Uses the pin's coordinates. The pin built in the constructor keeps
                         // default values when the event has no longitude.
                         await Map.OpenAsync(EventPin.Latitude, EventPin.Longitude);
-                         // The indicator is hidden only when opening the map succeeds.
                          UserDialogs.Instance.HideLoading();
                     }
                     catch (Exception ex)
                     {
                         Crashes.TrackError(ex);
+                        UserDialogs.Instance.HideLoading();
                     }
                 });
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reactive.Linq;
 
 using MelriTix.Core.Extensions;
 using MelriTix.Modules.Events.Services;
@@ -255,12 +256,16 @@ namespace MelriTix.Modules.Events.ViewModels
                     RsvpResponse.AttendanceStatusText = "NotAttending";
 
                     var isSuccessful = await _dataService.SaveRsvp(RsvpResponse);
-                    // On a false result no message is shown and the buttons keep their previous
+                    // On a false result an alert is shown and the buttons keep their previous
                     // state.
                     if (isSuccessful == true)
                     {
                         UserDialogs.Instance.Toast("Successful");
                         ButtonManipulation(RsvpResponse);
+                    }
+                    else
+                    {
+                        UserDialogs.Instance.Alert("Sorry an error occured");
                     }
                     UserDialogs.Instance.HideLoading();
                 }
@@ -285,7 +290,7 @@ namespace MelriTix.Modules.Events.ViewModels
         
         /// <summary>
         /// Same flow as OnNotAttendCommand with status 1, except the loader is hidden before the
-        /// result is checked and a failed save shows an alert.
+        /// result is checked.
         /// </summary>
         private async void OnAttendCommand()
         {
@@ -429,8 +434,15 @@ namespace MelriTix.Modules.Events.ViewModels
                 var eventId = (string)parameters["eventId"];                
                 var featured = (string)parameters["featured"];
 
-                // Event.Name is read here before the null check further down, so a null "item"
-                // throws at this point.
+                if (Event == null && featured != null)
+                {
+
+                    var events = _dataService.GetFullList();
+                    // GetAndFetchLatest can emit twice, once from the cache and once from the
+                    // server; the page waits for the last list before it reads Event.
+                    Event = (await events).FirstOrDefault(e => e.Id.ToString() == eventId);
+                }
+
                 Title = Event.Name;
 
                 // GetEventAttendanceStatus returns null when it throws, and ButtonManipulation
@@ -439,16 +451,6 @@ namespace MelriTix.Modules.Events.ViewModels
 
                 ButtonManipulation(RsvpResponse);
 
-                if (Event == null && featured != null)
-                {
-
-                    var events = _dataService.GetFullList();
-                    // GetAndFetchLatest can emit twice, once from the cache and once from the
-                    // server, so Event may be set twice.
-                    events.Subscribe(list => { Event = list.FirstOrDefault(e => e.Id.ToString() == eventId); });
-                }
-                // Runs right after Subscribe returns, so it does not wait for Event to be filled
-                // in from the list.
                 ImageUrl = _dataService.GetFileUrl(Event.EventImageId);
             }
         }

@@ -111,6 +111,24 @@ namespace RenvaNo.Tests.Events
         }
 
         [Fact]
+        public void A_deep_link_with_only_an_event_id_opens_that_event_on_both_detail_pages()
+        {
+            using (new EventsBackend(new[] { EventsBackend.Event(1, 0, "09:00:00", 1), EventsBackend.Event(2, 0, "10:00:00", 1) }))
+            {
+                var parameters = new NavigationParameters { { "item", null }, { "eventId", EventsBackend.Id(2).ToString() }, { "featured", "true" } };
+                var details = new EventDetailsPageViewModel(EventsBackend.Options, new RecordingNavigationService(), new EventsService());
+                var speaker = new SpeakerDetailsPageViewModel(new RecordingNavigationService(), new EventsService());
+
+                details.OnNavigatingTo(parameters);
+                speaker.OnNavigatingTo(parameters);
+
+                EventsBackend.Until(() => details.ImageUrl != null && speaker.ImageUrl != null);
+                Assert.Equal(("Event 2", "Event 2"), (details.Title, speaker.Title));
+                Assert.Equal(new Xamarin.Forms.Maps.Position(-25.7461, 28.2787), details.MapCenter);
+            }
+        }
+
+        [Fact]
         public void The_saved_answer_collapses_its_own_button_and_a_new_answer_is_stored()
         {
             var rsvps = new[] { new { UserId = 1, EventId = EventsBackend.Id(1), AttendanceStatus = 1 } };
