@@ -21,14 +21,13 @@ namespace MelriTix.Modules.Events.Converters
                 // next line throws.
                 var item = eventList.FirstOrDefault(x => x.Id == (Guid)value);
                 var index = eventList.IndexOf(item);
-                var date = item.EventDate?.ToString("dd");
+                var date = item.EventDate?.ToString("yyyy-MM-dd");
 
                 if (index > 0)
                 {
                     var previousItemDate = eventList.ElementAt(index - 1).EventDate;
-                    // Only the day of month is compared, so the same day number in consecutive
-                    // months counts as the same group. A previous event with no date throws here.
-                    isGroup = previousItemDate.Value.ToString("dd") == date ? false : true;
+                    // The whole date is compared; an event with no date differs from a dated one.
+                    isGroup = previousItemDate?.ToString("yyyy-MM-dd") == date ? false : true;
                 }
                 else
                 {

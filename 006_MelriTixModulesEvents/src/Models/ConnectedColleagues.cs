@@ -10,8 +10,8 @@ namespace MelriTix.Modules.Events.Models
     {
         public ConnectedColleagues()
         {
-            // Name fields start empty rather than null so FullName can call Trim on them; a null
-            // assigned later, for example by JSON, would make FullName throw.
+            // Name fields start empty rather than null; FullName also takes a null assigned
+            // later, for example by JSON, as empty.
             OwnerId = string.Empty;
             Firstname = string.Empty;
             Lastname = string.Empty;
@@ -54,7 +54,7 @@ namespace MelriTix.Modules.Events.Models
             {
                 // Example: " Ann " and "Lee" give "Ann Lee"; with no last name the result keeps a
                 // trailing space.
-                return Firstname.Trim() + " " + Lastname.Trim();
+                return Firstname?.Trim() + " " + Lastname?.Trim();
             }
         }
 

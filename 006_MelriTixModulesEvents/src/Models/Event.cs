@@ -79,8 +79,9 @@ namespace MelriTix.Modules.Events.Models
         {
             get
             {
-                // Both times are cast without a null check, so reading Duration throws when either
-                // is missing. An end before the start gives a negative span.
+                // With either time missing there is no duration to show. An end before the start
+                // gives a negative span.
+                if (this.EndTime == null || this.StartTime == null) return null;
                 var span = ((TimeSpan)this.EndTime).Subtract((TimeSpan)this.StartTime);
 
                 // Only the Hours and Minutes components are used, so days and seconds are dropped.

@@ -85,13 +85,13 @@ namespace MelriTix.Modules.Events.Services
         }
 
         /// <summary>
-        /// Case-insensitive substring match on Description or Name. A null query, Description or
-        /// Name throws NullReferenceException.
+        /// Case-insensitive substring match on Description or Name; a null Description or Name
+        /// does not match. A null query throws NullReferenceException.
         /// </summary>
         public IEnumerable<Event> QueryList(IEnumerable<Event> list, string query)
         {
             query = query.ToLower();
-            return list.Where(e => e.Description.ToLower().Contains(query) || e.Name.ToLower().Contains(query));
+            return list.Where(e => e.Description?.ToLower().Contains(query) == true || e.Name?.ToLower().Contains(query) == true);
         }
 
         /// <summary>

@@ -12,13 +12,14 @@ namespace MelriTix.Modules.Events.Views
         {
             try
             {
-                // An exception while loading the XAML is written to debug output and swallowed, so
-                // the page can still be shown with missing content.
+                // An exception while loading the XAML is written to debug output and thrown on,
+                // so the page is not shown with missing content.
                 InitializeComponent();
             }
             catch (Exception ex)
             {
                 Debug.WriteLine(ex.Message);
+                throw;
             }
         }
     }

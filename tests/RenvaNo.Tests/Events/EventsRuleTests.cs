@@ -111,6 +111,37 @@ namespace RenvaNo.Tests.Events
         }
 
         [Fact]
+        public void A_heading_starts_each_new_date_even_on_the_same_day_of_the_month_or_after_an_event_with_no_date()
+        {
+            var dates = new DateTime?[] { new DateTime(2026, 3, 5), new DateTime(2026, 4, 5), new DateTime(2026, 4, 5), null, new DateTime(2026, 4, 5) };
+            EventGroupedListPageViewModel.AllEvents = dates.Select((d, i) => new Event { Id = EventsBackend.Id(i + 1), EventDate = d }).ToList();
+            var heading = new IsGroupConveter();
+
+            Assert.Equal(new object[] { true, true, false, true, true },
+                EventGroupedListPageViewModel.AllEvents.Select(e => heading.Convert(e.Id, typeof(bool), null, CultureInfo.InvariantCulture)));
+        }
+
+        [Fact]
+        public void Events_with_no_end_time_or_description_are_listed_and_searched()
+        {
+            var events = new object[]
+            {
+                EventsBackend.Event(1, 0, "09:00:00", 1),
+                new { Id = EventsBackend.Id(2), Name = "Event 2", Day = 0, StartTime = "10:00:00", EventCategory = 1 }
+            };
+            using (new EventsBackend(events))
+            {
+                var viewModel = new EventsListPageViewModel(EventsBackend.Options, new EventsService(), new RecordingNavigationService());
+
+                viewModel.OnNavigatingTo(new NavigationParameters());
+
+                EventsBackend.Until(() => viewModel.ListItems.Count == 2);
+                viewModel.SearchQueryText = "event 2";
+                Assert.Equal(new[] { "Event 2" }, viewModel.ListItems.Select(e => e.Name));
+            }
+        }
+
+        [Fact]
         public void A_deep_link_with_only_an_event_id_opens_that_event_on_both_detail_pages()
         {
             using (new EventsBackend(new[] { EventsBackend.Event(1, 0, "09:00:00", 1), EventsBackend.Event(2, 0, "10:00:00", 1) }))
