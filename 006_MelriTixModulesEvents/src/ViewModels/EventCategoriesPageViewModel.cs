@@ -97,6 +97,7 @@ namespace MelriTix.Modules.Events.ViewModels
                 else
                 {
                     this.Events = new ObservableCollection<Event>(events);
+                    this.HasNoEvents = false;
                     // Category 1 counts as a conference and category 2 as team building.
                     ConferenceCount = events.Where(e => e.EventCategory == 1).Count();
                     TeamBuildingCount = events.Where(e => e.EventCategory == 2).Count();
@@ -105,7 +106,7 @@ namespace MelriTix.Modules.Events.ViewModels
                     // events and 1 other event, the total is 5, not 6.
                     AllEventsCount = TeamBuildingCount + ConferenceCount;
                 }
-            }, ex => HasNoEvents = true);            
+            }, ex => HasNoEvents = Events == null);            
         }
     }
 }

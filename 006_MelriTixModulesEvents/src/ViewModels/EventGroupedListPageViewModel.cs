@@ -169,7 +169,7 @@ namespace MelriTix.Modules.Events.ViewModels
                 {
                     HasNoEvents = true;
                 }
-            }, ex => HasNoEvents = true);
+            }, ex => HasNoEvents = Events == null);
 
         }
 
