@@ -111,6 +111,55 @@ namespace RenvaNo.Tests.Events
         }
 
         [Fact]
+        public void A_heading_starts_each_new_date_even_on_the_same_day_of_the_month_or_after_an_event_with_no_date()
+        {
+            var dates = new DateTime?[] { new DateTime(2026, 3, 5), new DateTime(2026, 4, 5), new DateTime(2026, 4, 5), null, new DateTime(2026, 4, 5) };
+            EventGroupedListPageViewModel.AllEvents = dates.Select((d, i) => new Event { Id = EventsBackend.Id(i + 1), EventDate = d }).ToList();
+            var heading = new IsGroupConveter();
+
+            Assert.Equal(new object[] { true, true, false, true, true },
+                EventGroupedListPageViewModel.AllEvents.Select(e => heading.Convert(e.Id, typeof(bool), null, CultureInfo.InvariantCulture)));
+        }
+
+        [Fact]
+        public void Events_with_no_end_time_or_description_are_listed_and_searched()
+        {
+            var events = new object[]
+            {
+                EventsBackend.Event(1, 0, "09:00:00", 1),
+                new { Id = EventsBackend.Id(2), Name = "Event 2", Day = 0, StartTime = "10:00:00", EventCategory = 1 }
+            };
+            using (new EventsBackend(events))
+            {
+                var viewModel = new EventsListPageViewModel(EventsBackend.Options, new EventsService(), new RecordingNavigationService());
+
+                viewModel.OnNavigatingTo(new NavigationParameters());
+
+                EventsBackend.Until(() => viewModel.ListItems.Count == 2);
+                viewModel.SearchQueryText = "event 2";
+                Assert.Equal(new[] { "Event 2" }, viewModel.ListItems.Select(e => e.Name));
+            }
+        }
+
+        [Fact]
+        public void A_deep_link_with_only_an_event_id_opens_that_event_on_both_detail_pages()
+        {
+            using (new EventsBackend(new[] { EventsBackend.Event(1, 0, "09:00:00", 1), EventsBackend.Event(2, 0, "10:00:00", 1) }))
+            {
+                var parameters = new NavigationParameters { { "item", null }, { "eventId", EventsBackend.Id(2).ToString() }, { "featured", "true" } };
+                var details = new EventDetailsPageViewModel(EventsBackend.Options, new RecordingNavigationService(), new EventsService());
+                var speaker = new SpeakerDetailsPageViewModel(new RecordingNavigationService(), new EventsService());
+
+                details.OnNavigatingTo(parameters);
+                speaker.OnNavigatingTo(parameters);
+
+                EventsBackend.Until(() => details.ImageUrl != null && speaker.ImageUrl != null);
+                Assert.Equal(("Event 2", "Event 2"), (details.Title, speaker.Title));
+                Assert.Equal(new Xamarin.Forms.Maps.Position(-25.7461, 28.2787), details.MapCenter);
+            }
+        }
+
+        [Fact]
         public void The_saved_answer_collapses_its_own_button_and_a_new_answer_is_stored()
         {
             var rsvps = new[] { new { UserId = 1, EventId = EventsBackend.Id(1), AttendanceStatus = 1 } };
