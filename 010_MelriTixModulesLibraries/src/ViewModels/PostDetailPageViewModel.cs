@@ -160,7 +160,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                         var navparams = new NavigationParameters();
 
                         navparams.Add("title", Path.GetFileNameWithoutExtension(ViewModelData.FileName));
-                        navparams.Add("url", ViewModelData.LibraryUrl + "?access_token=" + LorverelSettings.Token);
+                        navparams.Add("url", ViewModelData.LibraryUrl + (ViewModelData.LibraryUrl.Contains("?") ? "&" : "?") + "access_token=" + LorverelSettings.Token);
                         await _navigationService.NavigateAsync("VideoPage", navparams);
                     }
                     else

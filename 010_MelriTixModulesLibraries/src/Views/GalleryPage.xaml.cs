@@ -180,19 +180,20 @@ namespace MelriTix.Modules.Libraries.Views
             images = contents.Select(e =>
             {
                 // Appends the session token once; the Contains check keeps a second pass over the
-                // same item from adding it again, and TrimEnd avoids a doubled '?'. This only
-                // rewrites ContentUrl, not the ImageUrl used for thumbnails.
+                // same item from adding it again, TrimEnd avoids a doubled '?', and a URL with a
+                // query takes the token after '&'. This only rewrites ContentUrl, the full-size
+                // image, not the ImageUrl used for thumbnails.
                 if (!string.IsNullOrWhiteSpace(e.ContentUrl) && !e.ContentUrl.Contains("access_token"))
                 {
-                    e.ContentUrl = e.ContentUrl.TrimEnd('?') +
-                                   "?access_token=" + SheshaSettings.Token;
+                    e.ContentUrl = e.ContentUrl.TrimEnd('?');
+                    e.ContentUrl += (e.ContentUrl.Contains("?") ? "&" : "?") + "access_token=" + SheshaSettings.Token;
                 }
 
                 return new GalleryImage
                 {
                     Description = e.Description ?? "",
                     ImageUrl = (string)imageConverter.Convert(e.ImageUrl, null, null, null),
-                    ImageUrlLarge = (string)imageConverter.Convert(e.ImageUrl, null, null, null),
+                    ImageUrlLarge = (string)imageConverter.Convert(e.ContentUrl, null, null, null),
                     OwnerId = e.Id,
                     folderId = folderId
                 };

@@ -164,9 +164,10 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 				if (!filePath.Contains ("access_token") && IsBackendUrl (filePath)) {
 					// The token is appended only for URLs whose scheme and host match the backend,
 					// so it is never sent to another server; a URL that already has access_token
-					// is left as is. A trailing '?' is trimmed first so the result has one query
-					// separator.
-					filePath = filePath.TrimEnd (new char [] { '?' }) + "?access_token=" + LorverelSettings.Token;
+					// is left as is. A trailing '?' is trimmed first, and a link that has a query
+					// already takes the token after '&'.
+					filePath = filePath.TrimEnd (new char [] { '?' });
+					filePath += (filePath.Contains ("?") ? "&" : "?") + "access_token=" + LorverelSettings.Token;
 				}
 				var path = await localDownloadService.DownloadFileAsync (filePath, "testFile3.pdf");
 

@@ -89,7 +89,8 @@ namespace MelriTix.Modules.Libraries.Views
                 //append access token
                 if (!url.Contains("access_token"))
                 {
-                    url = url.TrimEnd('?') + "?access_token=" + Core.Settings.SheshaSettings.Token;
+                    url = url.TrimEnd('?');
+                    url += (url.Contains("?") ? "&" : "?") + "access_token=" + Core.Settings.SheshaSettings.Token;
                 }
 
                 var title = (string)parameters["title"];

@@ -117,6 +117,9 @@ namespace RenvaNo.Tests.Libraries
                 Assert.Equal("https://media.example/w.mp4?access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
                 Assert.Contains(session.Get("api/LibraryDownloadAuditApi/GetAll"), a => (string)a["FileName"] == "Welcome" && (long)a["TargetFlags"] == 1);
                 session.Do("back");
+                session.Do("go VideoPage?url=https%3A%2F%2Fmedia.example%2Fw.mp4%3Fv%3D2&title=Welcome");
+                Assert.Equal("https://media.example/w.mp4?v=2&access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
+                session.Do("back");
 
                 var placeholder = session.Do("go PlaceholderPage?title=Coming soon");
                 Assert.Contains("== Coming soon ==", placeholder);
@@ -246,6 +249,7 @@ namespace RenvaNo.Tests.Libraries
                 var carousel = (CarouselPage)session.Phone.CurrentPage.Parent;
                 Assert.Equal(2, carousel.Children.Count);
                 Assert.Same(carousel.Children[1], carousel.CurrentPage);
+                Assert.Contains($"image: http://test.conference.example/api/fileApi/get/2?access_token={session.Token}\n", session.Do("screen"));
             }
         }
 
