@@ -22,7 +22,7 @@ using Unity;
 namespace MelriTix.Modules.Libraries.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class GalleryPage : ContentPage, INavigatingAware
+    public partial class GalleryPage : ContentPage, INavigatingAware, IDestructible
     {
         /// <summary>
         /// bootstrap tab number
@@ -166,6 +166,15 @@ namespace MelriTix.Modules.Libraries.Views
                 // get latest contents after an upload
                 MessagingService.Current.Subscribe("updateGalleryImages", async (m) => SetContent(await _service.GetAllLibraryContentAsync(id), id));
             }
+        }
+
+        /// <summary>
+        /// Drops the refresh subscriptions made above once the page is removed, so a page left
+        /// is neither kept alive nor reloaded by later uploads.
+        /// </summary>
+        public void Destroy()
+        {
+            MessagingService.Current.Unsubscribe("updateGalleryImages");
         }
 
         public static int Columns { get; set; } = 3;

@@ -188,6 +188,9 @@ namespace RenvaNo.Tests.Libraries
                 File.Copy(Path.Combine(System.AppContext.BaseDirectory, "files", "banner.png"), photo);
                 session.DoUntil("screen", "] Gallery");
                 session.DoUntil("tap Gallery", "fileApi/get/2");
+                var left = session.Phone.CurrentPage;
+                session.Do("back");
+                session.DoUntil("tap Gallery", "fileApi/get/2");
                 Assert.Equal(2, Images(session.Do("screen")));
 
                 session.Do("answer Choose from gallery");
@@ -200,6 +203,8 @@ namespace RenvaNo.Tests.Libraries
                 Assert.Equal((LibrariesSession.GalleryId, 1L), ((string)added["FolderId"], (long)added["CreatedByUserId"]));
                 session.DoUntil("screen", $"fileApi/get/{added["ContentId"]}?");
                 Assert.Equal(3, Images(session.Do("screen")));
+                // The gallery page left before is not reloaded by the upload.
+                Assert.Equal(2, left.Descendants().OfType<FFImageLoading.Forms.CachedImage>().Count());
             }
         }
 
