@@ -169,11 +169,11 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
         /// <summary>
         /// Resets the search with a new list, so the change is told, and hides the placeholder;
-        /// UnFilteredFolders must have been set by a completed load, or the copy gets null.
+        /// before a load has set UnFilteredFolders the list is empty.
         /// </summary>
         public void LoadAllFolders()
         {
-            Folders = new List<Folder>(UnFilteredFolders);
+            Folders = new List<Folder>(UnFilteredFolders ?? new List<Folder>());
             ShowPlaceHolder = false;
         }
 

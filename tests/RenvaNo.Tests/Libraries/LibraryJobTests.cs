@@ -100,6 +100,20 @@ namespace RenvaNo.Tests.Libraries
         }
 
         [Fact]
+        public void With_no_libraries_the_folder_search_and_its_reset_keep_the_page()
+        {
+            using (var session = new LibrariesSession())
+            {
+                session.DoUntil("screen", "] News");
+                session.Do("offline");
+                Assert.Contains("Sorry there are no libraries available", session.DoUntil("go LibraryFoldersPage", "Sorry"));
+                Assert.Contains("Sorry we didn't find anything.", session.Do("type Search zzz"));
+                // The reset finds no folders loaded and shows the empty list.
+                Assert.DoesNotContain("could not type", session.Do("type Search "));
+            }
+        }
+
+        [Fact]
         public void Pdf_web_video_and_placeholder_pages_open_by_name_with_their_parameters()
         {
             using (var session = new LibrariesSession())
