@@ -163,8 +163,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
             {
                 Source = ImageSource.FromFile("user.jpeg")
             };
-            // The publish date starts as the time this view model was created; nothing shown here
-            // replaces it.
+            // The publish date starts as the time this view model was created, until the posted
+            // date passed to OnNavigatingTo replaces it.
             DatePublished = DateTime.Now;
         }
 
@@ -201,6 +201,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
             // Throws InvalidCastException if "libraryContent" holds some other type; a missing key
             // gives null.
             LibraryContent = (LibraryContent)parameters["libraryContent"];
+            DatePublished = parameters.GetValue<DateTime?>("datePosted") ?? DatePublished;
 
             List<Comment> Commentslist = new List<Comment>
             {

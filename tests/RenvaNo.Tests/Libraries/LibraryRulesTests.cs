@@ -138,6 +138,17 @@ namespace RenvaNo.Tests.Libraries
             Assert.Equal(new[] { "Sales (3)", "Training (1)" }, folders.Folders.Select(f => $"{f.Name} {f.ItemCount}"));
         }
 
+        [Fact]
+        public void A_social_post_shows_the_date_it_was_posted()
+        {
+            var posted = new DateTime(2026, 3, 4, 9, 30, 0);
+            var detail = new SocialDetailPageViewModel(_navigation);
+
+            detail.OnNavigatingTo(new NavigationParameters { { "datePosted", (DateTime?)posted } });
+
+            Assert.Equal(posted, detail.DatePublished);
+        }
+
         private GalleryImageDetailedPageViewModel OpenImage()
         {
             var image = new GalleryImageDetailedPageViewModel(_navigation, _container);
