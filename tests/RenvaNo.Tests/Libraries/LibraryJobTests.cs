@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive.Linq;
+using Akavache;
 using MelriTix.Core.Controls;
 using MelriTix.Core.Controls.Views;
+using MelriTix.Core.Models;
+using MelriTix.Core.Repositories;
 using MelriTix.Core.Services;
 using MelriTix.Modules.Libraries.Options;
 using Unity;
@@ -190,6 +195,9 @@ namespace RenvaNo.Tests.Libraries
                 session.DoUntil("row 2", "== Keynote recording ==");
                 Assert.Contains("== keynote ==", session.Do("tap pdf_indicator_icon.png"));
                 Assert.EndsWith("/StoredFile/Download/20?access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
+                session.Do("back");
+                Assert.Contains("== Gallery ==", session.Do($"go PostListPage?id={LibrariesSession.GalleryId}&LibraryTitle=Gallery"));
+                Assert.DoesNotContain("row 1", session.Do("wait 1000"));
             }
         }
 
@@ -237,6 +245,10 @@ namespace RenvaNo.Tests.Libraries
 
                 Assert.Contains("2 likes", session.DoUntil("tap Like", "2 likes"));
                 Assert.Contains("1 likes", session.DoUntil("tap Like", "1 likes"));
+                // The cached comments hold the withdrawn like once, with its new rating.
+                var likes = BlobCacheProvider.LorverelBlobCache.GetObject<List<Comment>>("Comments").Wait()
+                    .Where(c => c.PostedByUserId == 1 && c.OwnerId == "d0000000-0000-4000-8000-000000000005" && c.Text == null);
+                Assert.Equal(new[] { 0 }, likes.Select(c => c.Rating));
                 session.Do("back");
                 Assert.Contains("1 likes", session.DoUntil("tap 1", "1 comments"));
 
