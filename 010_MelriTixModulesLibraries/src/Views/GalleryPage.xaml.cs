@@ -22,7 +22,7 @@ using Unity;
 namespace MelriTix.Modules.Libraries.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class GalleryPage : ContentPage, INavigatingAware
+    public partial class GalleryPage : ContentPage, INavigatingAware, IDestructible
     {
         /// <summary>
         /// bootstrap tab number
@@ -168,6 +168,15 @@ namespace MelriTix.Modules.Libraries.Views
             }
         }
 
+        /// <summary>
+        /// Drops the refresh subscriptions made above once the page is removed, so a page left
+        /// is neither kept alive nor reloaded by later uploads.
+        /// </summary>
+        public void Destroy()
+        {
+            MessagingService.Current.Unsubscribe("updateGalleryImages");
+        }
+
         public static int Columns { get; set; } = 3;
 
         public void SetContent(IEnumerable<LibraryContent> contents, string folderId)
@@ -180,19 +189,20 @@ namespace MelriTix.Modules.Libraries.Views
             images = contents.Select(e =>
             {
                 // Appends the session token once; the Contains check keeps a second pass over the
-                // same item from adding it again, and TrimEnd avoids a doubled '?'. This only
-                // rewrites ContentUrl, not the ImageUrl used for thumbnails.
+                // same item from adding it again, TrimEnd avoids a doubled '?', and a URL with a
+                // query takes the token after '&'. This only rewrites ContentUrl, the full-size
+                // image, not the ImageUrl used for thumbnails.
                 if (!string.IsNullOrWhiteSpace(e.ContentUrl) && !e.ContentUrl.Contains("access_token"))
                 {
-                    e.ContentUrl = e.ContentUrl.TrimEnd('?') +
-                                   "?access_token=" + SheshaSettings.Token;
+                    e.ContentUrl = e.ContentUrl.TrimEnd('?');
+                    e.ContentUrl += (e.ContentUrl.Contains("?") ? "&" : "?") + "access_token=" + SheshaSettings.Token;
                 }
 
                 return new GalleryImage
                 {
                     Description = e.Description ?? "",
                     ImageUrl = (string)imageConverter.Convert(e.ImageUrl, null, null, null),
-                    ImageUrlLarge = (string)imageConverter.Convert(e.ImageUrl, null, null, null),
+                    ImageUrlLarge = (string)imageConverter.Convert(e.ContentUrl, null, null, null),
                     OwnerId = e.Id,
                     folderId = folderId
                 };

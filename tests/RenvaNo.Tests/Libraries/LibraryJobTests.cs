@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive.Linq;
+using Akavache;
 using MelriTix.Core.Controls;
 using MelriTix.Core.Controls.Views;
+using MelriTix.Core.Models;
+using MelriTix.Core.Repositories;
 using MelriTix.Core.Services;
 using MelriTix.Modules.Libraries.Options;
 using Unity;
@@ -100,6 +105,20 @@ namespace RenvaNo.Tests.Libraries
         }
 
         [Fact]
+        public void With_no_libraries_the_folder_search_and_its_reset_keep_the_page()
+        {
+            using (var session = new LibrariesSession())
+            {
+                session.DoUntil("screen", "] News");
+                session.Do("offline");
+                Assert.Contains("Sorry there are no libraries available", session.DoUntil("go LibraryFoldersPage", "Sorry"));
+                Assert.Contains("Sorry we didn't find anything.", session.Do("type Search zzz"));
+                // The reset finds no folders loaded and shows the empty list.
+                Assert.DoesNotContain("could not type", session.Do("type Search "));
+            }
+        }
+
+        [Fact]
         public void Pdf_web_video_and_placeholder_pages_open_by_name_with_their_parameters()
         {
             using (var session = new LibrariesSession())
@@ -116,6 +135,9 @@ namespace RenvaNo.Tests.Libraries
                 Assert.Contains("== Welcome ==", session.Do("go VideoPage?url=https%3A%2F%2Fmedia.example%2Fw.mp4&title=Welcome"));
                 Assert.Equal("https://media.example/w.mp4?access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
                 Assert.Contains(session.Get("api/LibraryDownloadAuditApi/GetAll"), a => (string)a["FileName"] == "Welcome" && (long)a["TargetFlags"] == 1);
+                session.Do("back");
+                session.Do("go VideoPage?url=https%3A%2F%2Fmedia.example%2Fw.mp4%3Fv%3D2&title=Welcome");
+                Assert.Equal("https://media.example/w.mp4?v=2&access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
                 session.Do("back");
 
                 var placeholder = session.Do("go PlaceholderPage?title=Coming soon");
@@ -173,6 +195,9 @@ namespace RenvaNo.Tests.Libraries
                 session.DoUntil("row 2", "== Keynote recording ==");
                 Assert.Contains("== keynote ==", session.Do("tap pdf_indicator_icon.png"));
                 Assert.EndsWith("/StoredFile/Download/20?access_token=" + session.Token, session.Find<VideoPlayer>().Single().Source);
+                session.Do("back");
+                Assert.Contains("== Gallery ==", session.Do($"go PostListPage?id={LibrariesSession.GalleryId}&LibraryTitle=Gallery"));
+                Assert.DoesNotContain("row 1", session.Do("wait 1000"));
             }
         }
 
@@ -184,6 +209,9 @@ namespace RenvaNo.Tests.Libraries
                 var photo = Path.Combine(session.Folder, "stage.png");
                 File.Copy(Path.Combine(System.AppContext.BaseDirectory, "files", "banner.png"), photo);
                 session.DoUntil("screen", "] Gallery");
+                session.DoUntil("tap Gallery", "fileApi/get/2");
+                var left = session.Phone.CurrentPage;
+                session.Do("back");
                 session.DoUntil("tap Gallery", "fileApi/get/2");
                 Assert.Equal(2, Images(session.Do("screen")));
 
@@ -197,6 +225,8 @@ namespace RenvaNo.Tests.Libraries
                 Assert.Equal((LibrariesSession.GalleryId, 1L), ((string)added["FolderId"], (long)added["CreatedByUserId"]));
                 session.DoUntil("screen", $"fileApi/get/{added["ContentId"]}?");
                 Assert.Equal(3, Images(session.Do("screen")));
+                // The gallery page left before is not reloaded by the upload.
+                Assert.Equal(2, left.Descendants().OfType<FFImageLoading.Forms.CachedImage>().Count());
             }
         }
 
@@ -215,6 +245,10 @@ namespace RenvaNo.Tests.Libraries
 
                 Assert.Contains("2 likes", session.DoUntil("tap Like", "2 likes"));
                 Assert.Contains("1 likes", session.DoUntil("tap Like", "1 likes"));
+                // The cached comments hold the withdrawn like once, with its new rating.
+                var likes = BlobCacheProvider.LorverelBlobCache.GetObject<List<Comment>>("Comments").Wait()
+                    .Where(c => c.PostedByUserId == 1 && c.OwnerId == "d0000000-0000-4000-8000-000000000005" && c.Text == null);
+                Assert.Equal(new[] { 0 }, likes.Select(c => c.Rating));
                 session.Do("back");
                 Assert.Contains("1 likes", session.DoUntil("tap 1", "1 comments"));
 
@@ -246,6 +280,7 @@ namespace RenvaNo.Tests.Libraries
                 var carousel = (CarouselPage)session.Phone.CurrentPage.Parent;
                 Assert.Equal(2, carousel.Children.Count);
                 Assert.Same(carousel.Children[1], carousel.CurrentPage);
+                Assert.Contains($"image: http://test.conference.example/api/fileApi/get/2?access_token={session.Token}\n", session.Do("screen"));
             }
         }
 
