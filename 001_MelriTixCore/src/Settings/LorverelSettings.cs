@@ -182,10 +182,13 @@ namespace MelriTix.Core.Settings
             set => Xamarin.Essentials.Preferences.Set("UserName", value);
         }
 
+        /// <summary>
+        /// Kept in the platform's secure storage, not in the preferences.
+        /// </summary>
         public static string Password
         {
-            get => Xamarin.Essentials.Preferences.Get("Password", string.Empty);
-            set => Xamarin.Essentials.Preferences.Set("Password", value);
+            get => Xamarin.Essentials.SecureStorage.GetAsync("Password").Result ?? string.Empty;
+            set => Xamarin.Essentials.SecureStorage.SetAsync("Password", value).Wait();
         }
 
         public static int PasswordHashCode

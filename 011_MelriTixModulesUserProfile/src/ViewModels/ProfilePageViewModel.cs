@@ -80,6 +80,12 @@ namespace MelriTix.Modules.UserProfile.ViewModels
         }
         private Employee profile;
 
+        /// <summary>
+        /// The one-time code the verification page checked, handed over as "code"; it signs the
+        /// verified user in once so that the account can be activated with the new password.
+        /// </summary>
+        private string verificationCode;
+
         public Employee Profile
         {
             get { return profile; }
@@ -251,6 +257,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 
         public override void OnNavigatingTo(INavigationParameters parameters)
         {
+            verificationCode = (string)parameters["code"];
             if (parameters.ContainsKey("employee"))
                 Profile = (Employee)parameters["employee"];
             else
@@ -272,7 +279,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                 }
                 if (string.IsNullOrWhiteSpace(LorverelSettings.Token))
                 {
-                    var result = await _dataService.GetTokenAsync(Profile.Email ?? "", "111111");
+                    var result = await _dataService.GetTokenAsync(Profile.Email ?? "", verificationCode ?? "");
                     if (!result.HasError)
                     {
                         LorverelSettings.Token = result.Result.AccessToken;

@@ -133,7 +133,8 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 					{
 						var param = new NavigationParameters
 						{
-							{"employee", result.Result.Data}
+							{"employee", result.Result.Data},
+							{"code", Code}
 						};
 
 						await _navigationService.NavigateAsync("ProfilePage", param);

@@ -124,9 +124,12 @@ namespace RenvaNo.Backend.Endpoints
             var backends = store.Section<List<BackendDetails>>("backends") ?? new List<BackendDetails>();
             // One-time codes issued, by the e-mail address or mobile number they were sent to.
             var otps = new Dictionary<string, (string Code, long UserId, DateTime Expires)>(StringComparer.OrdinalIgnoreCase);
+            // Codes verified by their user, by user id: each signs that user in once, in place of
+            // the password, so an invited user can activate the account and set a password.
+            var verified = new Dictionary<long, (string Code, DateTime Expires)>();
 
             // Password grant: form grant_type=password, username, password (a JSON body with the
-            // same names is read too).
+            // same names is read too); a code the user verified stands in for the password once.
             app.MapPost("/token", async (HttpContext context) =>
             {
                 string body;
@@ -147,8 +150,14 @@ namespace RenvaNo.Backend.Endpoints
                 if (Field("grant_type") != "password")
                     return Results.Json(new { error = "unsupported_grant_type" }, Store.Json, statusCode: 400);
                 User user;
-                lock (store.Lock) user = store.FindLogin(Field("username"));
-                if (user == null || user.InactiveFlag || string.IsNullOrEmpty(user.Password) || user.Password != Field("password"))
+                bool byCode;
+                lock (store.Lock)
+                {
+                    user = store.FindLogin(Field("username"));
+                    byCode = user != null && verified.TryGetValue(user.Id, out var v) && v.Code == Field("password") && v.Expires >= DateTime.UtcNow;
+                    if (byCode) verified.Remove(user.Id);
+                }
+                if (user == null || user.InactiveFlag || !byCode && (string.IsNullOrEmpty(user.Password) || user.Password != Field("password")))
                     return Results.Json(new { error = "invalid_grant", error_description = "The user name or password is incorrect." }, Store.Json, statusCode: 400);
                 return Store.Ok(new Dictionary<string, object>
                 {
@@ -200,6 +209,7 @@ namespace RenvaNo.Backend.Endpoints
                     if (issued.Code != code)
                         return Store.Ok(new { meta = Store.Meta("500", "The verification code is not correct") });
                     otps.Remove(address);
+                    verified[issued.UserId] = (code, issued.Expires);
                     var user = store.FindUser(issued.UserId);
                     user.Validated = true;
                     return Store.Ok(new { meta = Store.Meta("200", "Verified"), data = Employee(user) });

@@ -17,8 +17,8 @@ using Xamarin.Forms;
 namespace RenvaNo.Tests.UserProfile
 {
     /// <summary>
-    /// The app on the phone stand-in against its own backend stand-in, with the login type a test
-    /// names (the app itself sets UserNameOnly).
+    /// The app on the phone stand-in against its own backend stand-in (from the seed a test names, or
+    /// the usual one), with the login type a test names (the app itself sets UserNameOnly).
     /// </summary>
     public sealed class ProfilePhone : IDisposable
     {
@@ -26,9 +26,9 @@ namespace RenvaNo.Tests.UserProfile
         private readonly StringBuilder _seen = new StringBuilder();
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "renvano-profile-" + Guid.NewGuid().ToString("N"));
 
-        public ProfilePhone(LoginType? loginType = null, OtpWith? otpWith = null)
+        public ProfilePhone(LoginType? loginType = null, OtpWith? otpWith = null, string dataFile = null)
         {
-            _backend = BackendServer.Start("http://127.0.0.1:0");
+            _backend = BackendServer.Start("http://127.0.0.1:0", dataFile);
             BackendUrl = _backend.Urls.First().TrimEnd('/');
             Phone = Phone.StartWith(() => new AppWith(loginType, otpWith), _folder, "test.conference.example=" + new Uri(BackendUrl).Authority);
         }

@@ -1,7 +1,9 @@
 using System.IO;
+using System.Linq;
 using MelriTix.Core.Settings;
 using MelriTix.Modules.UserProfile.Options;
 using MelriTix.Modules.UserProfile.ViewModels;
+using StandIn;
 using Xunit;
 
 namespace RenvaNo.Tests.UserProfile
@@ -64,6 +66,8 @@ namespace RenvaNo.Tests.UserProfile
 
                 Assert.True(phone.OnHomeGrid());
                 Assert.Equal("Botha", SheshaSettings.GetUserInfo().Lastname);
+                Assert.Equal("Anna#2024", SheshaSettings.Password);
+                Assert.DoesNotContain("Anna#2024", File.ReadAllText(Path.Combine(PhoneStorage.DataFolder, "preferences.json")));
             }
         }
 
@@ -144,6 +148,28 @@ namespace RenvaNo.Tests.UserProfile
                 Assert.Equal("Update", phone.Page.Title);
             }
             File.Delete(picture);
+        }
+
+        [Fact]
+        public void An_invited_user_without_a_password_activates_the_account_with_the_verified_code_alone()
+        {
+            var seed = AppSession.Seed(data => data["users"].Single(u => (string)u["Email"] == "eve.smith@partner.example")["Password"] = null);
+            using (var phone = new ProfilePhone(LoginType.Otp, OtpWith.Email, seed))
+            {
+                phone.Do("go ProfilePage", "type Email nobody@nowhere.example", "type Password Eve#2025", "type \"Confirm password\" Eve#2025", "tap Register");
+                Assert.True(phone.Shows("An error occured when activating your account"));
+                Assert.Equal("ProfilePage", phone.Page.GetType().Name);
+                Assert.Equal("", SheshaSettings.Token);
+
+                phone.Do("back", "type Email eve.smith@partner.example", "tap Send");
+                Assert.True(phone.On("VerificationCodePage"));
+                phone.Do($"type \"Verification code\" {phone.SentCode("eve.smith@partner.example")}", "tap Verify");
+                Assert.True(phone.On("ProfilePage"));
+                phone.Do("type Password Eve#2025", "type \"Confirm password\" Eve#2025", "tap Register");
+
+                Assert.True(phone.OnHomeGrid());
+                Assert.True(phone.SignsIn("eve.smith@partner.example", "Eve#2025"));
+            }
         }
 
         [Fact]
