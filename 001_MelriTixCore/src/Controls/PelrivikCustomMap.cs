@@ -208,9 +208,10 @@ namespace MelriTix.Core.Controls
 
             var theta = lon1 - lon2;
             // Spherical law of cosines: this is the cosine of the central angle between the
-            // points, built from both latitudes and the longitude difference.
+            // points, built from both latitudes and the longitude difference. Rounding can take it
+            // just past 1 for the same point, so it is kept within [-1, 1] for the arc cosine.
             var dist = Math.Sin(deg2rad(lat1)) * Math.Sin(deg2rad(lat2)) + Math.Cos(deg2rad(lat1)) * Math.Cos(deg2rad(lat2)) * Math.Cos(deg2rad(theta));
-            dist = Math.Acos(dist);
+            dist = Math.Acos(Math.Max(-1, Math.Min(1, dist)));
             dist = rad2deg(dist);
             // The arc in degrees times 60 gives nautical miles, one per minute of arc, and times
             // 1.1515 gives statute miles. Example: 1 degree → 60 × 1.1515 = 69.09 miles.

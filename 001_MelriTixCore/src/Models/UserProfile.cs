@@ -11,7 +11,6 @@ namespace MelriTix.Core.Models
             if (!HasCompletedRegistration)
             {
                 AppInstanceId = string.Empty;
-                // Alias is static, so every new profile resets the value shared by all instances.
                 Alias = string.Empty;
                 Firstname = string.Empty;
                 Lastname = string.Empty;
@@ -32,7 +31,7 @@ namespace MelriTix.Core.Models
 
         public string AppInstanceId { get; set; }
 
-        public static string Alias { get; set; }
+        public string Alias { get; set; }
         /// <summary>
         /// Title, AppUsername and the remaining fields are not set in the constructor and start as
         /// null.

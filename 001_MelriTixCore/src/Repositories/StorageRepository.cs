@@ -58,8 +58,7 @@ namespace MelriTix.Core.Repositories
         /// <param name="model">The object instance</param>
         public async Task SaveAsync(string key, T model)
         {
-            // Failures are printed and swallowed, so callers cannot tell a failed save from a
-            // successful one.
+            // Failures are printed and thrown on to the caller.
             try
             {
                 await BlobCacheProvider.SheshaBlobCache.InsertObject(key, model).GetAwaiter();
@@ -67,6 +66,7 @@ namespace MelriTix.Core.Repositories
             catch( Exception ex)
             {
                 ex.Print();
+                throw;
             }
         }
 

@@ -104,9 +104,8 @@ namespace MelriTix.Modules.Chat.Services
             {
                 foreach (var message in groupedMessages.OrderBy(m => m.Sent))
                 {
-                    // Equals is called on From and To, so a message with either one null throws
-                    // here.
-                    if (message.From.Equals(convo.Cellphone) || message.To.Equals(convo.Cellphone))
+                    // A message with no sender or no recipient matches nobody on that side.
+                    if (message.From?.Equals(convo.Cellphone) == true || message.To?.Equals(convo.Cellphone) == true)
                     {
                         convo.Message = message.Content;
                         convo.Sent = message.Sent;

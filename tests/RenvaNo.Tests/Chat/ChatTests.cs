@@ -1,6 +1,7 @@
 using System.Linq;
 using MelriTix.Modules.Chat.Models;
 using MelriTix.Modules.Chat.ViewModels;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace RenvaNo.Tests.Chat
@@ -25,6 +26,19 @@ namespace RenvaNo.Tests.Chat
                 Assert.Equal("See you at lunch.", list.ListItems.Single(c => c.Name == "Ben").Message);
                 Assert.Equal("Can we meet at the expo stand?", list.ListItems.Single(c => c.Name == "Carla").Message);
                 Assert.Contains("== Ben Mokoena ==", app.Do($"row {list.ListItems.ToList().FindIndex(c => c.Name == "Ben") + 1}"));
+            }
+        }
+
+        [Fact]
+        public void A_message_with_no_sender_leaves_the_other_conversations_as_they_are()
+        {
+            var seed = AppSession.Seed(data => ((JArray)data["messages"]).Add(JObject.FromObject(new { To = "0821234567", Content = "Welcome to the conference.", MinutesAgo = 100 })));
+            using (var app = new AppSession("anna.botha@testdomain.example", "Anna#2024", dataFile: seed, mobileNumber: "0821234567"))
+            {
+                app.Do("go ConversationListPage");
+                var list = (ConversationListPageViewModel)app.Phone.CurrentPage.BindingContext;
+
+                Assert.Equal("See you at lunch.", list.ListItems.Single(c => c.Name == "Ben").Message);
             }
         }
 

@@ -1,16 +1,22 @@
 using System;
 using System.IO;
+using MelriTix.Core.Controls;
 using MelriTix.Core.Models;
 using MelriTix.Core.Models.Proxies;
 using MelriTix.Core.Services;
 using MelriTix.Core.Settings;
+using MelriTix.Modules.UserProfile.Helpers;
+using Newtonsoft.Json;
 using StandIn;
+using Xamarin.Forms.Maps;
 using Xunit;
+using UserProfileModel = MelriTix.Core.Models.UserProfile;
 
 namespace RenvaNo.Tests.Core
 {
     /// <summary>
-    /// The settings kept through Preferences in the phone's data folder, under both their names.
+    /// The settings kept through Preferences in the phone's data folder, under both their names,
+    /// and what the app makes of what it reads back.
     /// </summary>
     [Collection("Preferences")]
     public class SettingsTests : IDisposable
@@ -51,6 +57,23 @@ namespace RenvaNo.Tests.Core
             Assert.Equal("Ann Lee", SheshaSettings.DisplayName);
             Assert.Equal("Delegate", SheshaSettings.UserRole);
             Assert.Equal(3, SheshaSettings.UserRoleId);
+        }
+
+        [Fact]
+        public void A_stored_profile_keeps_its_own_alias_when_another_profile_is_made()
+        {
+            Settings.SetUserProfile(JsonConvert.DeserializeObject<UserProfileModel>("{\"Firstname\":\"Thabo\",\"Alias\":\"Tee\"}"));
+            new UserProfileModel();
+
+            Assert.Contains("\"Alias\":\"Tee\"", JsonConvert.SerializeObject(Settings.UserProfile));
+        }
+
+        [Fact]
+        public void A_stored_location_is_at_no_distance_from_itself()
+        {
+            LorverelSettings.UserLocation = new Position(-46.21, 168.35);
+
+            Assert.Equal(0, PelrivikCustomMap.DistanceBetweenPositions(LorverelSettings.UserLocation, new Position(-46.21, 168.35), 'K'));
         }
 
         [Fact]
