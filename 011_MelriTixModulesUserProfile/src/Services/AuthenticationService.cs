@@ -59,7 +59,7 @@ namespace MelriTix.Modules.UserProfile.Services
                 Color1 = result.Result.Color1;
                 Color2 = result.Result.Color2;
                 Color3 = result.Result.Color3;
-                Domain = username.Substring(username.IndexOf('@')) ?? "";
+                Domain = username.Contains("@") ? username.Substring(username.IndexOf('@')) : "";
             }
 
             return result;
@@ -103,13 +103,14 @@ namespace MelriTix.Modules.UserProfile.Services
 
                 var client = new ApiClient.ApiClient();
                 // Discovery runs only when there is no backend yet or the user's domain differs
-                // from the stored one. Both sides include the "@".
+                // from the stored one. Both sides include the "@"; a name without one is taken to
+                // be of the stored domain.
                 if (!_configuration.UseFullDomainUsername)
-                    if (string.IsNullOrEmpty(BackendUrl) || !username.Substring(username.LastIndexOf('@')).Equals(Domain))
+                    if (string.IsNullOrEmpty(BackendUrl) || username.Contains("@") && !username.Substring(username.LastIndexOf('@')).Equals(Domain))
                     {
-                        // Called with false, so discovery here does not replace BackendUrl or
-                        // Domain.
-                        var backResult = await GetBackendDetailsAsync(username, false);
+                        // Discovery here keeps the BackendUrl and Domain it finds, so the token is
+                        // asked of that backend.
+                        var backResult = await GetBackendDetailsAsync(username, true);
                         if (backResult.HasError)
                         {
                             return new ApiResponse<Token>(null, new ApiError(404, "Backend URL not found"));
@@ -120,7 +121,7 @@ namespace MelriTix.Modules.UserProfile.Services
 
                 apiRequestPlain.AddPlain("grant_type", "password");
                 apiRequestPlain.AddPlain("password", password);
-                apiRequestPlain.AddPlain("username", _configuration.UseFullDomainUsername ? username : username.Substring(0, username.IndexOf("@")));
+                apiRequestPlain.AddPlain("username", _configuration.UseFullDomainUsername ? username : username.Split('@')[0]);
                 var result = await client.PostPlainResponse<Token>(apiRequestPlain, AccessToken);
 
                 if (!result.HasError)
@@ -256,9 +257,9 @@ namespace MelriTix.Modules.UserProfile.Services
             {
                 return result.Result;
             }
-            // A failed request returns an empty list rather than an error. That empty list becomes
-            // the latest cached value.
-            return new List<Town>();
+            // A failed request throws, so the cached towns stay and the subscriber hears of the
+            // error.
+            throw new Exception(result.Error.ReasonPhrase);
         }
         public async Task<ApiResponse<string>> GetMobileTokenAsync(string username, string AppInstanceId)
         {
@@ -278,7 +279,8 @@ namespace MelriTix.Modules.UserProfile.Services
                 AccessToken = result?.Result;
 
                 var notificationService = DependencyService.Get<IPushNotifications>();
-                notificationService.Register();
+                // A missing platform service is skipped, as after the password grant.
+                notificationService?.Register();
             }
             return result;
 

@@ -123,8 +123,8 @@ namespace MelriTix.Modules.UserProfile.ViewModels
         }
 
         /// <summary>
-        /// The try/finally only covers starting the subscription. IsLoading goes false right away,
-        /// before any towns arrive, and errors raised inside the observable are not caught here.
+        /// The try/catch only covers starting the subscription. IsLoading goes false once the
+        /// towns have come or failed; a failure of the request is reported like one here.
         /// </summary>
         public override async void OnNavigatingTo(INavigationParameters parameters)
         {
@@ -144,15 +144,18 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                         _list = towns;
                         ListItems = new ObservableCollection<Town>(towns);
                     }
-                });
+                },
+                ex =>
+                {
+                    IsLoading = false;
+                    Crashes.TrackError(ex);
+                },
+                () => IsLoading = false);
             }
             catch (Exception ex)
             {
-                Crashes.TrackError(ex);
-            }
-            finally
-            {
                 IsLoading = false;
+                Crashes.TrackError(ex);
             }
         }
 

@@ -30,7 +30,8 @@ namespace RenvaNo.Tests.UserProfile
         {
             _backend = BackendServer.Start("http://127.0.0.1:0", dataFile);
             BackendUrl = _backend.Urls.First().TrimEnd('/');
-            Phone = Phone.StartWith(() => new AppWith(loginType, otpWith), _folder, "test.conference.example=" + new Uri(BackendUrl).Authority);
+            var hosts = new[] { "test.conference.example", "backend-discovery.example" };
+            Phone = Phone.StartWith(() => new AppWith(loginType, otpWith), _folder, string.Join(",", hosts.Select(host => host + "=" + new Uri(BackendUrl).Authority)));
         }
 
         public Phone Phone { get; }

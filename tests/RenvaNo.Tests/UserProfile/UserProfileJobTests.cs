@@ -54,10 +54,28 @@ namespace RenvaNo.Tests.UserProfile
         }
 
         [Fact]
+        public void The_town_picker_keeps_the_towns_it_had_when_a_later_request_fails()
+        {
+            using (var phone = new ProfilePhone())
+            {
+                phone.Do("go TownPicker");
+                Assert.True(phone.Shows("row 1: Accra"));
+                phone.Do("back", "offline", "go TownPicker", "back");
+
+                phone.Do("go TownPicker");
+
+                Assert.True(phone.Shows("row 1: Accra"));
+            }
+        }
+
+        [Fact]
         public void The_login_page_signs_in_with_user_at_domain_and_opens_the_home_grid()
         {
             using (var phone = new ProfilePhone(LoginType.UsernamePassword))
             {
+                phone.Do("tap Login with verification code");
+                Assert.True(phone.On("LoginWithCellNumberPage"));
+                phone.Do("back");
                 Assert.Contains("followed by the domain", phone.Do("type Username anna.botha", "type Password Anna#2024", "tap Login"));
                 phone.Do("type Username anna.botha@testdomain.example", "type Password wrong", "tap Login");
                 Assert.True(phone.Shows("Invalid username and/or password."));
@@ -78,6 +96,8 @@ namespace RenvaNo.Tests.UserProfile
             {
                 phone.Do("type Email eve.smith@partner.example", "tap Send");
                 Assert.True(phone.On("VerificationCodePage"));
+                Assert.Contains("Please connect to the internet in order to log in", phone.Do("offline", "tap Verify", "online"));
+                Assert.False(((VerificationCodePageViewModel)phone.Page.BindingContext).IsBusy);
                 phone.Do("type \"Verification code\" 000000", "tap Verify");
                 Assert.True(phone.Shows("The verification code is not correct"));
 

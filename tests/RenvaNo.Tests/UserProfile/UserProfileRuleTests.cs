@@ -33,6 +33,22 @@ namespace RenvaNo.Tests.UserProfile
         }
 
         [Fact]
+        public void Without_full_domain_names_discovery_keeps_the_backend_it_finds_and_a_name_without_domain_is_sent_as_it_is()
+        {
+            using (var phone = new ProfilePhone())
+            {
+                ModuleLoader.Container.Resolve<IUserModuleConfiguration>().UseFullDomainUsername = false;
+                SheshaSettings.BackendUrl = "";
+
+                Service.GetTokenAsync("anna.botha@testdomain.example", "Anna#2024").Wait();
+                Assert.Equal("http://test.conference.example", SheshaSettings.BackendUrl);
+                Assert.Equal("@testdomain.example", SheshaSettings.Domain);
+
+                Assert.Equal(400, Service.GetTokenAsync("anna.botha", "Anna#2024").Result.Error.StatusCode);
+            }
+        }
+
+        [Fact]
         public void A_first_profile_save_posts_and_keeps_the_mobile_token_and_a_later_one_updates_under_it()
         {
             using (var phone = new ProfilePhone())
