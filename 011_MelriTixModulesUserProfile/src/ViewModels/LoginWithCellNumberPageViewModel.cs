@@ -149,13 +149,13 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                 if (MobileNumber == null && !OtpWithEmail) { UserDialogs.Instance.ShowError("Please enter mobile number"); return; }
                 if (Email == null && OtpWithEmail) { UserDialogs.Instance.ShowError("Please enter email"); return; }
 
-                UserDialogs.Instance.Loading("Loading...");
+                UserDialogs.Instance.ShowLoading("Loading...");
 
                 var results = OtpWithEmail ? await _authenticationService.OtpSignAsync(Email) : await _authenticationService.OtpSignAsync(MobileNumber);
 
                 if (results.HasError && results.Error.StatusCode == -100)
                 {
-                    UserDialogs.Instance.Loading(null).Dispose();
+                    UserDialogs.Instance.HideLoading();
                     UserDialogs.Instance.ShowError("Failed to send the sms, something went wrong please contact the adminstrator");
                     IsBusy = false;
                         var exception = new Exception(results.Error.ReasonPhrase + ". This occures when trying to get the otp from the backend");
@@ -164,9 +164,9 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                     return;
                 }
 
-                if (results.Result.Meta.Code == "500")
+                if (results.Result?.Meta?.Code == "500")
                 {
-                    UserDialogs.Instance.Loading(null).Dispose();
+                    UserDialogs.Instance.HideLoading();
                     await UserDialogs.Instance.AlertAsync("Sorry your e-mail address was not recognised. Please contact the conference team by tapping 'Connect with Us' from the app home page.");
                     IsBusy = false;
                     OnSkipRegisterCommand();
@@ -176,7 +176,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
 
                 if (results.HasError)
                  {
-                    UserDialogs.Instance.Loading(null).Dispose();
+                    UserDialogs.Instance.HideLoading();
 
                     UserDialogs.Instance.ShowError("Failed to send the sms");
                     IsBusy = false;
@@ -193,10 +193,10 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                     await _navigationService.NavigateAsync("VerificationCodePage", param);
             } catch (Exception ex) {
                 ex.Print();
-                UserDialogs.Instance.Loading(null).Dispose();
+                UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.AlertAsync("An error occured trying to connect, please check your connectivity. If the error persists please contact the adminstrator");
             } finally {
-                UserDialogs.Instance.Loading(null).Dispose();
+                UserDialogs.Instance.HideLoading();
                 IsBusy = false;
             }
         }

@@ -208,7 +208,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
             try
             {
                 LorverelSettings.IsExternalUser = true;
-                UserDialogs.Instance.Loading();
+                UserDialogs.Instance.ShowLoading();
                 RegisterModel.UserName = RegisterModel.Email;
                 var result = await _dataService.RegisterUser(RegisterModel);
 
@@ -244,7 +244,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
             }
             finally
             {
-                UserDialogs.Instance.Loading().Dispose();
+                UserDialogs.Instance.HideLoading();
             }
             
         }

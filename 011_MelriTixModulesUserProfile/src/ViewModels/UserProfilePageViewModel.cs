@@ -355,7 +355,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                     // unchanged.
                     if (userProfile == null)
                     {
-                        UserDialogs.Instance.Loading().Dispose();
+                        UserDialogs.Instance.HideLoading();
                         UserDialogs.Instance.Alert("Network error occurred, please check if you are connected to the internet",
                             "Notice");
                         return;
@@ -428,7 +428,7 @@ namespace MelriTix.Modules.UserProfile.ViewModels
                 }
                 else
                 {
-                    UserDialogs.Instance.Loading().Dispose();
+                    UserDialogs.Instance.HideLoading();
                     if (Device.RuntimePlatform == Device.Android)
                     {
                         UserDialogs.Instance.Alert("A network error occurred",
@@ -445,10 +445,12 @@ namespace MelriTix.Modules.UserProfile.ViewModels
             catch (System.Exception ex)
             {
                 ex.Print();
+                UserDialogs.Instance.Alert(
+                    "Something went wrong when updating your information, please check your internet connection. If the problem persists please contact the adminstrator");
             }
             // Also runs after a caught exception. Early validation returns skip it, but they
             // happen before the loading dialog is shown.
-            UserDialogs.Instance.Loading().Dispose();
+            UserDialogs.Instance.HideLoading();
         }
     }
 }
