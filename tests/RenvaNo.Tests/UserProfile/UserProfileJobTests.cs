@@ -1,7 +1,9 @@
 using System.IO;
+using System.Linq;
 using MelriTix.Core.Settings;
 using MelriTix.Modules.UserProfile.Options;
 using MelriTix.Modules.UserProfile.ViewModels;
+using StandIn;
 using Xunit;
 
 namespace RenvaNo.Tests.UserProfile
@@ -52,10 +54,28 @@ namespace RenvaNo.Tests.UserProfile
         }
 
         [Fact]
+        public void The_town_picker_keeps_the_towns_it_had_when_a_later_request_fails()
+        {
+            using (var phone = new ProfilePhone())
+            {
+                phone.Do("go TownPicker");
+                Assert.True(phone.Shows("row 1: Accra"));
+                phone.Do("back", "offline", "go TownPicker", "back");
+
+                phone.Do("go TownPicker");
+
+                Assert.True(phone.Shows("row 1: Accra"));
+            }
+        }
+
+        [Fact]
         public void The_login_page_signs_in_with_user_at_domain_and_opens_the_home_grid()
         {
             using (var phone = new ProfilePhone(LoginType.UsernamePassword))
             {
+                phone.Do("tap Login with verification code");
+                Assert.True(phone.On("LoginWithCellNumberPage"));
+                phone.Do("back");
                 Assert.Contains("followed by the domain", phone.Do("type Username anna.botha", "type Password Anna#2024", "tap Login"));
                 phone.Do("type Username anna.botha@testdomain.example", "type Password wrong", "tap Login");
                 Assert.True(phone.Shows("Invalid username and/or password."));
@@ -64,6 +84,8 @@ namespace RenvaNo.Tests.UserProfile
 
                 Assert.True(phone.OnHomeGrid());
                 Assert.Equal("Botha", SheshaSettings.GetUserInfo().Lastname);
+                Assert.Equal("Anna#2024", SheshaSettings.Password);
+                Assert.DoesNotContain("Anna#2024", File.ReadAllText(Path.Combine(PhoneStorage.DataFolder, "preferences.json")));
             }
         }
 
@@ -74,6 +96,8 @@ namespace RenvaNo.Tests.UserProfile
             {
                 phone.Do("type Email eve.smith@partner.example", "tap Send");
                 Assert.True(phone.On("VerificationCodePage"));
+                Assert.Contains("Please connect to the internet in order to log in", phone.Do("offline", "tap Verify", "online"));
+                Assert.False(((VerificationCodePageViewModel)phone.Page.BindingContext).IsBusy);
                 phone.Do("type \"Verification code\" 000000", "tap Verify");
                 Assert.True(phone.Shows("The verification code is not correct"));
 
@@ -144,6 +168,28 @@ namespace RenvaNo.Tests.UserProfile
                 Assert.Equal("Update", phone.Page.Title);
             }
             File.Delete(picture);
+        }
+
+        [Fact]
+        public void An_invited_user_without_a_password_activates_the_account_with_the_verified_code_alone()
+        {
+            var seed = AppSession.Seed(data => data["users"].Single(u => (string)u["Email"] == "eve.smith@partner.example")["Password"] = null);
+            using (var phone = new ProfilePhone(LoginType.Otp, OtpWith.Email, seed))
+            {
+                phone.Do("go ProfilePage", "type Email nobody@nowhere.example", "type Password Eve#2025", "type \"Confirm password\" Eve#2025", "tap Register");
+                Assert.True(phone.Shows("An error occured when activating your account"));
+                Assert.Equal("ProfilePage", phone.Page.GetType().Name);
+                Assert.Equal("", SheshaSettings.Token);
+
+                phone.Do("back", "type Email eve.smith@partner.example", "tap Send");
+                Assert.True(phone.On("VerificationCodePage"));
+                phone.Do($"type \"Verification code\" {phone.SentCode("eve.smith@partner.example")}", "tap Verify");
+                Assert.True(phone.On("ProfilePage"));
+                phone.Do("type Password Eve#2025", "type \"Confirm password\" Eve#2025", "tap Register");
+
+                Assert.True(phone.OnHomeGrid());
+                Assert.True(phone.SignsIn("eve.smith@partner.example", "Eve#2025"));
+            }
         }
 
         [Fact]
