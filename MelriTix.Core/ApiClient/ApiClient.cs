@@ -108,7 +108,7 @@ namespace MelriTix.Core.ApiClient
         /// <summary>
         /// Posts in the same way as the two-argument overload, with the given file name.
         /// </summary>
-        public async Task<StoredFileResult> Upload(ApiRequestBody<string> parameters, byte[] image ,string v)
+        public async Task<StoredFileResult> Upload(ApiRequestBody<string> parameters, byte[] image ,string fileName)
         {
             using (var client = new HttpClient(new NativeMessageHandler()))
             {
@@ -119,7 +119,7 @@ namespace MelriTix.Core.ApiClient
                 {
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
                 }
-                requestContent.Add(imageContent, "image", v);
+                requestContent.Add(imageContent, "image", fileName);
 
                 var requestUri = new Uri(ApiRequestUrl.Combine(parameters.BackendUrl, parameters.MethodName));
                 using (var message = await client.PostAsync(requestUri, requestContent))
@@ -204,11 +204,11 @@ namespace MelriTix.Core.ApiClient
                 // Durations are keyed by path only, so the query string is left out. A 1.25-second
                 // call is logged as "time spent =00:00:01.2500000".
                 var span = DateTime.Now - start;
-                var keyvaluePair = new Dictionary<string, string>()
+                var properties = new Dictionary<string, string>()
                                      {
                             { requestMessage.RequestUri.AbsolutePath, "time spent =" + span.ToString()}
                                      };
-                Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Network", keyvaluePair);
+                Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Network", properties);
                 // The request message is disposed after one send, so every call needs a fresh
                 // message built from its parameters.
                 requestMessage?.Dispose();

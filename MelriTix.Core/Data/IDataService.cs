@@ -13,6 +13,6 @@ namespace MelriTix.Core.Data
 	{
 		IObservable<IEnumerable<T>> GetFullList();
 		IEnumerable<T> QueryList(IEnumerable<T> list, string query);
-		IEnumerable<ItemPickerListGrouping<string, T>> GroupListAsync (List<T> itmes);
+		IEnumerable<ItemPickerListGrouping<string, T>> GroupListAsync (List<T> items);
 	}
 }

@@ -28,18 +28,18 @@ namespace MelriTix.Core.Helpers
 
         public static async Task<List<T>> GetObject(string key)
         {
-            var check = await ContainsKey(key);
+            var hasKey = await ContainsKey(key);
 
-            return check ? await BlobCacheProvider.LorverelBlobCache.GetObject<List<T>>(key) : new List<T>();
+            return hasKey ? await BlobCacheProvider.LorverelBlobCache.GetObject<List<T>>(key) : new List<T>();
         }
 
         public static async Task<T> GetObjectById(string key, string itemId)
         {
-            var check = await ContainsKey(key);
+            var hasKey = await ContainsKey(key);
 
             // Ids are compared as strings, so itemId must match U's ToString form. Returns default
             // if there is no key or no match.
-            return check ? (await BlobCacheProvider.LorverelBlobCache.GetObject<List<T>>(key)).FirstOrDefault(e=>e.Id.ToString()==itemId) : default(T);
+            return hasKey ? (await BlobCacheProvider.LorverelBlobCache.GetObject<List<T>>(key)).FirstOrDefault(e=>e.Id.ToString()==itemId) : default(T);
         }
 
         public static async Task SaveListItem(string key,T newItem)
@@ -48,8 +48,8 @@ namespace MelriTix.Core.Helpers
 
             oldData.Add(newItem);
             // Distinct drops only items equal under T's own equality, so it does not dedupe by Id.
-            var saveIems = oldData.Distinct();
-            await BlobCacheProvider.LorverelBlobCache.InsertObject(key, saveIems);
+            var itemsToSave = oldData.Distinct();
+            await BlobCacheProvider.LorverelBlobCache.InsertObject(key, itemsToSave);
         }
 
         public static async Task SaveListItems(string key, List<T> newItems)
@@ -57,9 +57,9 @@ namespace MelriTix.Core.Helpers
             var oldData = await GetObject(key);
 
             oldData.AddRange(newItems);
-            var saveIems = oldData.Distinct();
+            var itemsToSave = oldData.Distinct();
 
-            await BlobCacheProvider.LorverelBlobCache.InsertObject(key, saveIems);
+            await BlobCacheProvider.LorverelBlobCache.InsertObject(key, itemsToSave);
         }
 
         public static async Task SaveListItems(string key, ObservableCollection<T> newItems)
@@ -74,10 +74,10 @@ namespace MelriTix.Core.Helpers
 
         public static async Task<T> GetSingleObject(string key)
         {
-            var check = await ContainsKey(key);
+            var hasKey = await ContainsKey(key);
 
             // Reads the key as a single T, not as a list.
-            return check ? await BlobCacheProvider.LorverelBlobCache.GetObject<T>(key) : default(T);
+            return hasKey ? await BlobCacheProvider.LorverelBlobCache.GetObject<T>(key) : default(T);
         }
     }
 }

@@ -13,21 +13,21 @@ namespace MelriTix.Core.Helpers
             // months".
             if (ts.Days > 365)
             {
-                int v = ts.Days / 365;
+                int years = ts.Days / 365;
                 if (ts.Days % 365 != 0)
                 {
-                    v += 1;
+                    years += 1;
                 }
-                return String.Format("{0} {1} ago", v, v == 1 ? "year" : "years");
+                return String.Format("{0} {1} ago", years, years == 1 ? "year" : "years");
             }
             else if (ts.Days > 30)
             {
-                int v = ts.Days / 30;
+                int months = ts.Days / 30;
                 if (ts.Days % 30 != 0)
                 {
-                    v += 1;
+                    months += 1;
                 }
-                return String.Format("{0} {1} ago", v, v == 1 ? "month" : "months");
+                return String.Format("{0} {1} ago", months, months == 1 ? "month" : "months");
             }
             else if (ts.Days > 0)
             {

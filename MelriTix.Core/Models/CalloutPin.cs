@@ -47,21 +47,18 @@ namespace MelriTix.Core.Models
             }
         }   
 
-        /// <summary>
-        /// This field backs Subtitle despite its name.
-        /// </summary>
-        string _description;
+        string _subtitle;
         public string Subtitle
         {
             get
             {
-                return _description;
+                return _subtitle;
             }
             set
             {
-                if (!string.Equals(_description, value, StringComparison.Ordinal))
+                if (!string.Equals(_subtitle, value, StringComparison.Ordinal))
                 {
-                    _description = value;
+                    _subtitle = value;
                     OnPropertyChanged(nameof(Subtitle));
                 }
             }

@@ -424,9 +424,9 @@ namespace MelriTix.Core.Settings
                 // this setter.
                 if (value == null) return;
 
-                var settings = JsonConvert.SerializeObject(value);
+                var updateJson = JsonConvert.SerializeObject(value);
 
-                Xamarin.Essentials.Preferences.Set("AppUpdate", settings);
+                Xamarin.Essentials.Preferences.Set("AppUpdate", updateJson);
             }
         }
     }
