@@ -217,8 +217,7 @@ namespace MelriTix.Core.ApiClient
             }
 
             // Result stays default(T) whenever Error is set.
-            var result = new ApiResponse<T>(responseResult, error);
-            return result;
+            return new ApiResponse<T>(responseResult, error);
         }
 
         /// <summary>

@@ -320,9 +320,7 @@ namespace MelriTix.Core.Settings
             {
                 if (string.IsNullOrWhiteSpace(UserInfo)) return null;
 
-                var result = JsonConvert.DeserializeObject<Employee>(UserInfo);
-
-                return result;
+                return JsonConvert.DeserializeObject<Employee>(UserInfo);
             }
             catch (Exception)
             {
