@@ -74,15 +74,15 @@ namespace MelriTix.Core.Controls
             }
         }
 
-        public bool UserMapCenterAsCustomPin
+        public bool UseMapCenterAsCustomPin
         {
             get => (bool)GetValue(UseMapCenterAsCustomPinProperty);
             set
             {
-                if (UserMapCenterAsCustomPin == value)
+                if (UseMapCenterAsCustomPin == value)
                     return;
                 SetValue(UseMapCenterAsCustomPinProperty, value);
-                OnPropertyChanged(nameof(UserMapCenterAsCustomPin));
+                OnPropertyChanged(nameof(UseMapCenterAsCustomPin));
             }
         }
 

@@ -72,7 +72,7 @@ namespace MelriTix.Modules.Events.Views
                 IsShowingUser = true,
                 HasZoomEnabled = true,
                 IsRegionChangeAnimated = true,
-                UserMapCenterAsCustomPin = true
+                UseMapCenterAsCustomPin = true
             };
             map.SetBinding(PelrivikCustomMap.MapCenterProperty, "MapCenter", BindingMode.Default, null);
             map.SetBinding(PelrivikCustomMap.MapRegionProperty, "MapRegion", BindingMode.Default, null);
