@@ -320,9 +320,7 @@ namespace MelriTix.Core.Settings
             {
                 if (string.IsNullOrWhiteSpace(UserInfo)) return null;
 
-                var result = JsonConvert.DeserializeObject<Employee>(UserInfo);
-
-                return result;
+                return JsonConvert.DeserializeObject<Employee>(UserInfo);
             }
             catch (Exception)
             {
@@ -424,9 +422,9 @@ namespace MelriTix.Core.Settings
                 // this setter.
                 if (value == null) return;
 
-                var settings = JsonConvert.SerializeObject(value);
+                var updateJson = JsonConvert.SerializeObject(value);
 
-                Xamarin.Essentials.Preferences.Set("AppUpdate", settings);
+                Xamarin.Essentials.Preferences.Set("AppUpdate", updateJson);
             }
         }
     }
