@@ -46,8 +46,8 @@ namespace MelriTix.Modules.Chat
             IUnityContainer container = containerRegistry.GetContainer();
             RegisterServicesTypes(container);
 
-            Prism.Ioc.IContainerRegistryExtensions.RegisterForNavigation<ConversationListPage>(containerRegistry);
-            Prism.Ioc.IContainerRegistryExtensions.RegisterForNavigation<ConversationDetailsPage>(containerRegistry);
+            containerRegistry.RegisterForNavigation<ConversationListPage>();
+            containerRegistry.RegisterForNavigation<ConversationDetailsPage>();
         }
 
         #region Synchronisation
