@@ -29,7 +29,7 @@ namespace MelriTix.Modules.Inbox.Services
         private readonly ApiClient _apiClient;
         private readonly IInboxModuleConfiguration _inboxModuleConfiguration;
         private Unity.IUnityContainer _unityContainer;
-        private readonly string inboxAchavacheKey = "notifications";
+        private readonly string inboxAkavacheKey = "notifications";
 
         public InboxService(IInboxModuleConfiguration inboxModuleConfiguration, Unity.IUnityContainer unityContainer)
         {
@@ -105,7 +105,7 @@ namespace MelriTix.Modules.Inbox.Services
             );
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, InboxItem>> GroupListAsync(List<InboxItem> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, InboxItem>> GroupListAsync(List<InboxItem> items)
         {
             throw new NotSupportedException();
         }
@@ -153,7 +153,7 @@ namespace MelriTix.Modules.Inbox.Services
                     // response; otherwise the items of the cached notifications are returned.
                     if (result.Result != null && !result.HasError)
                     {
-                        await BlobCacheProvider.LorverelBlobCache.InsertObject(inboxAchavacheKey, result.Result);
+                        await BlobCacheProvider.LorverelBlobCache.InsertObject(inboxAkavacheKey, result.Result);
                         return GetInboxItemsFromNotifications(result.Result);
                     }
                     return inboxItems;

@@ -121,14 +121,14 @@ namespace MelriTix.Modules.Inbox.Views
                 {
                     Browser.Source = htmlSource;
                 }
-                List<Core.Models.StoredFileModel> attachmentNames = new List<Core.Models.StoredFileModel>();
+                List<Core.Models.StoredFileModel> attachments = new List<Core.Models.StoredFileModel>();
                 foreach (var attachment in notification.Attachments)
                 {
-                    attachmentNames.Add(attachment);
+                    attachments.Add(attachment);
                 }
-                if (attachmentNames?.Count > 0)
+                if (attachments?.Count > 0)
                 {
-                    myAttachments.ItemsSource = attachmentNames;
+                    myAttachments.ItemsSource = attachments;
                     attachmentStackLayout.IsVisible = true;
                 }
                 else
