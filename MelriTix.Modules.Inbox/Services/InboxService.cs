@@ -136,7 +136,7 @@ namespace MelriTix.Modules.Inbox.Services
             var inboxItems = GetInboxItemsFromNotifications((await GetAllLocalNotificationsAsync()).OrderByDescending(n => n.NotificationDate).ToList());
             if (IsConnected)
             {
-                var response = await ExecuteRemote(async () =>
+                return await ExecuteRemote(async () =>
                 {
                     var apiRequest = new ApiParameters(BackendUrl.TrimEnd(new char[] { '/' }), "api/NotificationApi/GetAll");
                     apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
@@ -158,8 +158,6 @@ namespace MelriTix.Modules.Inbox.Services
                     }
                     return inboxItems;
                 }, null);
-
-                return response;
             }
             // With no connection the items of the cached notifications are returned.
             return inboxItems;
@@ -206,8 +204,7 @@ namespace MelriTix.Modules.Inbox.Services
         {
             var notifications = await BlobCacheProvider.LorverelBlobCache.GetObject<List<Notification>>("notifications");
             // Returns null when no cached notification has this id.
-            var notification = notifications.Where(r => r.Id == id).FirstOrDefault();
-            return notification != null ? notification : null;
+            return notifications.Where(r => r.Id == id).FirstOrDefault();
         }
 
         public async Task SaveNotificationAsync(Notification notification)

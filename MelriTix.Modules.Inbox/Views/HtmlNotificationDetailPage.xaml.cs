@@ -159,7 +159,7 @@ namespace MelriTix.Modules.Inbox.Views
         /// </summary>
         public string BaseHtml(string body)
         {
-            var txt = $@"<html lang=""en"">
+            return $@"<html lang=""en"">
 <head>
     <meta charset=""utf-8"" />
     <meta http-equiv=""X-UA-Compatible"" content=""IE=edge"" />
@@ -203,8 +203,6 @@ namespace MelriTix.Modules.Inbox.Views
     </script>
 </body>
 </html>";
-            return txt;
-
         }
         /// <summary>
         /// Downloads the tapped attachment from the backend by its Id and opens it; the loading
