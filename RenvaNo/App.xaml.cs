@@ -95,8 +95,8 @@ namespace RenvaNo
             containerRegistry.RegisterForNavigation<PrismContentPage, PrismContentPageViewModel>();
 
             // Sheshap framework registration - registering module to ModuleLoader
-            var b = new Bootstrapper();
-            b.RegisterTypes(containerRegistry);
+            var bootstrapper = new Bootstrapper();
+            bootstrapper.RegisterTypes(containerRegistry);
         }
 
         protected override void ConfigureModuleCatalog(Prism.Modularity.IModuleCatalog moduleCatalog)
