@@ -29,7 +29,7 @@ namespace MelriTix.Modules.Inbox.Services
         private readonly ApiClient _apiClient;
         private readonly IInboxModuleConfiguration _inboxModuleConfiguration;
         private Unity.IUnityContainer _unityContainer;
-        private readonly string inboxAchavacheKey = "notifications";
+        private readonly string inboxAkavacheKey = "notifications";
 
         public InboxService(IInboxModuleConfiguration inboxModuleConfiguration, Unity.IUnityContainer unityContainer)
         {
@@ -105,7 +105,7 @@ namespace MelriTix.Modules.Inbox.Services
             );
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, InboxItem>> GroupListAsync(List<InboxItem> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, InboxItem>> GroupListAsync(List<InboxItem> items)
         {
             throw new NotSupportedException();
         }
@@ -136,7 +136,7 @@ namespace MelriTix.Modules.Inbox.Services
             var inboxItems = GetInboxItemsFromNotifications((await GetAllLocalNotificationsAsync()).OrderByDescending(n => n.NotificationDate).ToList());
             if (IsConnected)
             {
-                var response = await ExecuteRemote(async () =>
+                return await ExecuteRemote(async () =>
                 {
                     var apiRequest = new ApiParameters(BackendUrl.TrimEnd(new char[] { '/' }), "api/NotificationApi/GetAll");
                     apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
@@ -153,13 +153,11 @@ namespace MelriTix.Modules.Inbox.Services
                     // response; otherwise the items of the cached notifications are returned.
                     if (result.Result != null && !result.HasError)
                     {
-                        await BlobCacheProvider.LorverelBlobCache.InsertObject(inboxAchavacheKey, result.Result);
+                        await BlobCacheProvider.LorverelBlobCache.InsertObject(inboxAkavacheKey, result.Result);
                         return GetInboxItemsFromNotifications(result.Result);
                     }
                     return inboxItems;
                 }, null);
-
-                return response;
             }
             // With no connection the items of the cached notifications are returned.
             return inboxItems;
@@ -206,8 +204,7 @@ namespace MelriTix.Modules.Inbox.Services
         {
             var notifications = await BlobCacheProvider.LorverelBlobCache.GetObject<List<Notification>>("notifications");
             // Returns null when no cached notification has this id.
-            var notification = notifications.Where(r => r.Id == id).FirstOrDefault();
-            return notification != null ? notification : null;
+            return notifications.Where(r => r.Id == id).FirstOrDefault();
         }
 
         public async Task SaveNotificationAsync(Notification notification)

@@ -121,14 +121,14 @@ namespace MelriTix.Modules.Inbox.Views
                 {
                     Browser.Source = htmlSource;
                 }
-                List<Core.Models.StoredFileModel> attachmentNames = new List<Core.Models.StoredFileModel>();
+                List<Core.Models.StoredFileModel> attachments = new List<Core.Models.StoredFileModel>();
                 foreach (var attachment in notification.Attachments)
                 {
-                    attachmentNames.Add(attachment);
+                    attachments.Add(attachment);
                 }
-                if (attachmentNames?.Count > 0)
+                if (attachments?.Count > 0)
                 {
-                    myAttachments.ItemsSource = attachmentNames;
+                    myAttachments.ItemsSource = attachments;
                     attachmentStackLayout.IsVisible = true;
                 }
                 else
@@ -159,7 +159,7 @@ namespace MelriTix.Modules.Inbox.Views
         /// </summary>
         public string BaseHtml(string body)
         {
-            var txt = $@"<html lang=""en"">
+            return $@"<html lang=""en"">
 <head>
     <meta charset=""utf-8"" />
     <meta http-equiv=""X-UA-Compatible"" content=""IE=edge"" />
@@ -203,8 +203,6 @@ namespace MelriTix.Modules.Inbox.Views
     </script>
 </body>
 </html>";
-            return txt;
-
         }
         /// <summary>
         /// Downloads the tapped attachment from the backend by its Id and opens it; the loading
