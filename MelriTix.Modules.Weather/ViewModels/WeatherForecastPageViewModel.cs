@@ -33,7 +33,7 @@ namespace MelriTix.Modules.Weather.ViewModels
         private WeatherService _weatherService;
         private IWeatherModuleConfiguration _options;
         private IUnityContainer _container;
-        private DelegateCommand _startCommand;
+        private DelegateCommand _refreshCommand;
         private bool _isRefreshing;
 
         public string WeatherPlaceholder
@@ -196,13 +196,13 @@ namespace MelriTix.Modules.Weather.ViewModels
 
         public DelegateCommand RefreshCommand
         {
-            get => _startCommand;
+            get => _refreshCommand;
             set
             {
-                if (Equals(_startCommand, value))
+                if (Equals(_refreshCommand, value))
                     return;
 
-                _startCommand = value;
+                _refreshCommand = value;
                 OnPropertyChanged();
             }
         }
