@@ -12,7 +12,6 @@ namespace MelriTix.Modules.Weather.Services
         {
             HttpClient client = new HttpClient();
             HttpResponseMessage response;
-            WeatherRootObject results = null;
 
             // The base url must end with a slash, because the path is joined straight onto it.
             response = await client.GetAsync($"{url}daily/5day/{cityCode}?apikey={apiKey}&details=true&metric=true");
@@ -25,8 +24,7 @@ namespace MelriTix.Modules.Weather.Services
                     // The update time is stored before parsing, so it moves on even when the body
                     // fails to parse.
                     WeatherSheshaSettings.LastUpdated = DateTime.Now.ToString("hh:mm tt");
-                    results = JsonConvert.DeserializeObject<WeatherRootObject>(content);
-                    return results;
+                    return JsonConvert.DeserializeObject<WeatherRootObject>(content);
                 }
                 catch (Exception)
                 {
