@@ -292,14 +292,14 @@ namespace MelriTix.Modules.UserProfile.Services
             {
 
                 // Only the two password fields are sent. The user is identified by AccessToken.
-                var ChangePasswordMode = new ChangePasswordModel();
-                ChangePasswordMode.NewPassword = employee.Password;
-                ChangePasswordMode.RepeatPassword = employee.ConfirmPassword;
+                var changePasswordModel = new ChangePasswordModel();
+                changePasswordModel.NewPassword = employee.Password;
+                changePasswordModel.RepeatPassword = employee.ConfirmPassword;
                 var client = new ApiClient.ApiClient();
 
 
 
-                var apiRequestBody = new ApiRequestBody<ChangePasswordModel>(BackendUrl, $"api/Account/ChangePassword", ChangePasswordMode);
+                var apiRequestBody = new ApiRequestBody<ChangePasswordModel>(BackendUrl, $"api/Account/ChangePassword", changePasswordModel);
                 apiRequestBody.AddHeader("Accept-Encoding", "gzip, deflate");
                 var result = await client.PostResponse<ChangePasswordModel, ResultModel>(apiRequestBody, AccessToken);
 
