@@ -87,8 +87,7 @@ namespace MelriTix.Modules.UserProfile.Services
             var client = new ApiClient.ApiClient();
             var apiRequest = new ApiParameters(BackendUrl, $"api/Employee/Details/{id}");
             apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
-            var result = await client.GetResponse<Employee>(apiRequest, AccessToken);
-            return result;
+            return await client.GetResponse<Employee>(apiRequest, AccessToken);
         }
 
         /// <summary>
@@ -147,8 +146,7 @@ namespace MelriTix.Modules.UserProfile.Services
 
             apiPara.AddParameter("email", email);
             // Sent with an empty token, so this call works before sign-in.
-            var result = await client.GetResponse<ResultModel<object>>(apiPara, "", System.Net.Http.HttpMethod.Get);
-            return result;
+            return await client.GetResponse<ResultModel<object>>(apiPara, "", System.Net.Http.HttpMethod.Get);
         }
 
         public async Task<ApiResponse<ResultModel<Employee>>> VerifyTokenAsync(string code, string email)
@@ -161,10 +159,7 @@ namespace MelriTix.Modules.UserProfile.Services
             apiPara.AddParameter("email", email);
             apiPara.AddParameter("otp", code);
             // Also sent without a token. Both the code and the identifier go in as parameters.
-            var result = await client.GetResponse<ResultModel<Employee>>(apiPara, "", System.Net.Http.HttpMethod.Get);
-
-
-            return result;
+            return await client.GetResponse<ResultModel<Employee>>(apiPara, "", System.Net.Http.HttpMethod.Get);
         }
 
         public async Task<ApiResponse<string>> RegisterUser(RegisterModel registerModel)
@@ -177,9 +172,7 @@ namespace MelriTix.Modules.UserProfile.Services
 
                 apiRequestBody.AddHeader("Accept-Encoding", "gzip, deflate");
 
-                var result = await client.PostResponse<RegisterModel, string>(apiRequestBody, AccessToken, System.Net.Http.HttpMethod.Post);
-
-                return result;
+                return await client.PostResponse<RegisterModel, string>(apiRequestBody, AccessToken, System.Net.Http.HttpMethod.Post);
             }, null,false);
         }
 
@@ -301,12 +294,7 @@ namespace MelriTix.Modules.UserProfile.Services
 
                 var apiRequestBody = new ApiRequestBody<ChangePasswordModel>(BackendUrl, $"api/Account/ChangePassword", changePasswordModel);
                 apiRequestBody.AddHeader("Accept-Encoding", "gzip, deflate");
-                var result = await client.PostResponse<ChangePasswordModel, ResultModel>(apiRequestBody, AccessToken);
-
-
-
-
-                return result;
+                return await client.PostResponse<ChangePasswordModel, ResultModel>(apiRequestBody, AccessToken);
             }, null, false);
 
         }
@@ -321,9 +309,7 @@ namespace MelriTix.Modules.UserProfile.Services
                 var client = new ApiClient.ApiClient();
                 var apiRequestBody = new ApiRequestBody<ForgotPasswordModel>(BackendUrl, $"api/Account/ForgotPassword", forgotPasswordModel);
                 apiRequestBody.AddHeader("Accept-Encoding", "gzip, deflate");
-                var result = await client.PostResponse<ForgotPasswordModel, ResultModel>(apiRequestBody, "");
-
-                return result;
+                return await client.PostResponse<ForgotPasswordModel, ResultModel>(apiRequestBody, "");
             }, null, false);
         }
 
@@ -335,10 +321,7 @@ namespace MelriTix.Modules.UserProfile.Services
                       new ApiRequestBody<string>(
                           SheshaSettings.BackendUrl.TrimEnd('/'), $"api/fileapi/smartserviceUploadprofilePic", string.Empty);
 
-                var result = await _client.Upload(apiRequestBody, imageBytes);
-
-
-                return result;
+                return await _client.Upload(apiRequestBody, imageBytes);
             }, null, false);
         }
 
