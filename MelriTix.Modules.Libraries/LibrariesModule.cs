@@ -72,13 +72,13 @@ namespace MelriTix.Modules.Libraries
         /// </summary>
         public override async Task<List<MenuItemOptions>> GetMenuItems(SidebarSectionType sidebar = SidebarSectionType.Main)
         {
-            List<MenuItemOptions> libraryItems = new List<MenuItemOptions>();
+            List<MenuItemOptions> menuItems = new List<MenuItemOptions>();
             switch (sidebar)
             {
                 case SidebarSectionType.Main:
                     var libraryService = _container.Resolve<ILibraryService>();
                     var items = await libraryService.GetAllLibraryContentAsync();
-                    libraryItems = items
+                    menuItems = items
                         .Select(item =>
                         {
                             // If parsing fails, for example when the unescaped icon text is longer
@@ -97,7 +97,7 @@ namespace MelriTix.Modules.Libraries
                 default:
                     return await base.GetMenuItems(sidebar);
             }
-            return libraryItems;
+            return menuItems;
         }
 
         public void RegisterTypes(IContainerRegistry containerRegistry)

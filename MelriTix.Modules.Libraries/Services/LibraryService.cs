@@ -38,7 +38,7 @@ namespace MelriTix.Modules.Libraries.Services
         {
             // Holds the cached list read before the refresh so it can be written back if the fetch
             // fails.
-            IEnumerable<LibraryContent> localContentIds = new List<LibraryContent>();
+            IEnumerable<LibraryContent> localContents = new List<LibraryContent>();
             string cacheName = "LibraryContents";
             // Existence is checked through the key list so that a missing entry is never read;
             // GetObject on an absent key would fail.
@@ -49,7 +49,7 @@ namespace MelriTix.Modules.Libraries.Services
             {
                 if (keyExist)
                 {
-                    localContentIds = await BlobCacheProvider.LorverelBlobCache.GetObject<IEnumerable<LibraryContent>>(cacheName);                 
+                    localContents = await BlobCacheProvider.LorverelBlobCache.GetObject<IEnumerable<LibraryContent>>(cacheName);                 
                 }
 
                 // Passing true makes a failed response throw, so the catch below runs instead of
@@ -68,7 +68,7 @@ namespace MelriTix.Modules.Libraries.Services
                 // key nothing is written.
                 if (keyExist)
                 {
-                    await BlobCacheProvider.LorverelBlobCache.InsertObject<IEnumerable<LibraryContent>>(cacheName, localContentIds);
+                    await BlobCacheProvider.LorverelBlobCache.InsertObject<IEnumerable<LibraryContent>>(cacheName, localContents);
                 }
             }
         }
@@ -95,15 +95,15 @@ namespace MelriTix.Modules.Libraries.Services
             {
                 var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), "api/v2/ContentLibraries/All");
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
-                var getListTask = await _apiClient.GetResponse<ResultModel<List<LibraryContent>>>(apiRequest, AccessToken, HttpMethod.Get);
+                var response = await _apiClient.GetResponse<ResultModel<List<LibraryContent>>>(apiRequest, AccessToken, HttpMethod.Get);
 
-                if (throwExpection && getListTask.HasError)
+                if (throwExpection && response.HasError)
                 {
-                    throw new Exception(getListTask.Error.ReasonPhrase);
+                    throw new Exception(response.Error.ReasonPhrase);
                 }
                 // A missing Data payload becomes an empty list, so callers never receive null from
                 // a successful call.
-                return getListTask.Result.Data ?? new List<LibraryContent>();
+                return response.Result.Data ?? new List<LibraryContent>();
             }, null, throwExpection);
         }
 
@@ -118,8 +118,8 @@ namespace MelriTix.Modules.Libraries.Services
             {
                 var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), "api/LibraryItemApi/GetAll");
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
-                var getListTask = await _apiClient.GetResponse<List<LibraryItem>>(apiRequest, AccessToken, HttpMethod.Get);
-                return getListTask.Result ?? new List<LibraryItem>();
+                var response = await _apiClient.GetResponse<List<LibraryItem>>(apiRequest, AccessToken, HttpMethod.Get);
+                return response.Result ?? new List<LibraryItem>();
             });
         }
 
@@ -248,8 +248,8 @@ namespace MelriTix.Modules.Libraries.Services
             {
                 var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), "api/CommentApi/GetAll");
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
-                var getListTask = await _apiClient.GetResponse<List<Comment>>(apiRequest, AccessToken, HttpMethod.Get);
-                return getListTask.Result ?? new List<Comment>();
+                var response = await _apiClient.GetResponse<List<Comment>>(apiRequest, AccessToken, HttpMethod.Get);
+                return response.Result ?? new List<Comment>();
             });
         }
 
@@ -330,7 +330,7 @@ namespace MelriTix.Modules.Libraries.Services
         {
             // Cached users are read up front so they can serve as the fallback when offline or
             // when the request errors.
-            var connections = await AkavacheHelperMethods<UserModel, long>.GetObject("attendees");
+            var cachedUsers = await AkavacheHelperMethods<UserModel, long>.GetObject("attendees");
 
             if (IsConnected)
             {
@@ -338,24 +338,24 @@ namespace MelriTix.Modules.Libraries.Services
                 {
                     var apiRequest = new ApiParameters(BackendUrl, "api/v2/users");
                     apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
-                    var getListTask = await _apiClient.GetResponse<RemoteUsersModel>(apiRequest, AccessToken);
+                    var response = await _apiClient.GetResponse<RemoteUsersModel>(apiRequest, AccessToken);
 
-                    if (!getListTask.HasError)
+                    if (!response.HasError)
                     {
                         // Only users with a non-blank FullName are cached, yet the full unfiltered
                         // list is returned to the caller.
-                        await AkavacheHelperMethods<UserModel, long>.SaveListItems("attendees", getListTask.Result.data.Where(r => !string.IsNullOrWhiteSpace(r.FullName)).ToList());
-                        return getListTask.Result.data;
+                        await AkavacheHelperMethods<UserModel, long>.SaveListItems("attendees", response.Result.data.Where(r => !string.IsNullOrWhiteSpace(r.FullName)).ToList());
+                        return response.Result.data;
                     }
 
                     // On an error response, cached users are returned with inactive ones removed.
-                    return connections.Where(r => !r.InactiveFlag);
+                    return cachedUsers.Where(r => !r.InactiveFlag);
                 });
             }
 
             // Offline path: same filter as the error fallback, the cached list minus inactive
             // users.
-            return connections.Where(r => !r.InactiveFlag);
+            return cachedUsers.Where(r => !r.InactiveFlag);
         }
 
         #endregion

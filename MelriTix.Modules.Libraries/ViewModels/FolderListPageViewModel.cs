@@ -120,10 +120,10 @@ namespace MelriTix.Modules.Libraries.ViewModels
         /// Searches within the current folder Id and replaces the list through UpdateList, which
         /// differs from RefreshItems replacing ListItems directly.
         /// </summary>
-        public override async void HandleSearch(string x)
+        public override async void HandleSearch(string query)
         {
-            List<LibraryContent> list = await _service.SearchAsync(x, Id);
-            List<MenuItemOptions> libraryItems = list
+            List<LibraryContent> list = await _service.SearchAsync(query, Id);
+            List<MenuItemOptions> menuItems = list
                 .Select((LibraryContent item) =>
                 {
                     char.TryParse(string.IsNullOrEmpty(item.Icon) ? $"{LibraryHelper.GetDefaultIcon(item)}" : Regex.Unescape(item.Icon), out char icon);
@@ -135,7 +135,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                     };
                 })
                 .ToList();
-            UpdateList(libraryItems);
+            UpdateList(menuItems);
         }
 
 
@@ -155,8 +155,8 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
         private async Task RefreshItems(string id)
         {
-            IEnumerable<LibraryContent> menuItems = await _service.GetAllLibraryContentAsync(id);
-            List<MenuItemOptions> libraryItems = menuItems
+            IEnumerable<LibraryContent> contents = await _service.GetAllLibraryContentAsync(id);
+            List<MenuItemOptions> menuItems = contents
                 .Select(item =>
                 {
                     char.TryParse(string.IsNullOrEmpty(item.Icon) ? $"{LibraryHelper.GetDefaultIcon(item)}" : Regex.Unescape(item.Icon), out char icon);
@@ -170,7 +170,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                 .ToList();
             // A new collection replaces the old one, so bindings must observe the ListItems
             // property itself and not the previous instance.
-            ListItems = new MvvmHelpers.ObservableRangeCollection<MenuItemOptions>(libraryItems);
+            ListItems = new MvvmHelpers.ObservableRangeCollection<MenuItemOptions>(menuItems);
         }
     }
 }

@@ -405,14 +405,14 @@ namespace MelriTix.Modules.Libraries.ViewModels
                             ShowAllCommentsText = false;
                         }
 
-                        var itemIsLiked = UnfilteredComments.FirstOrDefault(r =>
+                        var ownLike = UnfilteredComments.FirstOrDefault(r =>
                             r.PostedByUserId == LorverelSettings.UserId && String.IsNullOrWhiteSpace(r.Text));
                         LikeCount = UnfilteredComments.Count(
                             r => String.IsNullOrWhiteSpace(r.Text) && r.Rating == 1);
-                        if (itemIsLiked != null)
+                        if (ownLike != null)
                         {
-                            Like = itemIsLiked;
-                            LikedImage = itemIsLiked.Rating == 1;
+                            Like = ownLike;
+                            LikedImage = ownLike.Rating == 1;
                         }
                         else
                         {

@@ -137,15 +137,15 @@ namespace MelriTix.Modules.Libraries.ViewModels
                 {
                     // One folder name per library item, so duplicates stay in this list. For folders
                     // A, A, B the counts are "(2)" for A and "(1)" for B.
-                    List<string> menus = libraries.Select(e => e.Folder).ToList();
-                    foreach (var library in menus)
+                    List<string> folderNames = libraries.Select(e => e.Folder).ToList();
+                    foreach (var folderName in folderNames)
                     {
                         // Entries are appended to the existing Folders, so a second load adds the
                         // names again; the DistinctBy below keeps the first of each.
                         Folders.Add(new Folder()
                         {
-                            Name = library,
-                            ItemCount = string.Format("({0})", menus.Count(e => e == library))
+                            Name = folderName,
+                            ItemCount = string.Format("({0})", folderNames.Count(e => e == folderName))
                         });
                     }
                     // The first Folder per name survives. A new list instance is assigned so

@@ -136,11 +136,11 @@ namespace MelriTix.Modules.Libraries.ViewModels
                     bool RefetchNow = force || elapsed > new TimeSpan(0, 30, 0); //Cache expired after 30 minutes
 
                     return RefetchNow;
-                }).Subscribe(posts =>
+                }).Subscribe(comments =>
                 {
                     // ReplaceRange swaps the whole list on each emission, so the fresh fetch
                     // replaces the cached comments instead of adding to them.
-                    ViewModelData.CommentItems.ReplaceRange(posts);
+                    ViewModelData.CommentItems.ReplaceRange(comments);
                 });
         }
 

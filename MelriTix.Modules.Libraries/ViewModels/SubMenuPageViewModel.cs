@@ -120,15 +120,15 @@ namespace MelriTix.Modules.Libraries.ViewModels
             
 		    Title = title;
 
-            var menuItems = await _service.GetAllLibraryContentAsync(id);
+            var contents = await _service.GetAllLibraryContentAsync(id);
             // Uses the item's escaped icon string when it has one, otherwise the helper's default.
             // If the text is not exactly one char after unescaping, TryParse fails and the glyph
             // is '\0'.
-            var libraryItems = menuItems
+            var menuItems = contents
                 .Select((LibraryContent item) => {  char.TryParse(string.IsNullOrEmpty(item.Icon) ? $"{LibraryHelper.GetDefaultIcon(item)}" : System.Text.RegularExpressions.Regex.Unescape(item.Icon), out char iconglyph);  return new MenuItemOptions(_configuration.DefaultMenuItemOptions) {Title = item.Name, Icon = iconglyph, DrillDownPage = item.GetPageUrl()}; }).ToList();
 
             // The menu is replaced as a whole, so items from an earlier navigation are not kept.
-            List = new ObservableRangeCollection<MenuItemOptions>(libraryItems);
+            List = new ObservableRangeCollection<MenuItemOptions>(menuItems);
 
 
 	    }
