@@ -292,14 +292,14 @@ namespace MelriTix.Modules.Libraries.Views
         {
             public GalleryImageView(GalleryImage square)
             {
-                var absoluteLayout = new RelativeLayout();
+                var relativeLayout = new RelativeLayout();
 
                 var tapGestureRecognizer = new TapGestureRecognizer();
                 // Binds against the inherited binding context, so SelectedItemCommand resolves on
                 // the page's view model with the tapped image as parameter.
                 tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, "SelectedItemCommand");
                 tapGestureRecognizer.CommandParameter = square;
-                absoluteLayout.GestureRecognizers.Add(tapGestureRecognizer);
+                relativeLayout.GestureRecognizers.Add(tapGestureRecognizer);
 
                 var cachedImage = new CachedImage
                 {
@@ -313,7 +313,7 @@ namespace MelriTix.Modules.Libraries.Views
                     HorizontalOptions = LayoutOptions.Fill
                 };
 
-                absoluteLayout.Children.Add(cachedImage,
+                relativeLayout.Children.Add(cachedImage,
                     Constraint.Constant(0),
                     Constraint.Constant(0),
                     Constraint.RelativeToParent((parent) => { return parent.Width; }),
@@ -321,9 +321,9 @@ namespace MelriTix.Modules.Libraries.Views
                 );
 
                 // Clipping keeps AspectFill overflow inside the 120-unit cell.
-                absoluteLayout.IsClippedToBounds = true;
+                relativeLayout.IsClippedToBounds = true;
 
-                Content = absoluteLayout;
+                Content = relativeLayout;
             }
         }
     }

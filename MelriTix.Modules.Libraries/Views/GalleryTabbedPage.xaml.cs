@@ -22,13 +22,13 @@ namespace MelriTix.Modules.Libraries.Views
         {
            foreach (var page in Children)
            {
-             var p = page as GalleryPage;
+             var galleryPage = page as GalleryPage;
              var vm = ((this != null) ? BindingContext  : null) as GalleryTabbedPageViewModel;
               // Tabs bound to any other view model type are left untouched.
               if(((page as BindableObject).BindingContext as GalleryPageViewModel) != null)
               {
                (((page as BindableObject).BindingContext as GalleryPageViewModel)).SetNavigationService(vm.NavigationService);
-                (((page as BindableObject).BindingContext as GalleryPageViewModel)).TabNumber =p?.TabNumber ;
+                (((page as BindableObject).BindingContext as GalleryPageViewModel)).TabNumber =galleryPage?.TabNumber ;
               } 
                 }  
         }

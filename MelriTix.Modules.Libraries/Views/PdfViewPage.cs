@@ -92,9 +92,9 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 			var item = (await BlobCacheProvider.LorverelBlobCache.GetObject<IEnumerable<LibraryContent>> ("LibraryContents")).FirstOrDefault (r => r.Id == (string)parameters ["id"]);
 			if (item != null) {
 				Title = item.Name ?? "";
-				var _download = DependencyService.Get<MelriTix.Core.Services.IDownload> ();
+				var downloadService = DependencyService.Get<MelriTix.Core.Services.IDownload> ();
 				var path = $"{LorverelSettings.BackendUrl}/StoredFile/Download/{item.ContentId}";
-				var docpath = await _download.DownloadFileAsync (path, item.Name ?? "");
+				var docpath = await downloadService.DownloadFileAsync (path, item.Name ?? "");
 				var local_file = await GetLocalFile (docpath);
 				if (!String.IsNullOrEmpty (local_file)) {
 					DocumentPath = local_file;
@@ -141,13 +141,13 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 				MyView (dpath);
 				// The audit entry is posted only for the file, path or link route and only after
 				// the document is shown; opening by library id records none.
-				LibraryDownloadAudit _downloadaudit = new LibraryDownloadAudit () {
+				LibraryDownloadAudit downloadAudit = new LibraryDownloadAudit () {
 					DownloadDate = DateTime.Now,
 					FileName = fileName ?? "",
 					TargetFlags = LorverelSettings.IsExternalUser ? 2 : 1,
 					LibraryItemName = this.Title
 				};
-				this._dataService.PostLibraryDownloadAudit (_downloadaudit);
+				this._dataService.PostLibraryDownloadAudit (downloadAudit);
 			} else {
 				UserDialogs.Instance.Alert ("Failed to Open Pdf");
 				await Navigation.PopAsync ();

@@ -11,7 +11,7 @@ namespace MelriTix.Modules.Libraries.Views
     public partial class WebViewPage : ContentPage, INavigatingAware
     {
 
-        readonly ProgressBar _activityIndicator = new ProgressBar
+        readonly ProgressBar _progressBar = new ProgressBar
         {
             HeightRequest = 3,
             Progress = .2,
@@ -30,25 +30,25 @@ namespace MelriTix.Modules.Libraries.Views
             InitializeComponent();
             Content = _stackLayout;
 
-            _stackLayout.Children.Add(_activityIndicator);
+            _stackLayout.Children.Add(_progressBar);
         }
 
         public void OnNavigating(object sender, WebNavigatingEventArgs e)
         {
-            _activityIndicator.IsVisible = true;
+            _progressBar.IsVisible = true;
         }
 
         public void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
-            _activityIndicator.IsVisible = false;
+            _progressBar.IsVisible = false;
         }
 
         public async void OnNavigatingTo(INavigationParameters parameters)
         {
             try
             {
-                webView.Text = (string)parameters["title"] ?? "";
-                await _activityIndicator.ProgressTo(0.9, 900, Easing.SpringIn);
+                titleLabel.Text = (string)parameters["title"] ?? "";
+                await _progressBar.ProgressTo(0.9, 900, Easing.SpringIn);
 
                 var url = (string)parameters["url"];
 

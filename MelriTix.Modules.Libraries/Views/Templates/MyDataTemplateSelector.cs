@@ -40,11 +40,11 @@ namespace MelriTix.Modules.Libraries.Views.Templates
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            // Items must be LibraryItem instances; any other item leaves text null.
-            var text = item as LibraryItem;
+            // Items must be LibraryItem instances; any other item leaves libraryItem null.
+            var libraryItem = item as LibraryItem;
 
             // Select template based on the type of the Library Item's content type.
-            switch ((ContentType?)text.LibraryContentType)
+            switch ((ContentType?)libraryItem.LibraryContentType)
             {
                 case ContentType.Pdf:
                     return pdfDataTemplate;
