@@ -257,10 +257,10 @@ namespace MelriTix.Modules.Libraries.ViewModels
                 Image = new Xamarin.Forms.Image{ Source = ViewModelData.ImageUrl };
             }
 
-            LoadPageAsync();
+            LoadPage();
         }
 
-        private void LoadPageAsync()
+        private void LoadPage()
         {
             // Tags are always this fixed set, whatever the post had.
             ViewModelData.Tags = new ObservableRangeCollection<string> { "attachment", "ic", "internalcommunications" };

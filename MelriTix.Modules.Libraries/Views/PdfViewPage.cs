@@ -98,7 +98,7 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 				var local_file = await GetLocalFile (docpath);
 				if (!String.IsNullOrEmpty (local_file)) {
 					DocumentPath = local_file;
-					MyView (local_file);
+					ShowDocument (local_file);
 				} else {
 					UserDialogs.Instance.Alert ("Failed to Open Pdf");
 					await Navigation.PopAsync ();
@@ -138,7 +138,7 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 			var dpath = await GetLocalFile (local_file);
 			if (!String.IsNullOrEmpty (dpath)) {
 				DocumentPath = dpath;
-				MyView (dpath);
+				ShowDocument (dpath);
 				// The audit entry is posted only for the file, path or link route and only after
 				// the document is shown; opening by library id records none.
 				LibraryDownloadAudit downloadAudit = new LibraryDownloadAudit () {
@@ -194,7 +194,7 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 		return Uri.Compare (target, backend, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0;
 	}
 
-	async void MyView (string url)
+	async void ShowDocument (string url)
 	{
 		// The spinner is hidden only once a document is shown; on failure the page is popped
 		// instead.

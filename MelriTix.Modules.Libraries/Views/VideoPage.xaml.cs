@@ -101,8 +101,8 @@ namespace MelriTix.Modules.Libraries.Views
                     Title = title ?? "Video";
                 }
 
-                videoPlayer.Prepared += VideoLayout_Prepared;
-                videoPlayer.Error += VideoLayout_Error;
+                videoPlayer.Prepared += VideoPlayer_Prepared;
+                videoPlayer.Error += VideoPlayer_Error;
 
                 var download = new LibraryDownloadAudit
                 {
@@ -120,12 +120,12 @@ namespace MelriTix.Modules.Libraries.Views
             }
         }
 
-        void VideoLayout_Error(object sender, Core.Helpers.PlayerErrorEventArgs e)
+        void VideoPlayer_Error(object sender, Core.Helpers.PlayerErrorEventArgs e)
         {
 			UserDialogs.Instance.Alert("An error occured trying to play the video");
         }
 
-        void VideoLayout_Prepared(object sender, EventArgs e)
+        void VideoPlayer_Prepared(object sender, EventArgs e)
         {
             ((IDisposable)UserDialogs.Instance.Loading()).Dispose();
             videoPlayer.Play();
