@@ -23,12 +23,12 @@ namespace MelriTix.Modules.Libraries.Views
            foreach (var page in Children)
            {
              var galleryPage = page as GalleryPage;
-             var vm = ((this != null) ? BindingContext  : null) as GalleryTabbedPageViewModel;
+             var vm = BindingContext as GalleryTabbedPageViewModel;
               // Tabs bound to any other view model type are left untouched.
-              if(((page as BindableObject).BindingContext as GalleryPageViewModel) != null)
+              if((page.BindingContext as GalleryPageViewModel) != null)
               {
-               (((page as BindableObject).BindingContext as GalleryPageViewModel)).SetNavigationService(vm.NavigationService);
-                (((page as BindableObject).BindingContext as GalleryPageViewModel)).TabNumber =galleryPage?.TabNumber ;
+               (page.BindingContext as GalleryPageViewModel).SetNavigationService(vm.NavigationService);
+                (page.BindingContext as GalleryPageViewModel).TabNumber =galleryPage?.TabNumber ;
               } 
                 }  
         }

@@ -81,8 +81,8 @@ namespace MelriTix.Modules.Libraries.Views
                 // this tap added a like, a lower or equal one means it removed it. For example, 4
                 // shown and 5 returned gives Liked true.
                 ViewModel.ViewModelData.Liked = ViewModel.ViewModelData.PostLikeCount < like.Count;
-                (likeToolBar as ToolbarItem).Icon = ViewModel.ViewModelData.Liked ? 
-                    (FileImageSource)"heart_red.png" : (FileImageSource)"heart.png" ;
+                likeToolBar.Icon = ViewModel.ViewModelData.Liked ? 
+                    "heart_red.png" : "heart.png" ;
                 // Copied only after Liked is computed, because that comparison needs the count
                 // from before the tap.
                 ViewModel.ViewModelData.PostLikeCount = like.Count;
@@ -112,7 +112,7 @@ namespace MelriTix.Modules.Libraries.Views
 
         private void CommentItemsListViewItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            ((ListView)CommentItemsListView).SelectedItem = null;
+            CommentItemsListView.SelectedItem = null;
         }
     }
 }

@@ -127,7 +127,7 @@ namespace MelriTix.Modules.Libraries.Views
 
         void VideoPlayer_Prepared(object sender, EventArgs e)
         {
-            ((IDisposable)UserDialogs.Instance.Loading()).Dispose();
+            UserDialogs.Instance.Loading().Dispose();
             videoPlayer.Play();
 
             UserDialogs.Instance.ShowSuccess("Video ready to play", 2000);
