@@ -305,8 +305,7 @@ namespace MelriTix.Modules.Libraries.Services
         public IObservable<List<Comment>> GetCommentsAsync(string libraryContentId)
         {
             var comments = GetLatest();
-            var result = comments.Select(e => e.Where(x => x.OwnerId == libraryContentId).ToList());
-            return result;
+            return comments.Select(e => e.Where(x => x.OwnerId == libraryContentId).ToList());
         }
 
         private IObservable<List<Comment>> GetLatest()

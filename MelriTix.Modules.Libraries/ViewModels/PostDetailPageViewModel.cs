@@ -133,9 +133,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                     var elapsed = DateTimeOffset.Now - offset;
                     // Cached comments are refetched once they are over 30 minutes old, or every
                     // time when force is true; for example, a 31 minute old entry is refetched.
-                    bool RefetchNow = force || elapsed > new TimeSpan(0, 30, 0); //Cache expired after 30 minutes
-
-                    return RefetchNow;
+                    return force || elapsed > new TimeSpan(0, 30, 0); //Cache expired after 30 minutes
                 }).Subscribe(comments =>
                 {
                     // ReplaceRange swaps the whole list on each emission, so the fresh fetch
@@ -227,8 +225,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
             try
             {
                 // The like goes through the same service method used for comments.
-                var like = await _dataService.PostRemoteCommentAsync(likeItem);
-                return like;
+                return await _dataService.PostRemoteCommentAsync(likeItem);
             }
             catch (Exception)
             {

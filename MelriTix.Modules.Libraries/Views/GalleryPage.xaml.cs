@@ -184,9 +184,7 @@ namespace MelriTix.Modules.Libraries.Views
             var vm = BindingContext as GalleryPageViewModel;
             var imageConverter = new PlaceholderIfNoImageConverter();
 
-            var images = new List<GalleryImage>();
-
-            images = contents.Select(e =>
+            var images = contents.Select(e =>
             {
                 // Appends the session token once; the Contains check keeps a second pass over the
                 // same item from adding it again, TrimEnd avoids a doubled '?', and a URL with a
