@@ -175,7 +175,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
 
             // Content type 2 opens as a web page, type 1 as a downloaded file, and any other value
             // as a video.
-            if (library.LibraryContentType == 2)
+            if (library.LibraryContentType == (int)ContentType.WebPage)
             {
                 // A blank Url is reported as an error instead of opening an empty page.
                 if (!String.IsNullOrWhiteSpace(library.Url))
@@ -197,7 +197,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                     return;
                 }
             }
-            else if (library.LibraryContentType == 1)
+            else if (library.LibraryContentType == (int)ContentType.Pdf)
             {
                 using (var dialog = UserDialogs.Instance.Loading())
                 {

@@ -144,7 +144,7 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 				LibraryDownloadAudit downloadAudit = new LibraryDownloadAudit () {
 					DownloadDate = DateTime.Now,
 					FileName = fileName ?? "",
-					TargetFlags = LorverelSettings.IsExternalUser ? 2 : 1,
+					TargetFlags = LorverelSettings.IsExternalUser ? (long)TargetFlags.ExternalUser : (long)TargetFlags.Employee,
 					LibraryItemName = this.Title
 				};
 				this._dataService.PostLibraryDownloadAudit (downloadAudit);
