@@ -92,13 +92,13 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 			var item = (await BlobCacheProvider.LorverelBlobCache.GetObject<IEnumerable<LibraryContent>> ("LibraryContents")).FirstOrDefault (r => r.Id == (string)parameters ["id"]);
 			if (item != null) {
 				Title = item.Name ?? "";
-				var _download = DependencyService.Get<MelriTix.Core.Services.IDownload> ();
+				var downloadService = DependencyService.Get<MelriTix.Core.Services.IDownload> ();
 				var path = $"{LorverelSettings.BackendUrl}/StoredFile/Download/{item.ContentId}";
-				var docpath = await _download.DownloadFileAsync (path, item.Name ?? "");
+				var docpath = await downloadService.DownloadFileAsync (path, item.Name ?? "");
 				var local_file = await GetLocalFile (docpath);
 				if (!String.IsNullOrEmpty (local_file)) {
 					DocumentPath = local_file;
-					MyView (local_file);
+					ShowDocument (local_file);
 				} else {
 					UserDialogs.Instance.Alert ("Failed to Open Pdf");
 					await Navigation.PopAsync ();
@@ -138,16 +138,16 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 			var dpath = await GetLocalFile (local_file);
 			if (!String.IsNullOrEmpty (dpath)) {
 				DocumentPath = dpath;
-				MyView (dpath);
+				ShowDocument (dpath);
 				// The audit entry is posted only for the file, path or link route and only after
 				// the document is shown; opening by library id records none.
-				LibraryDownloadAudit _downloadaudit = new LibraryDownloadAudit () {
+				LibraryDownloadAudit downloadAudit = new LibraryDownloadAudit () {
 					DownloadDate = DateTime.Now,
 					FileName = fileName ?? "",
-					TargetFlags = LorverelSettings.IsExternalUser ? 2 : 1,
+					TargetFlags = LorverelSettings.IsExternalUser ? (long)TargetFlags.ExternalUser : (long)TargetFlags.Employee,
 					LibraryItemName = this.Title
 				};
-				this._dataService.PostLibraryDownloadAudit (_downloadaudit);
+				this._dataService.PostLibraryDownloadAudit (downloadAudit);
 			} else {
 				UserDialogs.Instance.Alert ("Failed to Open Pdf");
 				await Navigation.PopAsync ();
@@ -194,7 +194,7 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 		return Uri.Compare (target, backend, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0;
 	}
 
-	async void MyView (string url)
+	async void ShowDocument (string url)
 	{
 		// The spinner is hidden only once a document is shown; on failure the page is popped
 		// instead.
