@@ -21,16 +21,16 @@ namespace MelriTix.Modules.Inbox.Views
         /// </summary>
         public PDFDetailsPage(string url)
         {
-            MyView(url);
+            ShowDocument(url);
         }
 
         public void OnNavigatingTo(INavigationParameters parameters)
         {
             if (parameters.ContainsKey("url"))
-                MyView(parameters.GetValue<string>("url"));
+                ShowDocument(parameters.GetValue<string>("url"));
         }
 
-        void MyView(string url)
+        void ShowDocument(string url)
         {
             var pdfWebView = new PDFWebView { Uri = url };
             Content = pdfWebView;
