@@ -22,19 +22,19 @@ namespace MelriTix.Modules.Contacts.ViewModels
     public class SponsorsListPageViewModel : ListItemPickerViewModel<Contact>, IDataService<Contact>
     {
         /// <summary>
-        /// Despite the name, true means sponsors are shown and tapping an item opens the sponsor
+        /// True means sponsors are shown and tapping an item opens the sponsor
         /// detail page; false means sessions, whose items do not navigate.
         /// </summary>
-        private bool _isSessions;
-        public bool IsSessions
+        private bool _isSponsors;
+        public bool IsSponsors
         {
-            get => _isSessions;
+            get => _isSponsors;
             set
             {
-                if (_isSessions == value)
+                if (_isSponsors == value)
                     return;
 
-                _isSessions = value;
+                _isSponsors = value;
                 OnPropertyChanged();
             }
         }
@@ -119,7 +119,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
             // The mere presence of the "session" key selects session mode; its value is ignored.
             if (parameters.ContainsKey("session"))
             {
-                IsSessions = false;
+                IsSponsors = false;
                 Title = "Break-away Sessions";
                 // Each navigation adds a new subscription that is never disposed, so repeated
                 // visits can leave several updating Sponsors.
@@ -139,7 +139,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
             else
             {
                 Title = "Sponsors";
-                IsSessions = true;
+                IsSponsors = true;
                 _service.GetFullList()
                     .Subscribe(x =>
                     {
@@ -161,7 +161,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
         {
             try
             {
-                if (IsSessions)
+                if (IsSponsors)
                 {
                     var sponsorItem = new NavigationParameters();
                     sponsorItem.Add("Sponsor", item);

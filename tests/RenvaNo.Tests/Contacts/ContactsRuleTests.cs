@@ -62,12 +62,12 @@ namespace RenvaNo.Tests.Contacts
 
             var sponsors = new SponsorsListPageViewModel(Configuration(), service, null, container);
             sponsors.OnNavigatingTo(new NavigationParameters());
-            Assert.Equal(("Sponsors", true), (sponsors.Title, sponsors.IsSessions));
+            Assert.Equal(("Sponsors", true), (sponsors.Title, sponsors.IsSponsors));
             Assert.Equal(new[] { "Acme Logistics" }, Names(sponsors.Sponsors));
 
             var sessions = new SponsorsListPageViewModel(Configuration(), service, null, container);
             sessions.OnNavigatingTo(new NavigationParameters { { "session", true } });
-            Assert.Equal(("Break-away Sessions", false), (sessions.Title, sessions.IsSessions));
+            Assert.Equal(("Break-away Sessions", false), (sessions.Title, sessions.IsSponsors));
             Assert.Equal(new[] { "Digital sales break-away" }, Names(sessions.Sponsors));
 
             var nominees = new NomineesListPageViewModel(Configuration(), service, null);
