@@ -39,11 +39,11 @@ namespace MelriTix.Modules.Contacts.Services
         }
 
         #region groupping
-        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> items)
         {
             // Contacts are ordered by ListingIndex before grouping and again inside each group, so
             // groups appear in the order of their first member.
-            var list = from contact in itmes.OrderBy(contact => contact.ListingIndex)
+            var list = from contact in items.OrderBy(contact => contact.ListingIndex)
                        group contact by contact.Department into contactGroup
                        select new ItemPickerListGrouping<string, Contact>(contactGroup.Key, contactGroup.OrderBy(e => e.ListingIndex));
 

@@ -172,9 +172,9 @@ namespace MelriTix.Modules.Contacts.ViewModels
            return _service.GetFullList();
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> items)
         {
-            return _service.GroupListAsync(itmes);
+            return _service.GroupListAsync(items);
         }
 
         public IEnumerable<Contact> QueryList(IEnumerable<Contact> list, string query)

@@ -49,9 +49,9 @@ namespace MelriTix.Modules.Contacts.ViewModels
             return _contactsService.GetFullList();
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> items)
         {
-            return _contactsService.GroupListAsync(itmes);
+            return _contactsService.GroupListAsync(items);
         }
 
         public IEnumerable<Contact> QueryList(IEnumerable<Contact> list, string query)

@@ -184,7 +184,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
 
         public IEnumerable<Contact> QueryList(IEnumerable<Contact> list, string query) => _service.QueryList(list, query);
 
-        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> itmes) =>
-            _service.GroupListAsync(itmes);
+        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> items) =>
+            _service.GroupListAsync(items);
     }
 }
