@@ -155,19 +155,19 @@ namespace MelriTix.Modules.Contacts.ViewModels
             {
                 // Strips brackets, spaces and dashes so the number goes into the URI as plain
                 // digits, e.g. "(012) 345-6789" becomes "0123456789".
-                string changePhoneNumberFormat = Contact.WhatsApp.Replace("(", "").Replace(")", "").Replace(" ", "").Replace("-", "");
+                string digitsOnly = Contact.WhatsApp.Replace("(", "").Replace(")", "").Replace(" ", "").Replace("-", "");
                 // A number already holding "+27" is sent as is; any other number has its first
                 // character dropped and "+27" put in front, so "0823456789" becomes
                 // "+27823456789".
                 if (Contact.WhatsApp.ToLower().Contains("+27"))
                 {
-                    Device.OpenUri(new Uri($"whatsapp://send?phone=" + changePhoneNumberFormat));
+                    Device.OpenUri(new Uri($"whatsapp://send?phone=" + digitsOnly));
                 }
                 else
                 {
                     // Throws on an empty number, which the catch below turns into an alert.
-                    var updatedFormat = changePhoneNumberFormat.Remove(0, 1);
-                    Device.OpenUri(new Uri($"whatsapp://send?phone=+27" + updatedFormat));
+                    var withoutFirstDigit = digitsOnly.Remove(0, 1);
+                    Device.OpenUri(new Uri($"whatsapp://send?phone=+27" + withoutFirstDigit));
                 }
                 
             }

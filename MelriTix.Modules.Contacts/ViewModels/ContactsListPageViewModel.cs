@@ -76,7 +76,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
             PullingCurrentCommand = new DelegateCommand(OnPullingCurrentCommand);
 
             // Define search observable
-            this.ToObservable(x => x.SearchQueryText).Subscribe((x) =>
+            this.ToObservable(x => x.SearchQueryText).Subscribe((query) =>
             {
                 try
                 {
@@ -85,9 +85,9 @@ namespace MelriTix.Modules.Contacts.ViewModels
                     IsLoading = true;
 
                     // A null query is turned into an empty string, which shows the whole list.
-                    if (x != null)
+                    if (query != null)
                     {
-                        HandleSearch(x);
+                        HandleSearch(query);
                     }else
                     {
                         HandleSearch(string.Empty);
@@ -124,13 +124,13 @@ namespace MelriTix.Modules.Contacts.ViewModels
             try
             {
                 // Asks the service for the current list with the argument 1.
-                var attendees = await _service.GetCurrentContactListAsync(1);
+                var contacts = await _service.GetCurrentContactListAsync(1);
 
                 // An empty result keeps the items already shown instead of clearing them.
-                if (attendees.Count() > 0)
+                if (contacts.Count() > 0)
                 {
                     // Refreshed items replace the full list too, so the next search filters them.
-                    _fullListItems = attendees.Where(x => x.ContactFlags == null).ToList();
+                    _fullListItems = contacts.Where(x => x.ContactFlags == null).ToList();
                     ListItems = new ObservableRangeCollection<Contact>(_fullListItems);
                 }
             }
@@ -182,12 +182,12 @@ namespace MelriTix.Modules.Contacts.ViewModels
             return _service.QueryList(list, query);
         }
 
-        public override void HandleSearch(string x)
+        public override void HandleSearch(string query)
         {
             // Searches always run against the full stored list, never the currently shown,
             // filtered one.
-            var fullCollection = _service.QueryList(_fullListItems, x);
-            UpdateList(fullCollection);
+            var matches = _service.QueryList(_fullListItems, query);
+            UpdateList(matches);
         }
     }
 }

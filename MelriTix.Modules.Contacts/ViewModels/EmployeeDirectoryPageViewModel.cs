@@ -30,12 +30,12 @@ namespace MelriTix.Modules.Contacts.ViewModels
         /// results are shown only while their text is still the search text, so an older search
         /// that completes last does not overwrite newer results.
         /// </summary>
-        public async override void HandleSearch(string x)
+        public async override void HandleSearch(string query)
         {
             try
             {
-                var contacts = await _contactsService.SearchEmployeeAsync(x);
-                if (x == SearchQueryText)
+                var contacts = await _contactsService.SearchEmployeeAsync(query);
+                if (query == SearchQueryText)
                     UpdateList(contacts);
             }
             catch (Exception ex)

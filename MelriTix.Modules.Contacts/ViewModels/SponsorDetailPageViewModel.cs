@@ -146,10 +146,10 @@ namespace MelriTix.Modules.Contacts.ViewModels
             TwitterCommand = new DelegateCommand(OnTwitterCommand);
             GooglePlussCommand = new DelegateCommand(OnGooglePlussCommand);
             LinkedinCommand = new DelegateCommand(OnLinkedinCommand);
-            FacebookCommand = new DelegateCommand(OnFacebookCommandAsync);
+            FacebookCommand = new DelegateCommand(OnFacebookCommand);
         }
 
-        private void OnFacebookCommandAsync()
+        private void OnFacebookCommand()
         {
             try
             {

@@ -124,14 +124,14 @@ namespace MelriTix.Modules.Contacts.ViewModels
                 // Each navigation adds a new subscription that is never disposed, so repeated
                 // visits can leave several updating Sponsors.
                 _service.GetFullList()
-                    .Subscribe(x =>
+                    .Subscribe(contacts =>
                     {
                         // IsBusy is set and cleared inside the same synchronous callback, so it
                         // only brackets the filtering, not the fetch.
                         IsBusy = true;
                         // Flag value 4 marks session contacts; the comparison is exact, so a
                         // contact carrying other flag bits as well is left out.
-                        Sponsors = x.Where(c => c.ContactFlags == 4).ToList();
+                        Sponsors = contacts.Where(c => c.ContactFlags == 4).ToList();
                         IsBusy = false;
 
                     });
@@ -141,11 +141,11 @@ namespace MelriTix.Modules.Contacts.ViewModels
                 Title = "Sponsors";
                 IsSponsors = true;
                 _service.GetFullList()
-                    .Subscribe(x =>
+                    .Subscribe(contacts =>
                     {
                         IsBusy = true;
                         // Flag value 1 marks sponsors, also matched exactly.
-                        Sponsors = x.Where(c => c.ContactFlags == 1).ToList();
+                        Sponsors = contacts.Where(c => c.ContactFlags == 1).ToList();
                         IsBusy = false;
                     });
             }
@@ -163,10 +163,10 @@ namespace MelriTix.Modules.Contacts.ViewModels
             {
                 if (IsSponsors)
                 {
-                    var sponsorItem = new NavigationParameters();
-                    sponsorItem.Add("Sponsor", item);
+                    var navparams = new NavigationParameters();
+                    navparams.Add("Sponsor", item);
                     // The detail page expects the contact under the exact key "Sponsor".
-                    await _navigationService.NavigateAsync("SponsorDetailPage", sponsorItem);
+                    await _navigationService.NavigateAsync("SponsorDetailPage", navparams);
                 }
             }
             catch (Exception ex)

@@ -60,14 +60,14 @@ namespace MelriTix.Modules.Contacts.ViewModels
         }
 
         #region Service
-        private IContactsService _constactService;
+        private IContactsService contactsService;
         private IContactsService _contactsService
         {
-            get => _constactService;
+            get => contactsService;
             set
             {
-                if (object.Equals(_constactService, value)) return;
-                _constactService = value;
+                if (object.Equals(contactsService, value)) return;
+                contactsService = value;
                 OnPropertyChanged();
             }
         }
@@ -175,15 +175,15 @@ namespace MelriTix.Modules.Contacts.ViewModels
             // Every change to SearchQueryText re-filters the list. The match is a case-insensitive
             // substring test on FullName. A null query restores the whole list. Typing before any
             // list has loaded does nothing, because the unfiltered list is still null.
-            this.ToObservable(x => x.SearchQueryText).Subscribe(x =>
+            this.ToObservable(x => x.SearchQueryText).Subscribe(query =>
             {
                 if (UnFilteredListItems == null) return;
 
-                if (x != null)
+                if (query != null)
                 {
                     // A new collection is built for each filter, so UnFilteredListItems is never
                     // changed by filtering.
-                    ListItems = new ObservableRangeCollection<UserModel>(UnFilteredListItems.Where(r => r.FullName.ToLower().Contains(x.ToLower())));
+                    ListItems = new ObservableRangeCollection<UserModel>(UnFilteredListItems.Where(r => r.FullName.ToLower().Contains(query.ToLower())));
                 }
                 else
                 {
