@@ -31,10 +31,9 @@ namespace MelriTix.Modules.Contacts.Services
 
         public IObservable<IEnumerable<Contact>> GetFullList()
         {
-            var cacheIndex = "contacts";
             // GetAndFetchLatest can emit twice: first the cached entry under "contacts", then the
             // freshly fetched list, so subscribers must handle a second value.
-            return BlobCacheProvider.LorverelBlobCache.GetAndFetchLatest(cacheIndex,
+            return BlobCacheProvider.LorverelBlobCache.GetAndFetchLatest("contacts",
                                             () => GetContactsAsync());                                         
         }
 
@@ -43,11 +42,9 @@ namespace MelriTix.Modules.Contacts.Services
         {
             // Contacts are ordered by ListingIndex before grouping and again inside each group, so
             // groups appear in the order of their first member.
-            var list = from contact in items.OrderBy(contact => contact.ListingIndex)
-                       group contact by contact.Department into contactGroup
-                       select new ItemPickerListGrouping<string, Contact>(contactGroup.Key, contactGroup.OrderBy(e => e.ListingIndex));
-
-            return list;
+            return from contact in items.OrderBy(contact => contact.ListingIndex)
+                   group contact by contact.Department into contactGroup
+                   select new ItemPickerListGrouping<string, Contact>(contactGroup.Key, contactGroup.OrderBy(e => e.ListingIndex));
         }
 
         public IEnumerable<Contact> QueryList(IEnumerable<Contact> list, string query)
@@ -55,10 +52,9 @@ namespace MelriTix.Modules.Contacts.Services
             // Both sides are lower-cased so the match ignores case; a null query or a contact with
             // a null FullName throws here.
             query = query.ToLower();
-            var result = list
+            return list
                 .Where(e => e.FullName.ToLower().Contains(query))
                 .ToList();
-            return result;
         }
         #endregion
 
@@ -194,10 +190,9 @@ namespace MelriTix.Modules.Contacts.Services
 
         public IObservable<IEnumerable<UserModel>> GetAttendees()
         {
-            var cacheIndex = "attendees";
             // Uses the same "attendees" key that GetUsers writes to, so the cached value shown
             // first is the filtered list.
-            return BlobCacheProvider.LorverelBlobCache.GetAndFetchLatest(cacheIndex,
+            return BlobCacheProvider.LorverelBlobCache.GetAndFetchLatest("attendees",
                                             () => GetUsers());
         }
 

@@ -198,10 +198,9 @@ namespace MelriTix.Modules.Contacts.ViewModels
                         if (connectResult != null)
                         {
                             ListItems.Add(connectResult);
-                            var currentConnections = ListItems;
                             // The collection is rebuilt after the add so bindings that only watch
                             // the property are refreshed too.
-                            ListItems = new ObservableRangeCollection<UserModel>(currentConnections);
+                            ListItems = new ObservableRangeCollection<UserModel>(ListItems);
                             Acr.UserDialogs.UserDialogs.Instance.Alert($"You have successfully connected to {connectResult.FullName}. Please ask them to refresh their connections list");
                         }
                         else

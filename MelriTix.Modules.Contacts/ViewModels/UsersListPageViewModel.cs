@@ -251,8 +251,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
         {
             // Loads on every navigation to the page. The result replaces both the shown list and
             // the unfiltered list.
-            var attendeesTask = _contactsService.GetAttendees();
-            attendeesTask.Subscribe(attendees =>
+            _contactsService.GetAttendees().Subscribe(attendees =>
             {
                 if (attendees.Any())
                 {
