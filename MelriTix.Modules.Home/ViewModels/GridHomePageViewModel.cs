@@ -74,7 +74,7 @@ namespace MelriTix.Modules.Home.ViewModels
                 // Modules sync before the menu is rebuilt, so tiles added or removed by the sync
                 // show up in the same refresh.
                 await _container.ExecuteModulesMethods(x => x.Synchronise());
-                await UpdatMenuItems();
+                await UpdateMenuItems();
             }
             catch (Exception e)
             {
@@ -480,13 +480,13 @@ namespace MelriTix.Modules.Home.ViewModels
             MessagingService.Current.Unsubscribe("reloadHomeLibrary");
             MessagingService.Current.Subscribe("reloadHomeLibrary", async (x) =>
             {
-                await UpdatMenuItems();
+                await UpdateMenuItems();
             });
-            await UpdatMenuItems();
+            await UpdateMenuItems();
             EnableGeolocator();
         }
 
-        private async Task UpdatMenuItems()
+        private async Task UpdateMenuItems()
         {
 
             // Configured tiles come first, then module tiles are appended, so configured ones
