@@ -42,7 +42,7 @@ namespace MelriTix.Modules.Home.Services
                 if (result.Result != null)
                 {
                     var dependencyDownloader = DependencyService.Get<IDownload>();
-                    var fileDependecyService = DependencyService.Get<IFileManager>();
+                    var fileManager = DependencyService.Get<IFileManager>();
 
                     foreach (var banner in result.Result)
                     {
@@ -58,7 +58,7 @@ namespace MelriTix.Modules.Home.Services
 
                             if (!string.IsNullOrWhiteSpace(filePath))
                             {
-                                var file = fileDependecyService.LoadFileToBufer(filePath, false);
+                                var file = fileManager.LoadFileToBufer(filePath, false);
                                 // The image is stored inline as Base64 so the cached list can be
                                 // shown offline without the file.
                                 banner.ImageBase64 = System.Convert.ToBase64String(file);

@@ -491,30 +491,30 @@ namespace MelriTix.Modules.Home.ViewModels
 
             // Configured tiles come first, then module tiles are appended, so configured ones
             // always lead the grid.
-            var menuItem = new ObservableRangeCollection<MenuItemOptions>(_options.ConfiguredModules);
-            var menuItems = await GetModuleSpecific();
+            var tiles = new ObservableRangeCollection<MenuItemOptions>(_options.ConfiguredModules);
+            var moduleTiles = await GetModuleSpecific();
 
             // An empty or whitespace token is treated as signed out: only tiles allowed for
             // anonymous users remain. Signed in, tiles marked only-for-anonymous are removed and
             // all others stay.
             if (string.IsNullOrWhiteSpace(LorverelSettings.Token))
             {
-                menuItem = new ObservableRangeCollection<MenuItemOptions>(menuItem.Where(r => r.ShowIfUnauthenticated || r.ShowOnlyForUnauthenticated));
-                menuItems = menuItems.Where(r => r.ShowIfUnauthenticated || r.ShowOnlyForUnauthenticated).ToList();
+                tiles = new ObservableRangeCollection<MenuItemOptions>(tiles.Where(r => r.ShowIfUnauthenticated || r.ShowOnlyForUnauthenticated));
+                moduleTiles = moduleTiles.Where(r => r.ShowIfUnauthenticated || r.ShowOnlyForUnauthenticated).ToList();
             }
 
             else
             {
 
-                menuItems = menuItems.Where(r => !r.ShowOnlyForUnauthenticated).ToList();
-                menuItem = new ObservableRangeCollection<MenuItemOptions>(menuItem.Where(r => !r.ShowOnlyForUnauthenticated));
+                moduleTiles = moduleTiles.Where(r => !r.ShowOnlyForUnauthenticated).ToList();
+                tiles = new ObservableRangeCollection<MenuItemOptions>(tiles.Where(r => !r.ShowOnlyForUnauthenticated));
             }
 
             // AddRange raises a single Add notification for the whole batch instead of one per
             // tile.
-            menuItem.AddRange(menuItems, System.Collections.Specialized.NotifyCollectionChangedAction.Add);
+            tiles.AddRange(moduleTiles, System.Collections.Specialized.NotifyCollectionChangedAction.Add);
 
-            ConfiguredModules = menuItem;
+            ConfiguredModules = tiles;
             // Marks that ConfiguredModules exists, so OnAppearing can safely copy it.
             initialized = true;
             // An empty configured banner title falls back to a greeting with the display name,
@@ -552,10 +552,10 @@ namespace MelriTix.Modules.Home.ViewModels
 
                     var addresses = await geo.GetAddressesForPositionAsync(position);
                     
-                    var enumerable = addresses as IList<string> ?? addresses.ToList();
+                    var addressList = addresses as IList<string> ?? addresses.ToList();
                     // Only the first address is kept; an empty result throws here and is caught
                     // below, leaving the stored name unchanged.
-                    var addr = enumerable.First();
+                    var addr = addressList.First();
 
                     if (!string.IsNullOrEmpty(addr))
                     {
@@ -577,8 +577,8 @@ namespace MelriTix.Modules.Home.ViewModels
             {
                 // Each tile is copied and the range replaced so the grid rebinds fresh item
                 // objects each time the page reappears.
-                var original = new List<MenuItemOptions>(this.ConfiguredModules.Select(menu => new MenuItemOptions(menu)));
-                ConfiguredModules.ReplaceRange(original);
+                var copies = new List<MenuItemOptions>(this.ConfiguredModules.Select(menu => new MenuItemOptions(menu)));
+                ConfiguredModules.ReplaceRange(copies);
             }
         }
 

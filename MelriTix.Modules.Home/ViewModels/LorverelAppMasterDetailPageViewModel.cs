@@ -114,8 +114,8 @@ namespace MelriTix.Modules.Home.ViewModels
             {
                 // Each item is copied into a new instance and the collection is replaced, so bound
                 // views get a new list and redraw; the footer list is left as it is.
-                var menu = MenuItems.Select(menu => new MenuItemOptions(menu)).ToList();
-                MenuItems = new ObservableRangeCollection<MenuItemOptions>(menu);
+                var copies = MenuItems.Select(menu => new MenuItemOptions(menu)).ToList();
+                MenuItems = new ObservableRangeCollection<MenuItemOptions>(copies);
                 FullName = SheshaSettings.GetUserInfo()?.FullName;
                 UserEmail = SheshaSettings.GetUserInfo()?.Email;
             }
