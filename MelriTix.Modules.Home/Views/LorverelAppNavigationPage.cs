@@ -10,18 +10,18 @@ namespace MelriTix.Modules.Home.Views
     {
         public LorverelAppNavigationPage()
         {
-            Popped += ReporterNavigationPage_Popped;
-            Pushed += EmployeeAppNavigationPage_Pushed;
+            Popped += LorverelAppNavigationPage_Popped;
+            Pushed += LorverelAppNavigationPage_Pushed;
             Title = "Home";
             Init();
         }
 
-        private void EmployeeAppNavigationPage_Pushed(object sender, NavigationEventArgs e)
+        private void LorverelAppNavigationPage_Pushed(object sender, NavigationEventArgs e)
         {
-            Dictionary<string, string> homepageAnanlytics = new Dictionary<string, string>();
+            Dictionary<string, string> eventProperties = new Dictionary<string, string>();
             // The key is the title of the page now on top, empty when it has none.
-            homepageAnanlytics.Add(CurrentPage.Title ?? string.Empty, "Navigated to :" + e.Page.Title);
-            Analytics.TrackEvent("Navigated", homepageAnanlytics);
+            eventProperties.Add(CurrentPage.Title ?? string.Empty, "Navigated to :" + e.Page.Title);
+            Analytics.TrackEvent("Navigated", eventProperties);
             // A full collection runs after every push and pop, which blocks the UI thread for its
             // duration.
             GC.Collect();
@@ -30,11 +30,11 @@ namespace MelriTix.Modules.Home.Views
         {         
              
         }
-        void ReporterNavigationPage_Popped(object sender, NavigationEventArgs e)
+        void LorverelAppNavigationPage_Popped(object sender, NavigationEventArgs e)
         {
-            Dictionary<string, string> homepageAnanlytics = new Dictionary<string, string>();
-            homepageAnanlytics.Add(CurrentPage.Title ?? string.Empty, "Navigated from :" + e.Page.Title);
-            Analytics.TrackEvent("Navigated", homepageAnanlytics);
+            Dictionary<string, string> eventProperties = new Dictionary<string, string>();
+            eventProperties.Add(CurrentPage.Title ?? string.Empty, "Navigated from :" + e.Page.Title);
+            Analytics.TrackEvent("Navigated", eventProperties);
             // Pages that hold resources release them here, once they are off the stack; pages
             // without the interface are left to the collector.
             if (e.Page is IDisposeablePage item)
