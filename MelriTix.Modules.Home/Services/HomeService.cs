@@ -69,7 +69,7 @@ namespace MelriTix.Modules.Home.Services
 
                     // The whole list, including downloaded images, replaces the cached "Banners"
                     // entry on every successful fetch.
-                    var inserAsync = await BlobCacheProvider.LorverelBlobCache.InsertObject("Banners", result.Result);
+                    await BlobCacheProvider.LorverelBlobCache.InsertObject("Banners", result.Result);
                     dependencyDownloader = null;
 
                     return result.Result;
