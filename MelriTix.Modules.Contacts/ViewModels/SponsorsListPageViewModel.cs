@@ -22,19 +22,19 @@ namespace MelriTix.Modules.Contacts.ViewModels
     public class SponsorsListPageViewModel : ListItemPickerViewModel<Contact>, IDataService<Contact>
     {
         /// <summary>
-        /// Despite the name, true means sponsors are shown and tapping an item opens the sponsor
+        /// True means sponsors are shown and tapping an item opens the sponsor
         /// detail page; false means sessions, whose items do not navigate.
         /// </summary>
-        private bool _isSessions;
-        public bool IsSessions
+        private bool _isSponsors;
+        public bool IsSponsors
         {
-            get => _isSessions;
+            get => _isSponsors;
             set
             {
-                if (_isSessions == value)
+                if (_isSponsors == value)
                     return;
 
-                _isSessions = value;
+                _isSponsors = value;
                 OnPropertyChanged();
             }
         }
@@ -119,19 +119,19 @@ namespace MelriTix.Modules.Contacts.ViewModels
             // The mere presence of the "session" key selects session mode; its value is ignored.
             if (parameters.ContainsKey("session"))
             {
-                IsSessions = false;
+                IsSponsors = false;
                 Title = "Break-away Sessions";
                 // Each navigation adds a new subscription that is never disposed, so repeated
                 // visits can leave several updating Sponsors.
                 _service.GetFullList()
-                    .Subscribe(x =>
+                    .Subscribe(contacts =>
                     {
                         // IsBusy is set and cleared inside the same synchronous callback, so it
                         // only brackets the filtering, not the fetch.
                         IsBusy = true;
                         // Flag value 4 marks session contacts; the comparison is exact, so a
                         // contact carrying other flag bits as well is left out.
-                        Sponsors = x.Where(c => c.ContactFlags == 4).ToList();
+                        Sponsors = contacts.Where(c => c.ContactFlags == 4).ToList();
                         IsBusy = false;
 
                     });
@@ -139,13 +139,13 @@ namespace MelriTix.Modules.Contacts.ViewModels
             else
             {
                 Title = "Sponsors";
-                IsSessions = true;
+                IsSponsors = true;
                 _service.GetFullList()
-                    .Subscribe(x =>
+                    .Subscribe(contacts =>
                     {
                         IsBusy = true;
                         // Flag value 1 marks sponsors, also matched exactly.
-                        Sponsors = x.Where(c => c.ContactFlags == 1).ToList();
+                        Sponsors = contacts.Where(c => c.ContactFlags == 1).ToList();
                         IsBusy = false;
                     });
             }
@@ -161,12 +161,12 @@ namespace MelriTix.Modules.Contacts.ViewModels
         {
             try
             {
-                if (IsSessions)
+                if (IsSponsors)
                 {
-                    var sponsorItem = new NavigationParameters();
-                    sponsorItem.Add("Sponsor", item);
+                    var navparams = new NavigationParameters();
+                    navparams.Add("Sponsor", item);
                     // The detail page expects the contact under the exact key "Sponsor".
-                    await _navigationService.NavigateAsync("SponsorDetailPage", sponsorItem);
+                    await _navigationService.NavigateAsync("SponsorDetailPage", navparams);
                 }
             }
             catch (Exception ex)
@@ -184,7 +184,7 @@ namespace MelriTix.Modules.Contacts.ViewModels
 
         public IEnumerable<Contact> QueryList(IEnumerable<Contact> list, string query) => _service.QueryList(list, query);
 
-        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> itmes) =>
-            _service.GroupListAsync(itmes);
+        public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> items) =>
+            _service.GroupListAsync(items);
     }
 }
