@@ -65,10 +65,10 @@ namespace MelriTix.Modules.Events.Services
         /// Items are sorted by date before grouping, so each group's order follows EventDate; the
         /// inner OrderBy on the grouping key changes nothing.
         /// </summary>
-        public IEnumerable<ItemPickerListGrouping<string,Event>> GroupListAsync(List<Event> itmes)
+        public IEnumerable<ItemPickerListGrouping<string,Event>> GroupListAsync(List<Event> items)
         {
             // group items
-            var events = from i in itmes.OrderBy(events => events.EventDate)
+            var events = from i in items.OrderBy(e => e.EventDate)
                          group i by i.EventCategory into eventsGroup
                          select new ItemPickerListGrouping<string, Event>(eventsGroup.Key.ToString(), eventsGroup.OrderBy(e => e.EventCategory));
 

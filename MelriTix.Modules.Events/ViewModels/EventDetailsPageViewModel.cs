@@ -179,15 +179,15 @@ namespace MelriTix.Modules.Events.ViewModels
         #endregion
         #region Event
 
-        private Event e;
+        private Event _event;
 
         public Event Event
         {
-            get => e;
+            get => _event;
             set
             {
-                if (Equals(e, value)) return;
-                e = value;
+                if (Equals(_event, value)) return;
+                _event = value;
                 OnPropertyChanged(nameof(Event));
             }
         }

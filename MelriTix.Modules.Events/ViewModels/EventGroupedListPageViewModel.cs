@@ -100,11 +100,11 @@ namespace MelriTix.Modules.Events.ViewModels
 
             Title = options.EventListOptions.Title;
 
-            RefreshCommand = new DelegateCommand(OnRefresing);
+            RefreshCommand = new DelegateCommand(OnRefreshing);
             
         }
 
-        public void OnRefresing()
+        public void OnRefreshing()
         {
             IsRefreshing = true;
             _eventsService.GetFullList().Subscribe(x =>

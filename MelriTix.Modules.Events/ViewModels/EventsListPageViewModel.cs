@@ -95,9 +95,9 @@ namespace MelriTix.Modules.Events.ViewModels
             return _eventsService.QueryList(list, query);
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, Event>> GroupListAsync(List<Event> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Event>> GroupListAsync(List<Event> items)
         {
-            return _eventsService.GroupListAsync(itmes);
+            return _eventsService.GroupListAsync(items);
         }
     }
 }

@@ -26,14 +26,14 @@ namespace MelriTix.Modules.Events.Views
                 // The existing toolbar items are cleared first so that the rate item is the only
                 // one on iOS.
                 ToolbarItems.Clear();
-                ToolbarItem i = new ToolbarItem()
+                ToolbarItem rateItem = new ToolbarItem()
                 {
                     Icon = "add.png"
                 };
                 // The binding path "RateCommand" is resolved against the page's BindingContext, so
                 // the view model must expose a command with that exact name.
-                i.SetBinding(MenuItem.CommandProperty, "RateCommand");
-                ToolbarItems.Add(i);
+                rateItem.SetBinding(MenuItem.CommandProperty, "RateCommand");
+                ToolbarItems.Add(rateItem);
             }
         }
 

@@ -17,12 +17,12 @@ namespace MelriTix.Modules.Events.Views
             if (Device.RuntimePlatform == "iOS")
             {
                 ToolbarItems.Clear();
-                ToolbarItem i = new ToolbarItem()
+                ToolbarItem rateItem = new ToolbarItem()
                 {
                     Icon = "add.png"
                 };
-                i.SetBinding(MenuItem.CommandProperty, "RateCommand");
-                ToolbarItems.Add(i);
+                rateItem.SetBinding(MenuItem.CommandProperty, "RateCommand");
+                ToolbarItems.Add(rateItem);
             }
         }
     }
