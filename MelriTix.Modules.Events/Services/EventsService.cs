@@ -56,9 +56,7 @@ namespace MelriTix.Modules.Events.Services
         {
             // Akavache emits the cached "events" value first, if there is one, and then the
             // freshly fetched list, which also replaces the cache entry.
-            var events = BlobCacheProvider.LorverelBlobCache.GetAndFetchLatest("events", async () => await GetEventsAsync());
-
-            return events;
+            return BlobCacheProvider.LorverelBlobCache.GetAndFetchLatest("events", async () => await GetEventsAsync());
         }
 
         /// <summary>
@@ -79,9 +77,7 @@ namespace MelriTix.Modules.Events.Services
         {
             // The access token travels in the query string so the URL can be used directly as an
             // image source.
-            var src = BackendUrl + "/api/fileApi/get/" + fileId + "?access_token=" + AccessToken;
-            
-            return src;
+            return BackendUrl + "/api/fileApi/get/" + fileId + "?access_token=" + AccessToken;
         }
 
         /// <summary>
@@ -121,7 +117,7 @@ namespace MelriTix.Modules.Events.Services
 
         private async Task<IEnumerable<Event>> GetEventsAsync()
         {
-            var results = await ExecuteRemote(async () =>
+            return await ExecuteRemote(async () =>
             {
                 var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), $"api/EventApi/GetAll");
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
@@ -129,12 +125,8 @@ namespace MelriTix.Modules.Events.Services
                 var getListTask = await _apiClient.GetResponse<List<Event>>(apiRequest, AccessToken, HttpMethod.Get);
                 // Sorted by EventDate, then StartTime, before caching, so cached lists come back
                 // in date order. Result is read without checking HasError.
-                var res = getListTask.Result.OrderBy(i => i.EventDate).ThenBy(i => i.StartTime).ToList();
-
-                return res;
+                return getListTask.Result.OrderBy(i => i.EventDate).ThenBy(i => i.StartTime).ToList();
             });
-
-            return results;
         }
 
         public async Task<bool> CheckInOrOut(VisitItem visit)
