@@ -99,8 +99,8 @@ namespace MelriTix.Modules.Events.ViewModels
                     this.Events = new ObservableCollection<Event>(events);
                     this.HasNoEvents = false;
                     // Category 1 counts as a conference and category 2 as team building.
-                    ConferenceCount = events.Where(e => e.EventCategory == 1).Count();
-                    TeamBuildingCount = events.Where(e => e.EventCategory == 2).Count();
+                    ConferenceCount = events.Where(e => e.EventCategory == (int)EventType.Conferences).Count();
+                    TeamBuildingCount = events.Where(e => e.EventCategory == (int)EventType.TeamBuilding).Count();
                     // AllEventsCount counts only these two categories, so events in any other
                     // category are left out. For example, with 3 conferences, 2 team-building
                     // events and 1 other event, the total is 5, not 6.

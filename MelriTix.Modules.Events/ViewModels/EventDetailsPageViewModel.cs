@@ -408,7 +408,7 @@ namespace MelriTix.Modules.Events.ViewModels
                     RsvpResponse = new RsvpResponse
                     {
                         EventId = Event.Id.ToString(),
-                        AttendanceStatus = 2,
+                        AttendanceStatus = (int)AttendanceStatus.NotAttending,
                         AttendanceStatusText = "NotAttending"
                     };
 
@@ -465,7 +465,7 @@ namespace MelriTix.Modules.Events.ViewModels
                     // the button layout.
                     RsvpResponse = new RsvpResponse
                     {
-                        AttendanceStatus = 1,
+                        AttendanceStatus = (int)AttendanceStatus.Attending,
                         AttendanceStatusText = "Attending",
                         EventId = Event.Id.ToString()
                     };

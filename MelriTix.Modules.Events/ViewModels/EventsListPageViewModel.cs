@@ -55,12 +55,12 @@ namespace MelriTix.Modules.Events.ViewModels
                 {
                     // Category 1 is shown as conferences and 2 as team building; only the presence
                     // of the key matters, not its value.
-                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == 1).ToList());
+                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == (int)EventType.Conferences).ToList());
                     ListType = "Conferences";
                 }
                 else if (parameters.ContainsKey("teamBuilding"))
                 {
-                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == 2).ToList());
+                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == (int)EventType.TeamBuilding).ToList());
                     ListType = "Team Building";
                 }
                 else

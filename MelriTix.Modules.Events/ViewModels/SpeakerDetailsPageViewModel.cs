@@ -252,7 +252,7 @@ namespace MelriTix.Modules.Events.ViewModels
                     RsvpResponse.EventId = Event.Id.ToString();
                     // Status 2 pairs with the text "NotAttending"; ButtonManipulation reads the
                     // text, not the number.
-                    RsvpResponse.AttendanceStatus = 2;
+                    RsvpResponse.AttendanceStatus = (int)AttendanceStatus.NotAttending;
                     RsvpResponse.AttendanceStatusText = "NotAttending";
 
                     var isSuccessful = await _dataService.SaveRsvp(RsvpResponse);
@@ -300,7 +300,7 @@ namespace MelriTix.Modules.Events.ViewModels
                 {
                     UserDialogs.Instance.ShowLoading("Saving response.");
                     RsvpResponse = new RsvpResponse();
-                    RsvpResponse.AttendanceStatus = 1;
+                    RsvpResponse.AttendanceStatus = (int)AttendanceStatus.Attending;
                     RsvpResponse.AttendanceStatusText = "Attending";
                     RsvpResponse.EventId = Event.Id.ToString();
 
