@@ -13,8 +13,8 @@ namespace MelriTix.Modules.Facilities.Services
         /// Active stations by distance; kept per type for when the phone is offline.
         /// </summary>
         Task<IEnumerable<Station>> GetCurrentFacilityListAsync(int type = 1);
-        IObservable<IEnumerable<Station>> GetIncidentList(int type = 1);
-        Task<List<Station>> SearchEmployeeAsync(string term);
+        IObservable<IEnumerable<Station>> GetFacilityList(int type = 1);
+        Task<List<Station>> SearchStationsAsync(string term);
         /// <summary>
         /// The facility types, as a reference list.
         /// </summary>

@@ -39,20 +39,20 @@ namespace MelriTix.Modules.Facilities.Services
         /// <summary>
         /// Group a list of stations by their region.
         /// </summary>
-        /// <param name="itmes">Stations to group</param>
+        /// <param name="items">Stations to group</param>
         /// <returns>Grouped List</returns>
-        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> items)
         {
             // The regions are sorted before grouping so the groups come out in RegionId order.
             // Inside each group, stations are sorted by Name.
-            var items = itmes.OrderBy(station => station.RegionId)
+            var groups = items.OrderBy(station => station.RegionId)
                     .GroupBy(station => station.RegionId)
                     .Select(
                         facilityGroup => new ItemPickerListGrouping<string, Station>(
                             facilityGroup.Key,
                             facilityGroup.OrderBy(e => e.Name)));
 
-            return items;
+            return groups;
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace MelriTix.Modules.Facilities.Services
                 return facilities.Where(r => r.InactiveFlag == false).OrderBy(r => r.Distance).ToList();
         }
 
-        public async Task<List<Station>> SearchEmployeeAsync(string term)
+        public async Task<List<Station>> SearchStationsAsync(string term)
         {
             return await ExecuteRemote(async () =>
             {
@@ -199,12 +199,12 @@ namespace MelriTix.Modules.Facilities.Services
         {
             // GetOrFetchObject fetches only when "facilityType" is not cached. After the first
             // success, the list is never refreshed here.
-            var array = await BlobCacheProvider.SheshaBlobCache
+            var facilityTypes = await BlobCacheProvider.SheshaBlobCache
                 .GetOrFetchObject("facilityType", FacilityReferenceListAsync);
             // The empty list of a failed fetch is not kept, so the next call asks the server again.
-            if (array.Count == 0)
+            if (facilityTypes.Count == 0)
                 await BlobCacheProvider.SheshaBlobCache.InvalidateObject<List<ReferenceList>>("facilityType");
-            return array;
+            return facilityTypes;
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace MelriTix.Modules.Facilities.Services
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
-        public IObservable<IEnumerable<Station>> GetIncidentList(int type = 1)
+        public IObservable<IEnumerable<Station>> GetFacilityList(int type = 1)
         {
             // The type only changes the cache key. The fetch is always GetStationsAsync, so every
             // type key holds the same full active-station list.

@@ -77,9 +77,9 @@ namespace MelriTix.Modules.Facilities.ViewModels
             return result;
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> items)
         {
-            return _service.GroupListAsync(itmes);
+            return _service.GroupListAsync(items);
         }
 
         public IEnumerable<Station> QueryList(IEnumerable<Station> list, string query)
@@ -106,11 +106,11 @@ namespace MelriTix.Modules.Facilities.ViewModels
 
         private void OnShowMapCommand()
         {
-            var items = new NavigationParameters();
+            var navparams = new NavigationParameters();
             // ListItems holds the current filtered or searched view, not AllItems, so the map
             // shows the same stations as the list.
-            items.Add("items", ListItems);
-            var ps = items;
+            navparams.Add("items", ListItems);
+            var ps = navparams;
             _navigationService.NavigateAsync(nameof(Views.FacilityMapPage), ps);
         }
 

@@ -221,9 +221,9 @@ namespace MelriTix.Modules.Facilities.ViewModels
                     var navparams = new NavigationParameters();
                     // First() throws if no station has the pin's ItemId. Because the task is not
                     // awaited, that exception stays inside the task.
-                    var blah = _stations.Where(i => i.Id == SelectedPin.ItemId).First();
+                    var station = _stations.Where(i => i.Id == SelectedPin.ItemId).First();
 
-                    navparams.Add("item", blah);   //Passing a station object as a parameter
+                    navparams.Add("item", station);   //Passing a station object as a parameter
                     // Navigation must run on the UI thread, and this code is inside Task.Run.
                     Device.BeginInvokeOnMainThread(async () => {
                         await _navigationService.NavigateAsync("FacilityDetailsPage", navparams);

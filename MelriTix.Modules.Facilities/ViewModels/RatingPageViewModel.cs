@@ -153,7 +153,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
         }
 
         private string _ratingType;
-        private string rating
+        private string RatingType
         {
             get
             { return _ratingType; }
@@ -202,9 +202,9 @@ namespace MelriTix.Modules.Facilities.ViewModels
 
                 // If neither "facility" nor "event" was passed, OwnerId is left unset and the
                 // comment is saved without an owner.
-                if (this.rating == "event")
+                if (RatingType == "event")
                     Comment.OwnerId = Event.Id.ToString();
-                else if (this.rating == "facility")
+                else if (RatingType == "facility")
                     Comment.OwnerId = Facility.Id.ToString();
 
                 Comment.Rating = rating;
@@ -248,13 +248,13 @@ namespace MelriTix.Modules.Facilities.ViewModels
             if (parameters.ContainsKey("facility"))
             {
                 Facility = (Station)parameters["facility"];
-                this.rating = "facility";
+                RatingType = "facility";
                
             }
             else if (parameters.ContainsKey("event"))
             {
                 Event = (Event)parameters["event"];
-                this.rating = "event";
+                RatingType = "event";
             }
         }
 

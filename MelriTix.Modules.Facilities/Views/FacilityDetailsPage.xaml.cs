@@ -157,8 +157,8 @@ namespace MelriTix.Modules.Facilities.Views
                 // A facility without coordinates has no position to keep the map near.
                 if (map.VisibleRegion != null && vm.MapPosition != null && vm.Facility.Latitude.HasValue && vm.Facility.Longitude.HasValue)
                 {
-                    var myLocation = new Location(vm.Facility.Latitude.Value, vm.Facility.Longitude.Value);
-                    var travelledDistance = myLocation.CalculateDistance(map.VisibleRegion.Center.Latitude, map.VisibleRegion.Center.Longitude, DistanceUnits.Kilometers);
+                    var facilityLocation = new Location(vm.Facility.Latitude.Value, vm.Facility.Longitude.Value);
+                    var travelledDistance = facilityLocation.CalculateDistance(map.VisibleRegion.Center.Latitude, map.VisibleRegion.Center.Longitude, DistanceUnits.Kilometers);
 
                     // The visible centre drifting more than 2 km from the facility snaps the map
                     // back to a 10 km radius around MapPosition; any property change on the map,
