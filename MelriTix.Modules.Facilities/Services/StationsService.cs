@@ -32,8 +32,7 @@ namespace MelriTix.Modules.Facilities.Services
         {
             // GetAndFetchLatest can emit twice: once with the cached "facilities" value if one
             // exists, then again with the fetched result. Subscribers must handle repeated values.
-            var result = BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest("facilities", GetStationsAsync);
-            return result;
+            return BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest("facilities", GetStationsAsync);
         }
 
         /// <summary>
@@ -45,14 +44,12 @@ namespace MelriTix.Modules.Facilities.Services
         {
             // The regions are sorted before grouping so the groups come out in RegionId order.
             // Inside each group, stations are sorted by Name.
-            var groups = items.OrderBy(station => station.RegionId)
+            return items.OrderBy(station => station.RegionId)
                     .GroupBy(station => station.RegionId)
                     .Select(
                         facilityGroup => new ItemPickerListGrouping<string, Station>(
                             facilityGroup.Key,
                             facilityGroup.OrderBy(e => e.Name)));
-
-            return groups;
         }
 
         /// <summary>
@@ -65,15 +62,13 @@ namespace MelriTix.Modules.Facilities.Services
             // Both the query and each field are lower-cased, so matching ignores case. Null or
             // empty fields are skipped rather than throwing. A null query throws here.
             query = query.ToLower();
-            var query_result = list.Where(e =>
+            return list.Where(e =>
                 (!string.IsNullOrEmpty(e.Name) && e.Name.ToLower().Contains(query)) ||
                 (!string.IsNullOrEmpty(e.Address) && e.Address.ToLower().Contains(query)) ||
                 (!string.IsNullOrEmpty(e.Address) && e.Address.ToLower().Contains(query)) ||
                  (!string.IsNullOrEmpty(e.ContactPerson) && e.ContactPerson.ToLower().Contains(query))
 
             ).ToList();
-
-            return query_result;
         }
 
         /// <summary>
@@ -158,8 +153,7 @@ namespace MelriTix.Modules.Facilities.Services
             var comments = GetLatest();
             // All comments are fetched and cached once, then filtered by OwnerId on the device for
             // each facility.
-            var result = comments.Select(e => e.Where(x => x.OwnerId == facilityId).ToList());
-            return result;
+            return comments.Select(e => e.Where(x => x.OwnerId == facilityId).ToList());
         }
 
 
@@ -234,8 +228,7 @@ namespace MelriTix.Modules.Facilities.Services
         {
             // The type only changes the cache key. The fetch is always GetStationsAsync, so every
             // type key holds the same full active-station list.
-            var result = BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest($"facility_{type}", GetStationsAsync);
-            return result;
+            return BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest($"facility_{type}", GetStationsAsync);
         }
 
         /// <summary>

@@ -73,8 +73,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
 
         public IObservable<IEnumerable<Station>> GetFullList()
         {
-            var result = _service.GetFullList();
-            return result;
+            return _service.GetFullList();
         }
 
         public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> items)
@@ -110,8 +109,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
             // ListItems holds the current filtered or searched view, not AllItems, so the map
             // shows the same stations as the list.
             navparams.Add("items", ListItems);
-            var ps = navparams;
-            _navigationService.NavigateAsync(nameof(Views.FacilityMapPage), ps);
+            _navigationService.NavigateAsync(nameof(Views.FacilityMapPage), navparams);
         }
 
         private void OnFilterCommand(string param)

@@ -376,7 +376,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
                 DefaultPinColor = Color.Blue,
                 IsVisible = true
             };
-            ((Pin)pin).Position = MapCenter;
+            pin.Position = MapCenter;
 
             List<CalloutPin> pins = new List<CalloutPin>()
             {
@@ -560,9 +560,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
 
                 try
                 {
-                    var facility = (Station)parameters["item"];
-
-                    Facility = facility;
+                    Facility = (Station)parameters["item"];
                     // Latitude and Longitude are nullable; .Value throws when either is missing,
                     // and the catch below then leaves the map and pin unset.
                     MapCenter = new Position(Facility.Latitude.Value, Facility.Longitude.Value);

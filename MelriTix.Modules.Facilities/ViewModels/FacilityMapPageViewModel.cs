@@ -212,7 +212,7 @@ namespace MelriTix.Modules.Facilities.ViewModels
         {
             UserDialogs.Instance.ShowLoading();
 
-            var t = Task.Run(() => 
+            Task.Run(() => 
             {
                 // Only facility pins open details; any other pin type closes the loading dialog
                 // and does nothing else.

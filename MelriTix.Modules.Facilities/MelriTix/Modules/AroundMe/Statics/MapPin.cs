@@ -16,7 +16,7 @@ namespace MelriTix.Modules.AroundMe.Statics
 
             // Opening times go in ActionDate and the contact number in Subtitle, so the callout
             // shows both under the name.
-            var pin = new CalloutPin
+            return new CalloutPin
             {
                 Position = new Position(facility.Latitude.Value, facility.Longitude.Value),
                 Title = facility.Name,
@@ -29,8 +29,6 @@ namespace MelriTix.Modules.AroundMe.Statics
                 Image = facility.PictureUrl,
                 CalloutImage = "report"
             };
-
-            return pin;
 
         }
     }
