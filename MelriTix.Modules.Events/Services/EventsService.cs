@@ -66,11 +66,11 @@ namespace MelriTix.Modules.Events.Services
         public IEnumerable<ItemPickerListGrouping<string,Event>> GroupListAsync(List<Event> items)
         {
             // group items
-            var events = from i in items.OrderBy(e => e.EventDate)
+            var groups = from i in items.OrderBy(e => e.EventDate)
                          group i by i.EventCategory into eventsGroup
                          select new ItemPickerListGrouping<string, Event>(eventsGroup.Key.ToString(), eventsGroup.OrderBy(e => e.EventCategory));
 
-            return events;
+            return groups;
         }
 
         public string GetFileUrl(String fileId)
