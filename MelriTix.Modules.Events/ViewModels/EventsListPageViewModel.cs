@@ -55,12 +55,12 @@ namespace MelriTix.Modules.Events.ViewModels
                 {
                     // Category 1 is shown as conferences and 2 as team building; only the presence
                     // of the key matters, not its value.
-                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == 1).ToList());
+                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == (int)EventType.Conferences).ToList());
                     ListType = "Conferences";
                 }
                 else if (parameters.ContainsKey("teamBuilding"))
                 {
-                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == 2).ToList());
+                    ListItems = new ObservableRangeCollection<Event>(ListItems.Where(e => e.EventCategory == (int)EventType.TeamBuilding).ToList());
                     ListType = "Team Building";
                 }
                 else
@@ -95,9 +95,9 @@ namespace MelriTix.Modules.Events.ViewModels
             return _eventsService.QueryList(list, query);
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, Event>> GroupListAsync(List<Event> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Event>> GroupListAsync(List<Event> items)
         {
-            return _eventsService.GroupListAsync(itmes);
+            return _eventsService.GroupListAsync(items);
         }
     }
 }

@@ -32,27 +32,24 @@ namespace MelriTix.Modules.Facilities.Services
         {
             // GetAndFetchLatest can emit twice: once with the cached "facilities" value if one
             // exists, then again with the fetched result. Subscribers must handle repeated values.
-            var result = BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest("facilities", GetStationsAsync);
-            return result;
+            return BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest("facilities", GetStationsAsync);
         }
 
         /// <summary>
         /// Group a list of stations by their region.
         /// </summary>
-        /// <param name="itmes">Stations to group</param>
+        /// <param name="items">Stations to group</param>
         /// <returns>Grouped List</returns>
-        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> items)
         {
             // The regions are sorted before grouping so the groups come out in RegionId order.
             // Inside each group, stations are sorted by Name.
-            var items = itmes.OrderBy(station => station.RegionId)
+            return items.OrderBy(station => station.RegionId)
                     .GroupBy(station => station.RegionId)
                     .Select(
                         facilityGroup => new ItemPickerListGrouping<string, Station>(
                             facilityGroup.Key,
                             facilityGroup.OrderBy(e => e.Name)));
-
-            return items;
         }
 
         /// <summary>
@@ -65,15 +62,13 @@ namespace MelriTix.Modules.Facilities.Services
             // Both the query and each field are lower-cased, so matching ignores case. Null or
             // empty fields are skipped rather than throwing. A null query throws here.
             query = query.ToLower();
-            var query_result = list.Where(e =>
+            return list.Where(e =>
                 (!string.IsNullOrEmpty(e.Name) && e.Name.ToLower().Contains(query)) ||
                 (!string.IsNullOrEmpty(e.Address) && e.Address.ToLower().Contains(query)) ||
                 (!string.IsNullOrEmpty(e.Address) && e.Address.ToLower().Contains(query)) ||
                  (!string.IsNullOrEmpty(e.ContactPerson) && e.ContactPerson.ToLower().Contains(query))
 
             ).ToList();
-
-            return query_result;
         }
 
         /// <summary>
@@ -109,7 +104,7 @@ namespace MelriTix.Modules.Facilities.Services
                 return facilities.Where(r => r.InactiveFlag == false).OrderBy(r => r.Distance).ToList();
         }
 
-        public async Task<List<Station>> SearchEmployeeAsync(string term)
+        public async Task<List<Station>> SearchStationsAsync(string term)
         {
             return await ExecuteRemote(async () =>
             {
@@ -158,8 +153,7 @@ namespace MelriTix.Modules.Facilities.Services
             var comments = GetLatest();
             // All comments are fetched and cached once, then filtered by OwnerId on the device for
             // each facility.
-            var result = comments.Select(e => e.Where(x => x.OwnerId == facilityId).ToList());
-            return result;
+            return comments.Select(e => e.Where(x => x.OwnerId == facilityId).ToList());
         }
 
 
@@ -199,12 +193,12 @@ namespace MelriTix.Modules.Facilities.Services
         {
             // GetOrFetchObject fetches only when "facilityType" is not cached. After the first
             // success, the list is never refreshed here.
-            var array = await BlobCacheProvider.SheshaBlobCache
+            var facilityTypes = await BlobCacheProvider.SheshaBlobCache
                 .GetOrFetchObject("facilityType", FacilityReferenceListAsync);
             // The empty list of a failed fetch is not kept, so the next call asks the server again.
-            if (array.Count == 0)
+            if (facilityTypes.Count == 0)
                 await BlobCacheProvider.SheshaBlobCache.InvalidateObject<List<ReferenceList>>("facilityType");
-            return array;
+            return facilityTypes;
         }
 
         /// <summary>
@@ -230,12 +224,11 @@ namespace MelriTix.Modules.Facilities.Services
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
-        public IObservable<IEnumerable<Station>> GetIncidentList(int type = 1)
+        public IObservable<IEnumerable<Station>> GetFacilityList(int type = 1)
         {
             // The type only changes the cache key. The fetch is always GetStationsAsync, so every
             // type key holds the same full active-station list.
-            var result = BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest($"facility_{type}", GetStationsAsync);
-            return result;
+            return BlobCacheProvider.SheshaBlobCache.GetAndFetchLatest($"facility_{type}", GetStationsAsync);
         }
 
         /// <summary>

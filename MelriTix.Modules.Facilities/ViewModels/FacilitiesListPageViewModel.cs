@@ -73,13 +73,12 @@ namespace MelriTix.Modules.Facilities.ViewModels
 
         public IObservable<IEnumerable<Station>> GetFullList()
         {
-            var result = _service.GetFullList();
-            return result;
+            return _service.GetFullList();
         }
 
-        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> itmes)
+        public IEnumerable<ItemPickerListGrouping<string, Station>> GroupListAsync(List<Station> items)
         {
-            return _service.GroupListAsync(itmes);
+            return _service.GroupListAsync(items);
         }
 
         public IEnumerable<Station> QueryList(IEnumerable<Station> list, string query)
@@ -106,12 +105,11 @@ namespace MelriTix.Modules.Facilities.ViewModels
 
         private void OnShowMapCommand()
         {
-            var items = new NavigationParameters();
+            var navparams = new NavigationParameters();
             // ListItems holds the current filtered or searched view, not AllItems, so the map
             // shows the same stations as the list.
-            items.Add("items", ListItems);
-            var ps = items;
-            _navigationService.NavigateAsync(nameof(Views.FacilityMapPage), ps);
+            navparams.Add("items", ListItems);
+            _navigationService.NavigateAsync(nameof(Views.FacilityMapPage), navparams);
         }
 
         private void OnFilterCommand(string param)
