@@ -47,12 +47,12 @@ namespace MelriTix.Modules.Chat.Services
                 var apiRequest = new ApiParameters("https://users-api.example", "api/v2/users");
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
 
-                var getListTask = await _apiClient.GetResponse<MetaObject<User>>(apiRequest, AccessToken,
+                var response = await _apiClient.GetResponse<MetaObject<User>>(apiRequest, AccessToken,
                     HttpMethod.Get);
 
                 // An empty data field becomes an empty list, so callers can enumerate without a
                 // null check.
-                return getListTask.Result.data ??
+                return response.Result.data ??
                        new List<User>();
             });
         }
@@ -65,10 +65,10 @@ namespace MelriTix.Modules.Chat.Services
                 apiRequest.AddParameter("Cellphone", LorverelSettings.GetUserInfo()?.MobileNumber);
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
 
-                var getListTask = await _apiClient.GetResponse<List<Message>>(apiRequest, AccessToken,
+                var response = await _apiClient.GetResponse<List<Message>>(apiRequest, AccessToken,
                     HttpMethod.Get);
 
-                return getListTask.Result ?? new List<Message>();
+                return response.Result ?? new List<Message>();
             });
         }
 

@@ -41,10 +41,10 @@ namespace MelriTix.Modules.Chat.Services
                 apiRequest.AddParameter("Cellphone", LorverelSettings.GetUserInfo()?.MobileNumber);
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
 
-                var getListTask = await _apiClient.GetResponse<List<Message>>(apiRequest, AccessToken,
+                var response = await _apiClient.GetResponse<List<Message>>(apiRequest, AccessToken,
                     HttpMethod.Get);
 
-                return getListTask.Result ?? new List<Message>();
+                return response.Result ?? new List<Message>();
             });
         }
 

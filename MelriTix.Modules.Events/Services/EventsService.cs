@@ -122,10 +122,10 @@ namespace MelriTix.Modules.Events.Services
                 var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), $"api/EventApi/GetAll");
                 apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
 
-                var getListTask = await _apiClient.GetResponse<List<Event>>(apiRequest, AccessToken, HttpMethod.Get);
+                var response = await _apiClient.GetResponse<List<Event>>(apiRequest, AccessToken, HttpMethod.Get);
                 // Sorted by EventDate, then StartTime, before caching, so cached lists come back
                 // in date order. Result is read without checking HasError.
-                return getListTask.Result.OrderBy(i => i.EventDate).ThenBy(i => i.StartTime).ToList();
+                return response.Result.OrderBy(i => i.EventDate).ThenBy(i => i.StartTime).ToList();
             });
         }
 

@@ -177,9 +177,9 @@ namespace MelriTix.Modules.Facilities.Services
                 {
                     var apiRequest = new ApiParameters(BackendUrl.TrimEnd('/'), "api/CommentApi/GetAll");
                     apiRequest.AddHeader("Accept-Encoding", "gzip, deflate");
-                    ApiResponse<List<Comment>> getListTask = await _apiClient.GetResponse<List<Comment>>(apiRequest, AccessToken, HttpMethod.Get);
+                    ApiResponse<List<Comment>> response = await _apiClient.GetResponse<List<Comment>>(apiRequest, AccessToken, HttpMethod.Get);
                     // A null result becomes an empty list, so callers and the cache never hold null.
-                    return getListTask.Result ?? new List<Comment>();
+                    return response.Result ?? new List<Comment>();
                 }
             });
         }
