@@ -184,7 +184,7 @@ namespace RenvaNo.Tests.Contacts
 
             public IObservable<IEnumerable<Contact>> GetFullList() => Observable.Return<IEnumerable<Contact>>(_contacts);
             public IEnumerable<Contact> QueryList(IEnumerable<Contact> list, string query) => new ContactsService().QueryList(list, query);
-            public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> itmes) => throw new NotSupportedException();
+            public IEnumerable<ItemPickerListGrouping<string, Contact>> GroupListAsync(List<Contact> items) => throw new NotSupportedException();
             public Task<List<Contact>> SearchEmployeeAsync(string term) => Search(term);
             public Task<IEnumerable<Contact>> GetCurrentContactListAsync(int type = 1) => Answer<Contact>(_contacts);
             public Task<IEnumerable<UserModel>> GetConnections() => Answer<UserModel>(Users);

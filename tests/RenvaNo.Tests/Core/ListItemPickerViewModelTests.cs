@@ -31,7 +31,7 @@ namespace RenvaNo.Tests.Core
 
             public IEnumerable<Town> QueryList(IEnumerable<Town> list, string query) => list.Where(t => t.Name.StartsWith(query));
 
-            public IEnumerable<ItemPickerListGrouping<string, Town>> GroupListAsync(List<Town> itmes) => throw new NotSupportedException();
+            public IEnumerable<ItemPickerListGrouping<string, Town>> GroupListAsync(List<Town> items) => throw new NotSupportedException();
         }
 
         private class RecordingNavigationService : INavigationService
