@@ -1,3 +1,4 @@
+using MelriTix.Core.Settings;
 using MelriTix.Modules.Libraries.Models;
 using System;
 
@@ -68,6 +69,15 @@ namespace MelriTix.Modules.Libraries.Helpers
                 default:
                     return '\uf15b';
             }
+        }
+
+        /// <summary>
+        /// The link with the session token added to its query: after '&' when the link has a
+        /// query already, else after '?'.
+        /// </summary>
+        public static string WithAccessToken(this string url)
+        {
+            return url + (url.Contains("?") ? "&" : "?") + "access_token=" + LorverelSettings.Token;
         }
     }
 }

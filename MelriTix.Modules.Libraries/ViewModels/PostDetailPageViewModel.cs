@@ -11,6 +11,7 @@ using Plugin.Media;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using MelriTix.Core.Settings;
+using MelriTix.Modules.Libraries.Helpers;
 using MelriTix.Core.ViewModels;
 using MelriTix.Core.Services;
 using MelriTix.Modules.Libraries.Converters;
@@ -158,7 +159,7 @@ namespace MelriTix.Modules.Libraries.ViewModels
                         var navparams = new NavigationParameters();
 
                         navparams.Add("title", Path.GetFileNameWithoutExtension(ViewModelData.FileName));
-                        navparams.Add("url", ViewModelData.LibraryUrl + (ViewModelData.LibraryUrl.Contains("?") ? "&" : "?") + "access_token=" + LorverelSettings.Token);
+                        navparams.Add("url", ViewModelData.LibraryUrl.WithAccessToken());
                         await _navigationService.NavigateAsync("VideoPage", navparams);
                     }
                     else

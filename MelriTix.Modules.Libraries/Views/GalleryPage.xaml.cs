@@ -15,6 +15,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using MelriTix.Core.Settings;
+using MelriTix.Modules.Libraries.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Unity;
@@ -192,8 +193,7 @@ namespace MelriTix.Modules.Libraries.Views
                 // image, not the ImageUrl used for thumbnails.
                 if (!string.IsNullOrWhiteSpace(e.ContentUrl) && !e.ContentUrl.Contains("access_token"))
                 {
-                    e.ContentUrl = e.ContentUrl.TrimEnd('?');
-                    e.ContentUrl += (e.ContentUrl.Contains("?") ? "&" : "?") + "access_token=" + SheshaSettings.Token;
+                    e.ContentUrl = e.ContentUrl.TrimEnd('?').WithAccessToken();
                 }
 
                 return new GalleryImage

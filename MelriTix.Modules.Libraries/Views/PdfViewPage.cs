@@ -14,6 +14,7 @@ using MelriTix.Core.Interfaces;
 using MelriTix.Core.Repositories;
 using MelriTix.Core.Services;
 using MelriTix.Core.Settings;
+using MelriTix.Modules.Libraries.Helpers;
 using MelriTix.Modules.Libraries.Models;
 using MelriTix.Modules.Libraries.Services;
 using Unity;
@@ -166,8 +167,7 @@ public partial class PdfViewPage : ContentPage, INavigatingAware {
 					// so it is never sent to another server; a URL that already has access_token
 					// is left as is. A trailing '?' is trimmed first, and a link that has a query
 					// already takes the token after '&'.
-					filePath = filePath.TrimEnd (new char [] { '?' });
-					filePath += (filePath.Contains ("?") ? "&" : "?") + "access_token=" + LorverelSettings.Token;
+					filePath = filePath.TrimEnd (new char [] { '?' }).WithAccessToken ();
 				}
 				var path = await localDownloadService.DownloadFileAsync (filePath, "testFile3.pdf");
 

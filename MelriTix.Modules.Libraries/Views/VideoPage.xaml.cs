@@ -6,6 +6,7 @@ namespace MelriTix.Modules.Libraries.Views
     using MelriTix.Core;
     using MelriTix.Core.Controls.Views;
     using MelriTix.Core.Extensions;
+    using MelriTix.Modules.Libraries.Helpers;
     using MelriTix.Modules.Libraries.Models;
     using MelriTix.Modules.Libraries.Services;
     using System;
@@ -89,8 +90,7 @@ namespace MelriTix.Modules.Libraries.Views
                 //append access token
                 if (!url.Contains("access_token"))
                 {
-                    url = url.TrimEnd('?');
-                    url += (url.Contains("?") ? "&" : "?") + "access_token=" + Core.Settings.SheshaSettings.Token;
+                    url = url.TrimEnd('?').WithAccessToken();
                 }
 
                 var title = (string)parameters["title"];
